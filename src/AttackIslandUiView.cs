@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Dravirex.Service;
-using Dravirex.Model;
 
 /// <summary>
 /// Drives the attack screen: loads the player's pet as the gun, shows the rival island, takes one

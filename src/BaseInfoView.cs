@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Dravirex.Service;
-using Dravirex.Model;
 
 /// <summary>
 /// Header bar. It slides to x = 1000 when full-screen panels open and back to x = 0 when they

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Dravirex.Service;
-using Dravirex.Model;
 
 public class BoxInputNameView : MonoBehaviour {
 

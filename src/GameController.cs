@@ -1151,7 +1151,7 @@ public class GameController
         {
             return;
         }
-        _messageBox.ShowText(null, content, null, token);
+        _messageBox.ShowText(null, content, null, token, null);
     }
 
     public void ShowMessageBox(string content)
@@ -1477,7 +1477,7 @@ public class GameController
 
     /// <summary>
     /// Skipped entirely while a tutorial runs. responseData[0] must be a dictionary with an "items"
-    /// list, each item parsed as a PetDailyRewardInfo, and a "title".
+    /// list, each item parsed as a PetRewardInfo, and a "title".
     /// </summary>
     public void ShowSystemMessageBox(object[] responseData)
     {
@@ -1494,11 +1494,11 @@ public class GameController
 
         var title = Utils.Get<string>(data, "title");
 
-        List<PetDailyRewardInfo> datas = new List<PetDailyRewardInfo>();
+        List<PetRewardInfo> datas = new List<PetRewardInfo>();
         for (int i = 0; i < datasData.Count; i++)
         {
             var dailyBonusSubData = datasData[i] as Dictionary<string, object>;
-            PetDailyRewardInfo petDailyRewardInfo = new PetDailyRewardInfo();
+            PetRewardInfo petDailyRewardInfo = new PetRewardInfo();
             petDailyRewardInfo.ParseData(dailyBonusSubData);
             datas.Add(petDailyRewardInfo);
         }

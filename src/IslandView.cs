@@ -1,7 +1,5 @@
 using UnityEngine;
-using Game.Common.Data;
 using System;
-using Game.Common;
 
 /// <summary>
 /// Shows one island. Init rebuilds it from player data, and LoadingIslandComplete fires once every

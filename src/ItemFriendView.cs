@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Game;
-using Game.Common;
-using Game.Common.Data;
 
 public class ItemFriendView : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
 using System.Linq;
 

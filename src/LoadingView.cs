@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using com.torlabex;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
@@ -496,7 +495,7 @@ public class LoadingView : MonoBehaviour
 
 
     /// <summary>
-    /// Every 3 seconds, fetches a public page. A successful fetch starts the next poll, and a
+    /// Every 3 seconds, fetches GameModel.BaseUrl. A successful fetch starts the next poll, and a
     /// failed one disconnects.
     /// </summary>
     IEnumerator CheckConnectionToMasterServer()
@@ -504,7 +503,7 @@ public class LoadingView : MonoBehaviour
         yield return new WaitForSeconds(3);
         // If the request takes longer than 10 seconds, PingTitmeOut disconnects.
         _coroutinePingTimeOut = this.StartCoroutine(PingTitmeOut());
-        WWW www = new WWW("https://www.google.com");
+        WWW www = new WWW(GameModel.BaseUrl);
         yield return www;
         // The timeout is stopped once the request returns, whatever its result.
         this.StopCoroutine(_coroutinePingTimeOut);

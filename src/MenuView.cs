@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using com.torlabex;
 using Farm;
 using MyIsland;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;

@@ -61,7 +61,7 @@ public class MessageBoxView :MonoBehaviour
     /// Shows a preset panel. _current must be stored because with no onProcess, ProcessOnclick
     /// opens the shop that matches this type.
     /// </summary>
-    public void ShowOther(MessageBoxType messageType, Action onProcess)
+    public void ShowOther(MessageBoxType messageType, Action onProcess = null)
     {
         GameController.Api.IsReady = false;
         _current = messageType;
@@ -138,7 +138,7 @@ public class MessageBoxView :MonoBehaviour
     /// Unlike the token overload, this one leaves IsReady alone here. It is cleared only when
     /// Waiting resumes two frames later.
     /// </summary>
-    public void ShowText(string title, string message, string buttonTitle, Action onCloseClick,
+    public void ShowText(string title, string message, string buttonTitle = null, Action onCloseClick = null,
         bool isHideCloseButton = false)
     {
         rt.SetAsFirstSibling();

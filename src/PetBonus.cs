@@ -16,7 +16,7 @@ public class PetBonusItem : MonoBehaviour
 
     }
 
-    public void InitMe(PetBonusInfo petBonusInfo)
+    public void InitMe(PetRewardInfo petBonusInfo)
     {
         this.txtTitle.text = petBonusInfo.title;
         this.txtDescription.text = petBonusInfo.description;
@@ -40,7 +40,7 @@ public class PetBonusManager : MonoBehaviour
     public RectTransform rectTransform;
     public RectTransform rectTransformContent;
     public GameObject goLoading;
-    private List<PetBonusInfo> lstPetBonusInfo;
+    private List<PetRewardInfo> lstPetBonusInfo;
 
     private BundleData bd;
     private GameObject prefPetBonusItem;
@@ -70,7 +70,7 @@ public class PetBonusManager : MonoBehaviour
         return petBonusItem;
     }
 
-    public void InitBonusItem(List<PetBonusInfo> lstData)
+    public void InitBonusItem(List<PetRewardInfo> lstData)
     {
         lstPetBonusInfo = lstData;
     }

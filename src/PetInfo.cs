@@ -23,7 +23,7 @@ public class PetInfo
 
 	public int maxLevel;
 
-	public List<PetBonusInfo> lstPetBonusInfo = new List<PetBonusInfo>();
+	public List<PetRewardInfo> lstPetBonusInfo = new List<PetRewardInfo>();
 
 	public PetInfo()
 	{
@@ -80,14 +80,14 @@ public class PetInfo
 
 		// The bonus list is replaced rather than appended, so parsing details again never
 		// duplicates bonuses.
-		lstPetBonusInfo = new List<PetBonusInfo>();
+		lstPetBonusInfo = new List<PetRewardInfo>();
 		level = Utils.Get<int>(data, "level");
 
 		List<object> itemsIn = Utils.Get<List<object>>(data, "items");
 		for(int i = 0; i < itemsIn.Count; i++)
 		{
 			Dictionary<string, object> item_i = itemsIn[i] as Dictionary<string, object>;
-			PetBonusInfo tempItem = new PetBonusInfo();
+			PetRewardInfo tempItem = new PetRewardInfo();
 			tempItem.ParseData(item_i);
 			lstPetBonusInfo.Add(tempItem);
 		}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using welralia;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// file config service va limit tinh nang

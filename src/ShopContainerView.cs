@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.ootii.Services;
 using UnityEngine;
 using UnityEngine.UI;
 using ShopItem;
@@ -10,6 +9,18 @@ using UnityEngine.Purchasing;
 #endif
 
 public class ShopContainerView : MonoBehaviour {
+
+    /// <summary>
+    /// The shop tabs, as indices of TogglesButton.
+    /// </summary>
+    public enum KindItemType
+    {
+        Spin = 0,
+        Gold = 1,
+        Gem = 2,
+        Vip = 3,
+        Item = 4
+    }
 
 	public GameObject otherResource;
     public GameObject goVipInfo;

@@ -14,7 +14,7 @@ public class SystemMessageBoxItem : MonoBehaviour
     /// <summary>
     /// Shows the description of one entry.
     /// </summary>
-    public void InitMe(PetDailyRewardInfo petBonusInfo){
+    public void InitMe(PetRewardInfo petBonusInfo){
         txtDescription.text = petBonusInfo.description;
     }
 }

@@ -14,7 +14,7 @@ public class SystemMessageBoxManager : MonoBehaviour {
     public GameObject goLoading;
     public Text txtTitle;
     float blockHeight = 200.0f;
-    List<PetDailyRewardInfo> lstPetBonusInfo;
+    List<PetRewardInfo> lstPetBonusInfo;
 
     BundleData bd;
     GameObject prefPetDailyRewardItem;
@@ -44,7 +44,7 @@ public class SystemMessageBoxManager : MonoBehaviour {
         return item;
     }
 
-    public void InitMessage(List<PetDailyRewardInfo> lstData, string title){
+    public void InitMessage(List<PetRewardInfo> lstData, string title){
         txtTitle.text = title;
         // The list is only stored here. It must be set within the 0.5 s slide-in, because the
         // completion callback reads it.

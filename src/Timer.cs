@@ -111,7 +111,7 @@ public class Timer : MonoBehaviour {
 	/// </summary>
 	/// <param name="timerTag"></param>
 	/// <param name="isStopDispatch"></param>
-	public void Stop(string timerTag, bool isStopDispatch)
+	public void Stop(string timerTag, bool isStopDispatch = false)
     {
 		if (!_data.ContainsKey(timerTag))
 		{

@@ -157,7 +157,7 @@ public static class Utils
         }
 
         // try cast value
-        if (valueType.CanCast(typeof(T)))
+        if (gcType.CanCast(valueType, typeof(T)))
         {
             // Convert.ChangeType handles numeric changes such as a long read as int. A failure is
             // logged and falls through to the warning below.

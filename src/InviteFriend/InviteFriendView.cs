@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
 using UnityEngine.UI;
-using Facebook;
 using Facebook.MiniJSON;
 using Facebook.Unity;
 using welralia;
@@ -305,7 +304,7 @@ namespace InviteFriend
 
             Dictionary<string, object> data = new Dictionary<string, object>();
             data["data"] = friends;
-            var jsonData = Json.Serialize(data);
+            var jsonData = Facebook.MiniJSON.Json.Serialize(data);
             StoreInvitableFriendData(jsonData);
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.ootii.Messages;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Fishing.Helper;
 using UnityEngine.UI;
 
 namespace Farm {

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using AssetBundles;
 using com.torlabex;
 using UnityEngine.UI;
 

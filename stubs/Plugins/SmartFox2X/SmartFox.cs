@@ -1,0 +1,315 @@
+// Stand-in for the SmartFoxServer 2X client API (Sfs2X, renamed SmartFox2X): JSON lines over a loopback TCP connection to stubs/GameServer, not the real protocol.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using SmartFox2X.Core;
+using SmartFox2X.Entities.Data;
+using SmartFox2X.Requests;
+
+namespace SmartFox2X.Core
+{
+    public delegate void EventListenerDelegate(BaseEvent evt);
+
+    public class BaseEvent
+    {
+        public BaseEvent(string type, IDictionary<string, object> args)
+        {
+            this.Type = type;
+            this.Params = args ?? new Dictionary<string, object>();
+        }
+
+        public string Type { get; private set; }
+
+        public IDictionary<string, object> Params { get; set; }
+    }
+
+    public class SFSEvent : BaseEvent
+    {
+        public const string CONNECTION = "connection";
+        public const string CONNECTION_LOST = "connectionLost";
+        public const string LOGIN = "login";
+        public const string LOGIN_ERROR = "loginError";
+        public const string ROOM_JOIN = "roomJoin";
+        public const string ROOM_JOIN_ERROR = "roomJoinError";
+        public const string EXTENSION_RESPONSE = "extensionResponse";
+
+        public SFSEvent(string type, IDictionary<string, object> args) : base(type, args)
+        {
+        }
+    }
+}
+
+namespace SmartFox2X
+{
+    /// <summary>
+    /// The socket is read on a background thread; its events wait in a queue until ProcessEvents
+    /// hands them to the listeners on the caller's (main) thread.
+    /// </summary>
+    public class SmartFox
+    {
+        private readonly Queue<BaseEvent> _events = new Queue<BaseEvent>();
+        private readonly Dictionary<string, List<EventListenerDelegate>> _listeners = new Dictionary<string, List<EventListenerDelegate>>();
+        private TcpClient _client;
+        private StreamWriter _writer;
+        private volatile bool _connected;
+        private volatile bool _closing;
+
+        public bool IsConnected
+        {
+            get { return this._connected; }
+        }
+
+        public void AddEventListener(string eventType, EventListenerDelegate listener)
+        {
+            if (!this._listeners.ContainsKey(eventType))
+            {
+                this._listeners[eventType] = new List<EventListenerDelegate>();
+            }
+            this._listeners[eventType].Add(listener);
+        }
+
+        public void RemoveAllEventListeners()
+        {
+            this._listeners.Clear();
+        }
+
+        public void Connect(string host, int port)
+        {
+            this._closing = false;
+            var thread = new Thread(() => this.Run(host, port));
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        public void Disconnect()
+        {
+            if (!this._connected)
+            {
+                return;
+            }
+            this._closing = true;
+            this._connected = false;
+            this._client.Close();
+            this.Enqueue(SFSEvent.CONNECTION_LOST, "reason", "manual");
+        }
+
+        public void Send(IRequest request)
+        {
+            var line = SFSJson.Write(((BaseRequest)request).Message);
+            lock (this._writer)
+            {
+                this._writer.WriteLine(line);
+            }
+        }
+
+        public void ProcessEvents()
+        {
+            BaseEvent[] events;
+            lock (this._events)
+            {
+                events = this._events.ToArray();
+                this._events.Clear();
+            }
+            foreach (var evt in events)
+            {
+                List<EventListenerDelegate> listeners;
+                if (this._listeners.TryGetValue(evt.Type, out listeners))
+                {
+                    foreach (var listener in listeners.ToArray())
+                    {
+                        listener(evt);
+                    }
+                }
+            }
+        }
+
+        private void Run(string host, int port)
+        {
+            StreamReader reader;
+            try
+            {
+                this._client = new TcpClient();
+                this._client.Connect(host, port);
+                var stream = this._client.GetStream();
+                this._writer = new StreamWriter(stream, new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" };
+                reader = new StreamReader(stream, new UTF8Encoding(false));
+                this._connected = true;
+            }
+            catch (Exception e)
+            {
+                this.Enqueue(SFSEvent.CONNECTION, "success", false, "errorMessage", e.Message);
+                return;
+            }
+            this.Enqueue(SFSEvent.CONNECTION, "success", true);
+            try
+            {
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                {
+                    this.OnMessage((SFSObject)SFSJson.Read(line));
+                }
+            }
+            catch (Exception)
+            {
+            }
+            if (!this._closing)
+            {
+                this._connected = false;
+                this.Enqueue(SFSEvent.CONNECTION_LOST, "reason", "unknown");
+            }
+        }
+
+        private void OnMessage(SFSObject message)
+        {
+            var values = message.Values;
+            var ok = values.ContainsKey("ok") && (bool)values["ok"];
+            switch ((string)values["t"])
+            {
+                case "login":
+                    if (ok)
+                    {
+                        this.Enqueue(SFSEvent.LOGIN, "data", new SFSObject());
+                    }
+                    else
+                    {
+                        this.Enqueue(SFSEvent.LOGIN_ERROR, "errorMessage", values["error"]);
+                    }
+                    break;
+                case "join":
+                    if (ok)
+                    {
+                        this.Enqueue(SFSEvent.ROOM_JOIN, "room", values["room"]);
+                    }
+                    else
+                    {
+                        this.Enqueue(SFSEvent.ROOM_JOIN_ERROR, "errorMessage", values["error"]);
+                    }
+                    break;
+                case "ext":
+                    this.Enqueue(SFSEvent.EXTENSION_RESPONSE, "cmd", values["cmd"], "params", values["params"]);
+                    break;
+            }
+        }
+
+        private void Enqueue(string type, params object[] keyValues)
+        {
+            var args = new Dictionary<string, object>();
+            for (int i = 0; i + 1 < keyValues.Length; i += 2)
+            {
+                args[(string)keyValues[i]] = keyValues[i + 1];
+            }
+            lock (this._events)
+            {
+                this._events.Enqueue(new SFSEvent(type, args));
+            }
+        }
+    }
+
+    /// <summary>
+    /// SFSObject/SFSArray to and from the stand-in's JSON lines: JSON integers come back as long,
+    /// other numbers as double.
+    /// </summary>
+    internal static class SFSJson
+    {
+        public static string Write(object value)
+        {
+            using (var stream = new MemoryStream())
+            {
+                using (var writer = new Utf8JsonWriter(stream))
+                {
+                    WriteValue(writer, value);
+                }
+                return Encoding.UTF8.GetString(stream.ToArray());
+            }
+        }
+
+        public static object Read(string text)
+        {
+            using (var document = JsonDocument.Parse(text))
+            {
+                return ReadValue(document.RootElement);
+            }
+        }
+
+        private static void WriteValue(Utf8JsonWriter writer, object value)
+        {
+            if (value is SFSObject)
+            {
+                WriteValue(writer, ((SFSObject)value).Values);
+            }
+            else if (value is SFSArray)
+            {
+                writer.WriteStartArray();
+                foreach (var item in ((SFSArray)value).Values)
+                {
+                    WriteValue(writer, item);
+                }
+                writer.WriteEndArray();
+            }
+            else if (value is Dictionary<string, object>)
+            {
+                writer.WriteStartObject();
+                foreach (var pair in (Dictionary<string, object>)value)
+                {
+                    writer.WritePropertyName(pair.Key);
+                    WriteValue(writer, pair.Value);
+                }
+                writer.WriteEndObject();
+            }
+            else if (value is string)
+            {
+                writer.WriteStringValue((string)value);
+            }
+            else if (value is bool)
+            {
+                writer.WriteBooleanValue((bool)value);
+            }
+            else if (value is int || value is long)
+            {
+                writer.WriteNumberValue(Convert.ToInt64(value));
+            }
+            else if (value is float || value is double)
+            {
+                writer.WriteNumberValue(Convert.ToDouble(value));
+            }
+            else
+            {
+                writer.WriteNullValue();
+            }
+        }
+
+        private static object ReadValue(JsonElement element)
+        {
+            switch (element.ValueKind)
+            {
+                case JsonValueKind.Object:
+                    var obj = new SFSObject();
+                    foreach (var property in element.EnumerateObject())
+                    {
+                        obj.Values[property.Name] = ReadValue(property.Value);
+                    }
+                    return obj;
+                case JsonValueKind.Array:
+                    var array = new SFSArray();
+                    array.Values.AddRange(element.EnumerateArray().Select(ReadValue));
+                    return array;
+                case JsonValueKind.String:
+                    return element.GetString();
+                case JsonValueKind.Number:
+                    long l;
+                    return element.TryGetInt64(out l) ? (object)l : element.GetDouble();
+                case JsonValueKind.True:
+                    return true;
+                case JsonValueKind.False:
+                    return false;
+                default:
+                    return null;
+            }
+        }
+    }
+}
