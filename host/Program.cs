@@ -24,6 +24,7 @@ public static class Program
 
     public static int Main()
     {
+        GameServer.StandInServer.Log = line => Console.WriteLine("  [server] " + (line.Length > 200 ? line.Substring(0, 200) + "..." : line));
         using var server = GameServer.StandInServer.Start();
         Environment.SetEnvironmentVariable("GAME_BASE_URL", server.BaseUrl);
         Console.WriteLine("Stand-in servers at " + server.BaseUrl + " (game server port " + server.GamePort + ")");
@@ -51,7 +52,7 @@ public static class Program
                 idleSince = now;
                 continue;
             }
-            bool busy = EngineLoop.PendingRequests > 0 || !GameController.Api.IsReady;
+            bool busy = EngineLoop.PendingRequests > 0 || PendingCommands.Count > 0;
             if (busy || now - idleSince < 1.0)
             {
                 if (busy) idleSince = now;
@@ -76,6 +77,10 @@ public static class Program
             idleSince = now;
         }
     }
+
+    // The game-server requests that wait for their reply (GameService keeps one per command name).
+    private static IDictionary PendingCommands =>
+        (IDictionary)typeof(GameService).GetField("_response", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameService.Api);
 
     private static readonly Queue<string> Lines = new Queue<string>();
     private static volatile bool _inputEnded;
@@ -118,7 +123,7 @@ public static class Program
         {
             foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
             {
-                if (field.IsNotSerialized || field.GetCustomAttribute<HideInInspector>() != null) continue;
+                if (field.GetCustomAttribute<HideInInspector>() != null) continue;
                 var value = Blank(field.FieldType, go.transform);
                 if (value != null) field.SetValue(view, value);
             }

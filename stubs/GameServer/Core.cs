@@ -48,6 +48,7 @@ namespace GameServer
         public void Send(string cmd, Dictionary<string, object> data)
         {
             var line = Json.Write(new Dictionary<string, object> { { "t", "ext" }, { "cmd", cmd }, { "params", data ?? new Dictionary<string, object>() } });
+            StandInServer.Log?.Invoke("game server -> " + line);
             lock (this)
             {
                 try
@@ -70,6 +71,7 @@ namespace GameServer
         public void Dispatch(string cmd, Dictionary<string, object> data)
         {
             Action<Session, Dictionary<string, object>> handler;
+            StandInServer.Log?.Invoke("game server <- " + cmd + " " + Json.Write(data));
             lock (this.World.Lock)
             {
                 if (!Handlers.TryGetValue(cmd, out handler))

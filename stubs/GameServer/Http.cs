@@ -54,6 +54,7 @@ namespace GameServer
                 string path = context.Request.Url.AbsolutePath;
                 string text = null;
                 byte[] body = null;
+                Log?.Invoke("HTTP " + path);
                 if (path == "/")
                 {
                     text = "ok";
@@ -62,6 +63,7 @@ namespace GameServer
                 {
                     string form = new StreamReader(context.Request.InputStream, Utf8).ReadToEnd();
                     text = Json.Write(WebService.Call(this, HttpUtility.ParseQueryString(form)));
+                    Log?.Invoke("web service " + form + " -> " + text);
                     response.ContentType = "application/json";
                 }
                 else

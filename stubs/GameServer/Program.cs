@@ -9,6 +9,7 @@ namespace GameServer
         // Runs until Ctrl+C or the end of standard input.
         public static void Main(string[] args)
         {
+            StandInServer.Log = Console.WriteLine;
             using (var server = StandInServer.Start())
             {
                 Console.WriteLine("Stand-in game servers (not the real servers)");

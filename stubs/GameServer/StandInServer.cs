@@ -19,6 +19,9 @@ namespace GameServer
         public const string Room = "Island";
         private static readonly Encoding Utf8 = new UTF8Encoding(false);
 
+        /// <summary>Where the servers say what they serve and answer (the host and the console program print it); null: silent.</summary>
+        public static Action<string> Log;
+
         public string BaseUrl;
         public int GamePort;
         public World World;

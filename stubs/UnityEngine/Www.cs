@@ -178,9 +178,19 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>
+        /// Missing art (materials, sprites, textures) is a blank placeholder named by its path; prefabs are part of the
+        /// engine's scenes, which are not written here, so a GameObject or component gives null as for a missing asset.
+        /// </summary>
         public static T Load<T>(string path) where T : Object
         {
-            return null;
+            if (typeof(GameObject).IsAssignableFrom(typeof(T)) || typeof(Component).IsAssignableFrom(typeof(T)))
+            {
+                return null;
+            }
+            var asset = (T)Activator.CreateInstance(typeof(T), true);
+            asset.name = path;
+            return asset;
         }
     }
 }
