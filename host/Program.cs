@@ -20,7 +20,6 @@ public static class Program
     };
 
     private static MonoBehaviour _view;
-    private static Dictionary<Type, MonoBehaviour> _sceneViews;
 
     public static int Main()
     {
@@ -103,56 +102,8 @@ public static class Program
             Console.WriteLine("No start view for scene " + level + ": stopping.");
             return false;
         }
-        _sceneViews = new Dictionary<Type, MonoBehaviour>();
-        var root = new GameObject(level);
-        root.SetActive(false);
-        _view = MakeView(viewType, root.transform);
-        root.SetActive(true);
+        _view = Scene.Create(viewType, level);
         return true;
-    }
-
-    // A scene whose serialized (public) references are all set: each engine-typed field gets its own blank object; a field of one of the
-    // game's own views gets one (once per scene), filled the same way.
-    private static MonoBehaviour MakeView(Type type, Transform parent)
-    {
-        var go = new GameObject(type.Name);
-        go.transform.SetParent(parent);
-        var view = (MonoBehaviour)go.AddComponent(type);
-        _sceneViews[type] = view;
-        for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-        {
-            foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-            {
-                if (field.GetCustomAttribute<HideInInspector>() != null) continue;
-                var value = Blank(field.FieldType, go.transform);
-                if (value != null) field.SetValue(view, value);
-            }
-        }
-        return view;
-    }
-
-    private static object Blank(Type type, Transform parent)
-    {
-        if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
-        {
-            return Array.CreateInstance(type.GetElementType(), 0);
-        }
-        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && typeof(UnityEngine.Object).IsAssignableFrom(type.GetGenericArguments()[0]))
-        {
-            return Activator.CreateInstance(type);
-        }
-        if (!typeof(UnityEngine.Object).IsAssignableFrom(type) || type.IsAbstract) return null;
-        if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly == typeof(SplashScreenView).Assembly)
-        {
-            return _sceneViews.TryGetValue(type, out var made) ? made : MakeView(type, parent);
-        }
-        var go = new GameObject(type.Name);
-        go.transform.SetParent(parent);
-        if (type == typeof(GameObject)) return go;
-        if (type == typeof(Transform)) return go.transform;
-        if (typeof(Component).IsAssignableFrom(type)) return go.AddComponent(type);
-        UnityEngine.Object.Destroy(go);
-        return Activator.CreateInstance(type);
     }
 
     // `Path` invokes the onClick of the Button reached by that dotted path of field names from the start view;

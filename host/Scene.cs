@@ -1,0 +1,67 @@
+// Part of the start: builds a scene's start view the way a scene whose serialized references are all set gives it.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class Scene
+{
+    private static Dictionary<Type, MonoBehaviour> SceneViews;
+
+    /// <summary>
+    /// Creates the start view on a new root object, fills its references, then activates the root (Awake runs then).
+    /// </summary>
+    public static MonoBehaviour Create(Type viewType, string level = "Scene")
+    {
+        SceneViews = new Dictionary<Type, MonoBehaviour>();
+        var root = new GameObject(level);
+        root.SetActive(false);
+        var view = MakeView(viewType, root.transform);
+        root.SetActive(true);
+        return view;
+    }
+
+    // Each engine-typed serialized (public) reference gets its own blank object; a field of one of the game's own views
+    // gets one (once per scene), filled the same way.
+    private static MonoBehaviour MakeView(Type type, Transform parent)
+    {
+        var go = new GameObject(type.Name);
+        go.transform.SetParent(parent);
+        var view = (MonoBehaviour)go.AddComponent(type);
+        SceneViews[type] = view;
+        for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+        {
+            foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                if (field.GetCustomAttribute<HideInInspector>() != null) continue;
+                var value = Blank(field.FieldType, go.transform);
+                if (value != null) field.SetValue(view, value);
+            }
+        }
+        return view;
+    }
+
+    private static object Blank(Type type, Transform parent)
+    {
+        if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
+        {
+            return Array.CreateInstance(type.GetElementType(), 0);
+        }
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && typeof(UnityEngine.Object).IsAssignableFrom(type.GetGenericArguments()[0]))
+        {
+            return Activator.CreateInstance(type);
+        }
+        if (!typeof(UnityEngine.Object).IsAssignableFrom(type) || type.IsAbstract) return null;
+        if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly == typeof(SplashScreenView).Assembly)
+        {
+            return SceneViews.TryGetValue(type, out var made) ? made : MakeView(type, parent);
+        }
+        var go = new GameObject(type.Name);
+        go.transform.SetParent(parent);
+        if (type == typeof(GameObject)) return go;
+        if (type == typeof(Transform)) return go.transform;
+        if (typeof(Component).IsAssignableFrom(type)) return go.AddComponent(type);
+        UnityEngine.Object.Destroy(go);
+        return Activator.CreateInstance(type);
+    }
+}

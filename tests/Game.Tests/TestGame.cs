@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// One test's game: a fresh engine, a fresh stand-in server that the setting points at, and the player loop stepped
+/// in real time (the game's own timeouts count real seconds), as the host runs it.
+/// </summary>
+public sealed class TestGame : IDisposable
+{
+    public readonly StandInServer Server;
+    public string RequestedLevel;
+
+    public TestGame()
+    {
+        EngineLoop.Reset();
+        ResetGame();
+        Server = StandInServer.Start();
+        Environment.SetEnvironmentVariable("GAME_BASE_URL", Server.BaseUrl);
+        EngineLoop.LevelRequested += level => RequestedLevel = level;
+    }
+
+    public void Dispose()
+    {
+        ResetGame();
+        EngineLoop.Reset();
+        Server.Dispose();
+    }
+
+    // What GameController.Reset does on logout: every service and the model start again.
+    private static void ResetGame()
+    {
+        typeof(GameController).GetMethod("Reset", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(GameController.Api, null);
+    }
+
+    /// <summary>The player on the server that the client logged in as.</summary>
+    public Player Me
+    {
+        get
+        {
+            lock (Server.World.Lock)
+            {
+                return Server.World.FindPlayer(GameModel.Api.Me.BaseData.PlayerId);
+            }
+        }
+    }
+
+    /// <summary>Steps the player loop in real time until done() holds; fails after the timeout.</summary>
+    public void RunUntil(Func<bool> done, double timeoutSeconds = 15)
+    {
+        var clock = Stopwatch.StartNew();
+        double last = 0;
+        while (!done())
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < timeoutSeconds, "timed out");
+            Thread.Sleep(5);
+            double now = clock.Elapsed.TotalSeconds;
+            EngineLoop.Step((float)(now - last));
+            last = now;
+        }
+    }
+
+    /// <summary>Steps until no file, web or game-server request is in flight.</summary>
+    public void Settle()
+    {
+        RunUntil(() => EngineLoop.PendingRequests == 0 && PendingCommands == 0);
+        EngineLoop.Step(0.02f);
+    }
+
+    public static int PendingCommands =>
+        ((System.Collections.IDictionary)typeof(GameService).GetField("_response", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameService.Api)).Count;
+
+    /// <summary>Moves game time on at once (timers, cooldowns), frame by frame.</summary>
+    public void Advance(float seconds, float frame = 0.1f)
+    {
+        for (float t = 0; t < seconds; t += frame)
+        {
+            EngineLoop.Step(frame);
+        }
+    }
+
+    /// <summary>Creates a scene's view as the host does: its references are blank objects.</summary>
+    public T View<T>() where T : MonoBehaviour
+    {
+        return (T)Scene.Create(typeof(T));
+    }
+
+    /// <summary>
+    /// The Loading scene's chain over data/ up to the first-run login box, then "Play now": the guest login, the game
+    /// server's GPI and the island art, until the scene after Loading is asked for.
+    /// </summary>
+    public LoadingView LoginGuest()
+    {
+        var loading = View<LoadingView>();
+        RunUntil(() => loading.ObjBoxLogin.activeSelf);
+        loading.ButtonLoginNow.onClick.Invoke();
+        RunUntil(() => RequestedLevel != null);
+        Settle();
+        return loading;
+    }
+
+    /// <summary>Sends a request through GameService and waits for its callback's data.</summary>
+    public object[] Request(Action<Action<object[]>> send)
+    {
+        object[] result = null;
+        bool done = false;
+        send(data => { result = data; done = true; });
+        RunUntil(() => done);
+        return result;
+    }
+}
