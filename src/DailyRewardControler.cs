@@ -81,6 +81,7 @@ public class DailyRewardControler : MonoBehaviour
             // A scene object named "Button_DailyReward" must exist when the field is not wired.
             ButtonDailyRewardIconView = GameObject.Find("Button_DailyReward").GetComponent<DailyRewardIconView>();
         }
+        GameModel.Api.OnDailyRewardOpen = OpenDailyReward;
     }
 	
 	// when open game, add event function and delete button close dailyReward

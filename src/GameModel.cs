@@ -38,7 +38,7 @@ public class GameModel
     /// </summary>
     public int maximumWorker;
 
-    public PlayerAttack AttackPlayer;
+    public PlayerAttack AttackPlayer = new PlayerAttack();
     public PlayerSteal StealPlayer;
     public EnemyData RandomEnemy;
     public SpecialItemType CurrentItemSelect;
@@ -78,8 +78,8 @@ public class GameModel
     public Action<NewsInfo> OnNewsUpdate;
     public Action<int> OnEnableShield;
     public Action<long> OnUpdateBossLife;
-    // No view in the tree holds these; the scene's views subscribe to them.
     public Action OnSpinHaveTicket;
+    // No view in the tree holds these; the scene's views subscribe to them.
     public Action OnMailNotify;
     public Action OnRewardBossAlert;
     public Action OnTimeEventBossStart;

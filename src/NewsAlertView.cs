@@ -8,6 +8,11 @@ public class NewsAlertView : MonoBehaviour
     public Text NameText;
     public RectTransform Myself;
 
+    private void Awake()
+    {
+        GameModel.Api.OnNewsUpdate += Init;
+    }
+
     public void Init(NewsInfo data)
     {
         ResourceUtils.SetTextureFromUrl(AvatarImage, string.Format(GameModel.Api.Config.UrlAvatarFacebook, data.FacebookId));

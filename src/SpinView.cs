@@ -67,6 +67,7 @@ public class SpinView : MonoBehaviour
     {
         ObjSpin.SetActive(true);
         ObjSpinHaveTicket.SetActive(false);
+        GameModel.Api.OnSpinHaveTicket += OnOpenSpinHaveTicket;
         goSpinAnimation = transform.FindChild("SpinAnimation").gameObject;
         spinAnimator = goSpinAnimation.GetComponent<Animator>();
         goSpinAnimation.gameObject.SetActive(false);

@@ -28,6 +28,8 @@ namespace GameServer
         public string Token = "";
         public string Name = "";
         public string FacebookId = "";
+        // the OneSignal id of the push registration (web rpn)
+        public string PushId = "";
         public bool IsGuest;
         public bool IsBot;
         public Session Session;

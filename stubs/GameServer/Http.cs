@@ -88,6 +88,10 @@ namespace GameServer
                 response.ContentLength64 = body.Length;
                 response.OutputStream.Write(body, 0, body.Length);
             }
+            catch (ObjectDisposedException)
+            {
+                // stopped while answering
+            }
             catch (Exception e)
             {
                 Console.Error.WriteLine("GameServer: " + context.Request.Url + " failed: " + e);

@@ -53,6 +53,15 @@ namespace GameServer
             }
         }
 
+        /// <summary>Closes every game-server connection, as a lost network or a server restart does.</summary>
+        public void DropConnections()
+        {
+            lock (this.clients)
+            {
+                this.clients.ForEach(c => c.Close());
+            }
+        }
+
         private static void Run(ThreadStart loop)
         {
             new Thread(loop) { IsBackground = true }.Start();

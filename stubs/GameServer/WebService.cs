@@ -58,6 +58,7 @@ namespace GameServer
                         player.TreasureLocks = TreasureLocks;
                         return Ok(Params.D("gold", TreasureGold, "ttpmg", player.TreasureLocks));
                     case "rpn":
+                        player.PushId = form["nid"] ?? "";
                         return Ok(null);
                     case "if":
                         player.Invites += CountInvited(form["ifd"] ?? "");
@@ -89,7 +90,7 @@ namespace GameServer
                     case "receiveSevenDayReward":
                         return Fail("There is no reward to claim");
                     case "linkAccount":
-                        string token = form["ft"] ?? "";
+                        string token = FacebookUser(form["ft"] ?? "");
                         if (world.Players.Any(p => p != player && p.FacebookId != "" && p.FacebookId == token))
                         {
                             return Ok(Params.D("status", 2));
@@ -125,9 +126,15 @@ namespace GameServer
             return Login(server, player);
         }
 
-        // The Facebook stand-in's access token is taken as the user's identity.
+        // The Facebook stand-in's access token ("userId|random") names the user.
+        private static string FacebookUser(string token)
+        {
+            return token.Split('|')[0];
+        }
+
         private static Dictionary<string, object> LoginFacebook(StandInServer server, string token)
         {
+            token = FacebookUser(token);
             if (token == "")
             {
                 return Fail("ID_LOGIN_FAIL");

@@ -36,6 +36,13 @@ public sealed class TestGame : IDisposable
     private static void ResetGame()
     {
         typeof(GameController).GetMethod("Reset", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(GameController.Api, null);
+        // The engine reset destroys BehaviourX's runner: its listeners and Async's queue (TimeCounter) start again too.
+        ((List<Action>)typeof(com.torlabex.BehaviourX).GetField("_listeners", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        foreach (string field in new[] { "_queue", "_idMap", "_dirty" })
+        {
+            FieldInfo info = typeof(com.torlabex.Async).GetField(field, BindingFlags.Static | BindingFlags.NonPublic);
+            info.SetValue(null, field == "_dirty" ? (object)false : null);
+        }
     }
 
     /// <summary>The player on the server that the client logged in as.</summary>

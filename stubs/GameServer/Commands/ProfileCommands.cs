@@ -37,8 +37,9 @@ namespace GameServer
                 return;
             }
             p.ShieldVipEnd = DateTime.UtcNow.AddSeconds(p.ShieldVipTotal);
-            Pushes.Vip(p);
+            // the reply first: the header's countdown then runs when the push marks the shield used
             session.Send("OPEN_SHIELD_IN_SUPER_VIP", Params.D("TimeShieldVipCurrent", Player.Seconds(p.ShieldVipEnd), "TimeShieldVipTotal", p.ShieldVipTotal));
+            Pushes.Vip(p);
         }
 
         [Command("SET_USER_FLAG")]

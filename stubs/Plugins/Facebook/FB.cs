@@ -104,11 +104,11 @@ namespace Facebook.Unity
         }
 
         /// <summary>
-        /// Signs in the test user with a token made on the spot.
+        /// Signs in the test user with a token made on the spot: "userId|random", so the stand-in server knows the user.
         /// </summary>
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            AccessToken.CurrentAccessToken = new AccessToken(Guid.NewGuid().ToString("N"), TestUserId);
+            AccessToken.CurrentAccessToken = new AccessToken(TestUserId + "|" + Guid.NewGuid().ToString("N"), TestUserId);
             if (callback != null)
             {
                 callback(new FBResult(new Dictionary<string, object>
@@ -125,7 +125,7 @@ namespace Facebook.Unity
         }
 
         /// <summary>
-        /// Answers from the test user: its id and name, and an empty list for any friends query.
+        /// Answers from the test user: its id and name, two invitable friends, and an empty list for any other friends query.
         /// </summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
@@ -136,6 +136,14 @@ namespace Facebook.Unity
                 {
                     { "error", new Dictionary<string, object> { { "message", "An active access token must be used" }, { "type", "OAuthException" } } }
                 }, "An active access token must be used");
+            }
+            else if (query.Contains("invitable_friends"))
+            {
+                result = new FBResult(new Dictionary<string, object> { { "data", new List<object>
+                {
+                    new Dictionary<string, object> { { "id", "invitable-1" }, { "name", "Mai" } },
+                    new Dictionary<string, object> { { "id", "invitable-2" }, { "name", "Lan" } }
+                } } });
             }
             else if (query.Contains("friends"))
             {

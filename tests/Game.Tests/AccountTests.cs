@@ -1,0 +1,208 @@
+using System.Collections.Generic;
+using com.torlabex;
+using Facebook.Unity;
+using InviteFriend;
+using UnityEngine;
+using Xunit;
+
+public class AccountTests
+{
+    // Settle does not see web calls still queued in WebService.
+    private static void SettleWeb(TestGame game)
+    {
+        game.RunUntil(() => WebService.Api.Queue.Count == 0);
+        game.Settle();
+    }
+
+    [Fact]
+    public void GuestLoginRegistersThePushIdOnTheServer()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        // LoadingView.SendMyID -> WebService.RegisterPushNotification (web rpn)
+        Assert.NotEqual("", game.Me.PushId);
+    }
+
+    [Fact]
+    public void FacebookButtonSignsInThroughTheStandInAndWebL()
+    {
+        using var game = new TestGame();
+        NativeToolkit.FacebookLogout();
+        var loading = OpenLoginBox(game);
+        loading.ButtonFacebook.onClick.Invoke();
+        game.RunUntil(() => game.RequestedLevel != null);
+        game.Settle();
+        Assert.Equal("Tutorial", game.RequestedLevel);
+        Assert.False(GameModel.Api.Config.isPlayAsGuest);
+        Assert.Equal(FB.TestUserId, game.Me.FacebookId);
+        Assert.False(game.Me.IsGuest);
+    }
+
+    // The Loading scene's chain up to the first-run login box.
+    private static LoadingView OpenLoginBox(TestGame game)
+    {
+        var loading = game.View<LoadingView>();
+        game.RunUntil(() => !loading.ObjLaodingStatus.activeSelf);
+        return loading;
+    }
+
+    private static (LoadingView, BoxRegister) OpenRegister(TestGame game, string name, string pass, string retype)
+    {
+        var loading = OpenLoginBox(game);
+        var box = loading.ObjBoxRegister;
+        box.InputUserName.text = name;
+        box.InputPass.text = pass;
+        box.InputReTypePass.text = retype;
+        return (loading, box);
+    }
+
+    private static Dictionary<string, object> LoginWithAccount(TestGame game, string name, string pass)
+    {
+        Dictionary<string, object> reply = null;
+        WebService.Api.LoginGameThoughtAcc(name, pass, data => reply = data, (value, note) => { });
+        game.RunUntil(() => reply != null);
+        return reply;
+    }
+
+    [Fact]
+    public void RegisteredAccountLogsInWithItsPassword()
+    {
+        using var game = new TestGame();
+        var (_, box) = OpenRegister(game, "ann", "secret", "secret");
+        box.ButtonRegister.onClick.Invoke();
+        SettleWeb(game);
+        lock (game.Server.World.Lock)
+        {
+            Assert.NotNull(game.Server.World.Players.Find(p => p.UserName == "ann" && p.Password == "secret"));
+        }
+        // LoadingView.LoginToWebService's account path: LoginGameThoughtAcc with the names BoxRegister kept.
+        var reply = LoginWithAccount(game, GameConfig.UserName, GameConfig.Password);
+        Assert.Equal("", reply["msg"]);
+        Assert.Equal("ann", reply["un"]);
+        Assert.NotNull(reply["wst"]);
+    }
+
+    [Fact]
+    public void MismatchedRetypeAndWrongPasswordAreRefused()
+    {
+        using var game = new TestGame();
+        var (_, box) = OpenRegister(game, "bob", "secret", "secrte");
+        var messageBox = SessionTests.MessageBox(game);
+        box.Register();
+        Assert.Equal(LanguageManager.api.GetKey("ID_SERVICE_ERR_PASSWORD_AND_CONFIRM_PASSWORD_NOT_MATCH"), messageBox.txtMessage.key);
+        SettleWeb(game);
+        lock (game.Server.World.Lock)
+        {
+            Assert.Null(game.Server.World.Players.Find(p => p.UserName == "bob"));
+        }
+
+        box.InputReTypePass.text = "secret";
+        box.Register();
+        SettleWeb(game);
+        Assert.NotEqual("", LoginWithAccount(game, "bob", "wrong")["msg"]);
+    }
+
+    [Fact]
+    public void TutorialNamesThePlayerFinishesAndGoesHome()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        EngineLoop.UnloadScene();
+        game.RequestedLevel = null;
+        var view = game.View<TutorialView>();
+        game.Advance(0.1f);
+        view.BoxInputName.ButtonAutoGenName.onClick.Invoke();
+        game.RunUntil(() => view.BoxInputName.userName.text != "");
+        string name = view.BoxInputName.userName.text;
+        Assert.Contains(name, GameServer.Player.RandomNames);
+
+        view.manageTut.ButtonNext.onClick.Invoke();
+        view.BoxInputName.ButtonConfirm.onClick.Invoke();
+        game.RunUntil(() => !view.BoxInputName.gameObject.activeSelf);
+        Assert.Equal(name, GameModel.Api.Me.BaseData.PlayerName);
+        Assert.Equal(name, game.Me.Name);
+
+        view.manageTut.ButtonNext.onClick.Invoke();
+        view.manageTut.ButtonNext.onClick.Invoke();
+        game.RunUntil(() => game.RequestedLevel != null);
+        game.Settle();
+        Assert.Equal("Home", game.RequestedLevel);
+        Assert.False(GameModel.Api.Me.IsFirstTimeEnterGame);
+        Assert.Equal(0, game.Me.FirstTimeEnterGame);
+    }
+
+    [Fact]
+    public void TutorialRefusesAnEmptyName()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        EngineLoop.UnloadScene();
+        var view = game.View<TutorialView>();
+        var box = SessionTests.MessageBox(game);
+        game.Advance(0.1f);
+        view.BoxInputName.ButtonConfirm.onClick.Invoke();
+        game.Settle();
+        Assert.Equal("ID_ASK_NHAP_TEN", box.txtMessage.key);
+        Assert.True(view.BoxInputName.gameObject.activeSelf);
+        Assert.Equal(0, game.Me.NickChanges);
+    }
+
+    [Fact]
+    public void InviteFriendsListsInvitableFriendsAndSendsInvites()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        NativeToolkit.FacebookInit(() => NativeToolkit.FacebookLogin(data => { }));
+        var box = SessionTests.MessageBox(game);
+        var view = game.View<InviteFriendView>();
+        // The scene's cell prefab is a FriendItemView.
+        view.CellViewPrefab = game.View<FriendItemView>();
+        game.Advance(0.1f);
+        SettleWeb(game);
+        Assert.Contains("Mai", PlayerPrefs.GetString("_InvitableFriend___" + FB.TestUserId));
+
+        view.OnInviteFriendClick();
+        game.RunUntil(() => box.gameObject.activeSelf);
+        Assert.Equal(2, game.Me.Invites);
+        Assert.Equal(2, PlayerPrefs.GetInt("_InvitedFriend___" + FB.TestUserId));
+        Assert.Equal("All your friends are invited", box.txtMessage.key);
+    }
+
+    [Fact]
+    public void LinkingAGuestToFacebookKeepsTheAccountForFacebookLogins()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        var me = game.Me;
+        NativeToolkit.FacebookLogout();
+        var box = SessionTests.MessageBox(game);
+        game.View<InviteFriendView>();
+        game.RunUntil(() => box.gameObject.activeSelf);
+        game.RequestedLevel = null;
+        // The confirm box's yes: InviteFriendView.ConfirmLoginFacebook -> web linkAccount -> LinkFacebook -> Logout.
+        box.ProcessOnclick();
+        game.RunUntil(() => game.RequestedLevel != null);
+        Assert.Equal("Loading", game.RequestedLevel);
+        Assert.Equal(FB.TestUserId, me.FacebookId);
+        Assert.False(me.IsGuest);
+
+        EngineLoop.UnloadScene();
+        game.RequestedLevel = null;
+        game.View<LoadingView>();
+        game.RunUntil(() => game.RequestedLevel != null);
+        game.Settle();
+        Assert.Equal(me.Id, GameModel.Api.Me.BaseData.PlayerId);
+    }
+
+    [Fact]
+    public void ShareAndLikeCountOnTheServerForTheTrialVip()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        GameController.Api.ShareFacebook("My island");
+        GameController.Api.LikeFacebook();
+        SettleWeb(game);
+        Assert.Equal(1, game.Me.Shares);
+        Assert.Equal(1, game.Me.Likes);
+    }
+}

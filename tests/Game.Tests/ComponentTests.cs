@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class ComponentTests
+{
+    [Fact]
+    public void TutorialRunnerShowsTheStepsOfTheDataFileSubmitsAndEnds()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        GameModelConfig config = GameModel.Api.Config;
+        var tut = game.View<ManageTut>();
+        EngineLoop.Step(0.02f);
+        int ended = 0;
+        tut.OnEndTutorials = () => ended++;
+        tut.SetData(config.tutorialData);
+
+        tut.RequestTutorial(config.tutorialIdPetManager);
+        Assert.Equal("These are your pets.", tut.TextStep.text);
+        tut.ButtonNext.onClick.Invoke();
+        Assert.Equal("Pets give you bonuses.", tut.TextStep.text);
+        Assert.Equal(0, ended);
+        // the last step is marked "submit": SUBMIT_TUTORIAL carries the id and the 1-based step
+        tut.InvokeCurrentStep();
+        Assert.Equal(1, ended);
+        tut.InvokeCurrentStep();
+        Assert.Equal(1, ended);
+        game.Settle();
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal(2, game.Me.Tutorials[5]);
+            Assert.Equal(1, game.Me.FirstTimeEnterGame);
+        }
+
+        // the welcome's last step is marked "finish": FINISH_TUTORIAL ends the first run on the server
+        tut.RequestTutorial(config.tutorialIdWellcome);
+        tut.InvokeCurrentStep();
+        Assert.Equal("Spin the wheel to get gold, then build your island.", tut.TextStep.text);
+        tut.InvokeCurrentStep();
+        Assert.Equal(2, ended);
+        game.Settle();
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal(0, game.Me.FirstTimeEnterGame);
+        }
+    }
+
+    [Fact]
+    public void AssetBundleLoaderGivesAnIslandsSpinSpritesAndTheGachaImage()
+    {
+        using var game = new TestGame();
+        // the login's OnLoadBackgroundSpin counts these five callbacks before the scene after Loading is asked for
+        game.LoginGuest();
+        Assert.Equal("Tutorial", game.RequestedLevel);
+
+        var names = new List<string>();
+        string bundle = GameModel.Api.Islands.Data[3].BundleName;
+        foreach (string name in new[] { "spin_bg", "spin_top", "spin_foot", "spin_arrow" })
+        {
+            AssetBundleLoader.Api.LoadIsland(bundle, name, StyleAssetIland.SPRITE, sprite => names.Add(sprite.name));
+        }
+        AssetBundleLoader.Api.LoadImageGachastring("gacha_item", sprite => names.Add(sprite.name));
+        game.RunUntil(() => names.Count == 5);
+        names.Sort();
+        Assert.Equal(new[] { "gacha_item", "spin_arrow", "spin_bg", "spin_foot", "spin_top" }, names);
+    }
+
+    [Fact]
+    public void ChangeSkyBoxChoosingOneSendsSetSkyBox()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        var view = game.View<ChangeSkyBox>();
+
+        view.ChooseSkyBox(new SkyBoxData { id = 3, nameSkybox = "skybox_3" });
+        game.Settle();
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal(3, game.Me.SkyBox);
+        }
+    }
+}

@@ -1,0 +1,306 @@
+using System.Collections.Generic;
+using com.torlabex;
+using Xunit;
+
+/// <summary>
+/// The model over data/ (the calls LoadingView makes) and the server's commands through GameController.OnServerComand,
+/// fed in the shapes of protocol.md.
+/// </summary>
+public class ModelTests
+{
+    private static Dictionary<string, object> D(params object[] keyValues)
+    {
+        var d = new Dictionary<string, object>();
+        for (int i = 0; i < keyValues.Length; i += 2)
+        {
+            d[(string)keyValues[i]] = keyValues[i + 1];
+        }
+        return d;
+    }
+
+    // R-plbase of a player on island islid with its house at level lvlho in status ifixho.
+    private static Dictionary<string, object> PlBase(int plid, int islid, int lvlho = 0, int ifixho = 0)
+    {
+        return D("plid", plid, "plflag", 2, "plname", "P" + plid, "facebookId", "", "islid", islid, "star", 4, "vipid", 0,
+            "lvlho", lvlho, "ifixho", ifixho, "lvlsh", 1, "assetNamePrefix", "1");
+    }
+
+    private static void Command(string cmd, Dictionary<string, object> data, System.Action<object[]> onComplete = null)
+    {
+        GameController.Api.OnServerComand(cmd, data, onComplete);
+    }
+
+    [Fact]
+    public void LoadChainParsesEveryDataFileIntoWhatTheViewsRead()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        GameModelConfig config = GameModel.Api.Config;
+
+        // game config, its {base} served as the server's own
+        Assert.Equal(game.Server.BaseUrl + "/ws", config.WebserviceUrl);
+        Assert.Equal("5", config.tutorialIdPetManager);
+        Assert.True(config.IsOpenGarden);
+        Assert.Equal(5, config.FreeSpin);
+        Assert.Contains("ID_TUT_PET_MANAGER_2", config.tutorialData);
+        // resource config and locale
+        Assert.NotNull(GameModel.Api.Bundle.GetMinionBundle("2"));
+        Assert.Equal(new List<string> { "my" }, LanguageManager.api.GetLocales());
+        Assert.EndsWith("/localize/flag_my.png", LanguageManager.api.GetFlagUrl("my"));
+        Assert.Equal("Palm Island", LanguageManager.api.GetKey(GameModel.Api.Islands.Data[2].islandName));
+        // islands and prices
+        IslandData island = GameModel.Api.Islands.Data[2];
+        Assert.Equal(new[] { 1, 2, 3 }, GameModel.Api.Islands.Data.Keys);
+        Assert.Equal("island2", island.BundleName);
+        Assert.Equal(new[] { 1600, 3200, 6400, 12800, 25600 }, island.Ship.Price);
+        Assert.Equal(10000, island.workerList[0].priceUpgrade);
+        Assert.Same(GameModel.Api.Islands.Data[1], GameModel.Api.Me.BaseData.CurrentIsland);
+        // flags and card types
+        Assert.Equal("f_2", GameModel.Api.Config.lstFlagInfo.Find(f => f.id == 2).iconPath);
+        GemVndExchangeRate iap = config.lstGemVNDExchangeRate.Find(r => r.type == 3);
+        Assert.Equal("gem_100", iap.ProductId);
+        Assert.Equal("100", iap.gem);
+        Assert.Equal(3, config.lstGemVNDExchangeRate.FindAll(r => r.type != 3).Count);
+        // limit config: both functions open from island 1
+        Assert.Null(GameModel.Api.ServiceConfig.GetLockedFunction("vat_pham_ho_tro"));
+        Assert.True(GameModel.Api.AllowEnterFarm());
+        // shop items: the vip price falls back to the price
+        List<ShopItemData> gold = GameModel.Api.ShopItem.GetShopItemDataList(ShopItemDataType.gold);
+        List<ShopItemData> vip = GameModel.Api.ShopItem.GetShopItemDataList(ShopItemDataType.vip);
+        Assert.Equal("60000", gold[1].valueDisplay);
+        Assert.True(gold[1].Issaleoff);
+        Assert.Equal("90", vip[0].priceDisplayVIP);
+        Assert.Equal("300", vip[1].priceDisplayVIP);
+    }
+
+    [Fact]
+    public void LimitConfigLocksAFunctionUntilTheIslandOfItsLevel()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        GameModel.Api.ParseLimitOfFunctionConfig("{\"data\":[{\"funName\":\"nong_trai\",\"levelUnlock\":2,\"hiddenType\":\"hide\"}]}");
+
+        LimitOfFunctionData locked = GameModel.Api.ServiceConfig.GetLockedFunction("nong_trai");
+        Assert.Equal(HiddenType.hide, locked.hiddenType);
+        Assert.False(GameModel.Api.AllowEnterFarm());
+        Assert.Null(GameModel.Api.ServiceConfig.GetLockedFunction("vat_pham_ho_tro"));
+
+        GameModel.Api.Me.BaseData.CurrentIsland = GameModel.Api.Islands.Data[2];
+        Assert.True(GameModel.Api.AllowEnterFarm());
+    }
+
+    [Fact]
+    public void PriceIsTheLevelPriceAndARepairCostsRepairPercentOfIt()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        BasePlayerData me = GameModel.Api.Me.BaseData;
+
+        Assert.Equal(1000, GameModel.Api.GetPriceItem(ItemType.House, 0));
+        me.SetLevel(ItemType.House, 3, ItemStatus.Broken);
+        // broken at level 3: the repair of price[2] = 4000 at 50%; the next level is not a repair
+        Assert.Equal(2000, GameModel.Api.GetPriceItem(ItemType.House, 2));
+        Assert.Equal(8000, GameModel.Api.GetPriceItem(ItemType.House, 3));
+        Assert.Equal(900, GameModel.Api.GetPriceItem(ItemType.Icon, 0));
+        Assert.Equal(12800, GameModel.Api.Islands.Data[2].GetPrice(ItemType.Ship, 4, true));
+        Assert.Equal(25600, GameModel.Api.Islands.Data[2].GetPrice(ItemType.Ship, 4, false));
+
+        // the server charges a repair by the same rule (BUILD through GameService)
+        lock (game.Server.World.Lock)
+        {
+            game.Me.Levels[(int)ItemType.House] = 3;
+            game.Me.Statuses[(int)ItemType.House] = (int)ItemStatus.Broken;
+        }
+        game.Request(cb => GameService.Api.RequestBuildIsland((int)ItemType.House, cb));
+        Assert.Equal(5000 - 2000, GameModel.Api.Me.Gold.Data);
+        Assert.Equal(ItemStatus.Normal, me.StatusHouse);
+        Assert.Equal(3, me.LevelHouse);
+    }
+
+    [Fact]
+    public void GpiFillsThePlayerNewsAndCashkingThenCallsTheLoadingHandler()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        int handled = 0, cashking = 0;
+        GameController.Api.HandleGetInfoComplete = () => handled++;
+        GameModel.Api.OnCashkingChange = () => cashking++;
+
+        Command("GPI", D("gold", 700L, "gem", 9L, "current_spin", 3, "max_spin", 50, "IsFirstTimeEnterGame", 0,
+            "plbase", PlBase(5, 2, 3, 1), "cash_king", D("plname", "Rich", "gold", 90000L),
+            "news", new List<object> { D("plname", "A", "newsKey", "STEAL", "time", 30), D("plname", "B", "newsKey", "ATTACK_BROKEN", "time", 5) }));
+
+        PlayerInfo me = GameModel.Api.Me;
+        Assert.Equal(1, handled);
+        Assert.Equal(700, me.Gold.Data);
+        Assert.False(me.IsFirstTimeEnterGame);
+        Assert.Same(GameModel.Api.Islands.Data[2], me.BaseData.CurrentIsland);
+        Assert.Equal(ItemStatus.Broken, me.BaseData.GetStatus(ItemType.House));
+        Assert.True(GameModel.Api.IsIslandNotify());
+        Assert.Equal("ATTACK_BROKEN", GameModel.Api.News[1].NewsKey);
+        Assert.True(GameModel.Api.IsNewsNotify());
+        Assert.Equal(90000, GameModel.Api.Cashking.Gold);
+        Assert.Equal(1, cashking);
+
+        // no "news" key leaves the news unloaded, so the news view asks for them
+        Command("GPI", D("gold", 700L, "plbase", PlBase(5, 2), "cash_king", D("gold", 1L)));
+        Assert.Null(GameModel.Api.News);
+        Assert.False(GameModel.Api.IsNewsNotify());
+    }
+
+    [Fact]
+    public void BuildReplySetsTheItemAndTheLastBuildMovesToTheNextIsland()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        PlayerInfo me = GameModel.Api.Me;
+        var changes = new List<string>();
+        GameModel.Api.OnIslandChange = (type, level) => changes.Add(type + " " + level);
+        GameModel.Api.OnGoldChange = () => changes.Add("gold");
+        GameModel.Api.OnNewIslandChange = () => changes.Add("new island");
+        object[] reply = null;
+
+        Command("BUILD", D("gold", 4000L, "star", 1, "itemtyp", 1, "itemlvl", 1, "islid", 1, "status", 0, "MessageNotify", ""), r => reply = r);
+        Assert.Equal(new object[] { 1, 1 }, reply);
+        Assert.Equal(4000, me.Gold.Data);
+        Assert.Equal(1, me.BaseData.Star.Data);
+        Assert.Equal(1, me.BaseData.LevelHouse);
+        Assert.Equal(new[] { "House 1", "gold" }, changes);
+        GameModel.Api.NextIsland();
+        Assert.Same(GameModel.Api.Islands.Data[1], me.BaseData.CurrentIsland);
+
+        // a repair leaves the level and clears the broken status
+        me.BaseData.SetLevel(ItemType.Ship, 3, ItemStatus.Broken);
+        Command("BUILD", D("gold", 3000L, "star", 1, "itemtyp", 2, "itemlvl", 3, "islid", 1, "status", 0));
+        Assert.Equal(ItemStatus.Normal, me.BaseData.StatusShip);
+        Assert.Equal(3, me.BaseData.LevelShip);
+
+        // the build that fills island 1 names island 2; the move waits for NextIsland (after the animation)
+        Command("BUILD", D("gold", 100L, "star", 25, "itemtyp", 5, "itemlvl", 5, "islid", 2, "status", 0));
+        Assert.Same(GameModel.Api.Islands.Data[1], me.BaseData.CurrentIsland);
+        GameModel.Api.NextIsland();
+        Assert.Same(GameModel.Api.Islands.Data[2], me.BaseData.CurrentIsland);
+        Assert.Equal(0, me.BaseData.GetLevel(ItemType.Icon) + me.BaseData.LevelShip + me.BaseData.LevelHouse);
+        Assert.Equal("new island", changes[changes.Count - 1]);
+        Assert.Equal(1600, GameModel.Api.GetPriceItem(ItemType.Ship, 0));
+    }
+
+    [Fact]
+    public void AttackAndStealRepliesGiveTheResultTheirViewsShow()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        PlayerInfo me = GameModel.Api.Me;
+
+        Command("GET_NEXT_ATTACK", D("plbase", PlBase(7, 3, 4, 0), "x2", 1));
+        Assert.Equal(7, GameModel.Api.RandomEnemy.PlayerId);
+        Assert.Equal(4, GameModel.Api.AttackPlayer.Enemy.LevelHouse);
+        Command("SBATTACK", D("gold", 5600L, "atkstt", (int)AttackStatus.Shield));
+        Assert.Equal(AttackStatus.Shield, GameModel.Api.AttackPlayer.Status);
+        Assert.True(GameModel.Api.AttackPlayer.IsX2);
+        Assert.Equal(600, me.GetDifGold());
+        // a revenge or friend pick replaces the target and keeps the double reward
+        Command("GATTACK", D("plbase", PlBase(8, 1)));
+        Assert.Equal(8, GameModel.Api.AttackPlayer.Enemy.PlayerId);
+        Assert.True(GameModel.Api.AttackPlayer.IsX2);
+
+        Command("GET_NEXT_STEAL", D("vipCanRemoveIsland", 1, "x2", 0,
+            "stealinf", new List<object> { PlBase(11, 1), PlBase(12, 2), PlBase(13, 3) }));
+        Assert.True(GameModel.Api.StealPlayer.IsLucky);
+        Assert.Equal(12, GameModel.Api.StealPlayer.GetPlayerByIndex(1).PlayerId);
+        Command("SBSTEAL", D("gold", 6600L, "stealinf", new List<object>
+        {
+            D("plname", "P11", "gold", 3000L), D("plname", "P12", "gold", 10000L), D("plname", "P13", "gold", 2000L)
+        }));
+        Assert.Equal(1000, me.GetDifGold());
+        Assert.Equal(10000, GameModel.Api.StealPlayer.GetGoldByIndex(1).Gold);
+        Assert.True(GameModel.Api.StealPlayer.IsCashking(2));
+        Assert.False(GameModel.Api.StealPlayer.IsCashking(1));
+    }
+
+    [Fact]
+    public void UpdatePushesChangeThePlayerAndTellTheViews()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        PlayerInfo me = GameModel.Api.Me;
+        var told = new List<string>();
+        GameModel.Api.OnGoldChange = () => told.Add("gold");
+        GameModel.Api.OnTicketChange = () => told.Add("ticket");
+        GameModel.Api.OnGemChange = () => told.Add("gem");
+        GameModel.Api.OnVipChange = () => told.Add("vip");
+        GameModel.Api.OnFlectChange = () => told.Add("flect");
+        GameModel.Api.OnNotifyChange = () => told.Add("notify");
+        GameModel.Api.OnNewsUpdate = news => told.Add(news.NewsKey);
+        GameModel.Api.OnAttackChange = (bundle, type, level, status) => told.Add(bundle + " " + type + " " + level + " " + status);
+        GameController.Api.OnSpecialItemChange = () => told.Add("items");
+
+        // gold and ticket tell only a change
+        Command("UPDATE_GOLD", D("gold", me.Gold.Data));
+        Command("UPDATE_GOLD", D("gold", 9000L));
+        Command("UPDATE_TICKET", D("ticket", 2));
+        Command("UPDATE_GEM", D("gem", 77L));
+        Command("UPDATE_SPIN", D("current_spin", 12));
+        Command("UPDATE_VIP", D("timeVip", 3600, "vipid", 2, "max_shield", 5, "activeVipReflection", 2, "IsHaveShieldVip", 1));
+        Command("UPDATE_SHIELD", D("shield", 2, "max_shield", 5));
+        Command("UPDATE_ACTIVE_REFLECTION", D("activeVipReflection", 1, "timeVipReflection", 60));
+        Command("UPDATE_FREE_MINI_GAME_CARD", D("fmgcr", 3));
+        Command("UPDATE_ITEM", D("items", new List<object> { D("id", 4, "type", 4, "quantity", 2, "cost", 8) }));
+        Assert.Equal(2, me.GetQuantityItem(4));
+        Command("UPDATE_ITEM", D());
+        Command("UINF", D("itemtyp", 4, "itemlvl", 0, "ifix", (int)ItemStatus.Broken));
+        Command("UPDATE_NEWS", D("news", D("plname", "Z", "newsKey", "ATTACK_BROKEN", "time", 0)));
+
+        Assert.Equal(new[] { "gold", "ticket", "gem", "vip", "flect", "items", "items", "island1 Pet 0 Broken", "notify", "ATTACK_BROKEN", "notify" }, told);
+        Assert.Equal(9000, me.Gold.Data);
+        Assert.Equal(2, me.Ticket);
+        Assert.Equal(77, me.Gem.Data);
+        Assert.Equal(12, me.CurrentSpin.Data);
+        Assert.True(me.IsSuperVip() && me.BaseData.IsHaveShieldVip);
+        Assert.Equal(2, me.Shield.Data);
+        Assert.Equal(5, me.MaxShield);
+        Assert.Equal(1, me.ActiveFlectStatus);
+        Assert.Equal(3, me.FreeDailyBonus.Data);
+        Assert.Empty(me.ItemsSupport);
+        Assert.Equal(ItemStatus.Broken, me.BaseData.StatusPet);
+        Assert.True(GameModel.Api.IsIslandNotify());
+    }
+
+    [Fact]
+    public void BossCommandsFillTheEventAndTellTheBossScreen()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        HunterBossEventInfo boss = GameModel.Api.hunterBossEventInfo;
+        int started = 0, shield = 0;
+        long life = 0;
+        object[] board = null;
+        GameModel.Api.OnTimeEventBossStart = () => started++;
+        GameModel.Api.OnEnableShield = seconds => shield = seconds;
+        GameModel.Api.OnUpdateBossLife = left => life = left;
+        GameModel.Api.OnHunterLeaderBoard = data => board = data;
+
+        Command("BOSS_EVENT", D("BossName", "John", "LifeBossLeft", 900L, "LifeBossTotal", 1000L, "TimeBossLeft", 120));
+        Command("JoinBossEvent", D("BossName", "John", "LifeBossLeft", 800L, "LifeBossTotal", 1000L, "TimeBossLeft", 100,
+            "CostForShoot", 2000L, "CostForBreakShield", 5, "DamUser", 40, "RankUser", 3, "MinDelayTarget", 800, "MaxDelayTarget", 2000));
+        Assert.Equal(1, started);
+        Assert.Equal(800, boss.LifeBossLeft);
+        Assert.Equal(100f, boss.TimeBossLeft);
+        Assert.Equal(2000, boss.CostForShoot);
+        Assert.Equal(3, boss.RankUser);
+        Assert.Equal(2000, boss.MaxDelayTarget);
+
+        Command("BOSS_SHIELD", D("TimeShield", 10));
+        Command("UPDATE_BOSS_HP", D("LifeBossLeft", 650L, "LifeBossTotal", 1000L));
+        Command("BOSS_LEADER_BOARD", D("items", new List<object>
+        {
+            D("plid", 5, "nick", "Top", "score", 300, "rank", 1), D("plid", 6, "nick", "Next", "score", 100, "rank", 2)
+        }));
+        Assert.Equal(10, shield);
+        Assert.Equal(650, life);
+        Assert.Equal(650, boss.LifeBossLeft);
+        Assert.Equal("Next", GameModel.Api.HunterLeaderBoard[2].PlayerName);
+        Assert.Equal(300, GameModel.Api.HunterLeaderBoard[1].DamegeHunterBoss);
+        Assert.NotNull(board);
+    }
+}

@@ -1,0 +1,549 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Spin, attack, steal, build and My Space on the stand-in server. The wheel slot is the server's pick: a test sets
+/// World.Random to a seed whose first Next(10) is the slot it wants.
+/// </summary>
+public class PlayTests
+{
+    private static object[] Spin(TestGame game, SpinValue slot)
+    {
+        int seed = 0;
+        while (new System.Random(seed).Next(10) != (int)slot)
+        {
+            seed++;
+        }
+        lock (game.Server.World.Lock)
+        {
+            game.Server.World.Random = new System.Random(seed);
+        }
+        // what SpinView.OnMouseDown sends a second after the press (its Start needs the wheel's "SpinAnimation" child)
+        return game.Request(cb => GameService.Api.RequestSpin(cb));
+    }
+
+    private static void GiveItem(TestGame game, SpecialItemType type)
+    {
+        lock (game.Server.World.Lock)
+        {
+            game.Me.SpecialItems[(int)type] = 1;
+            Pushes.Items(game.Me);
+        }
+        game.RunUntil(() => GameModel.Api.Me.GetSpecialItemByType(type) != null);
+    }
+
+    private static Player Server(TestGame game, int id)
+    {
+        lock (game.Server.World.Lock)
+        {
+            return game.Server.World.FindPlayer(id);
+        }
+    }
+
+    private static void SetGold(TestGame game, Player player, long gold)
+    {
+        lock (game.Server.World.Lock)
+        {
+            player.Gold = gold;
+        }
+    }
+
+    [Fact]
+    public void SpinGoldSpinsAndShieldSlots()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+
+        Assert.Equal((int)SpinValue.Money5K, Spin(game, SpinValue.Money5K)[0]);
+        Assert.Equal(10000, GameModel.Api.Me.Gold.Data);
+        Assert.Equal(49, GameModel.Api.Me.CurrentSpin.Data);
+        Assert.Equal(10000, game.Me.Gold);
+
+        Spin(game, SpinValue.Spins);
+        Assert.Equal(53, GameModel.Api.Me.CurrentSpin.Data);
+        Assert.Equal(53, game.Me.Spin);
+
+        Spin(game, SpinValue.Defend);
+        Assert.Equal(1, GameModel.Api.Me.Shield.Data);
+        Assert.True(GameModel.Api.IsPlusShield);
+        Assert.Equal(52, GameModel.Api.Me.CurrentSpin.Data);
+        Assert.Equal(1, game.Me.Shield);
+    }
+
+    [Fact]
+    public void SpinAttackAndStealSlotsPickTheirTargets()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+
+        Spin(game, SpinValue.Attack);
+        Assert.Equal(game.Me.AttackTarget, GameModel.Api.AttackPlayer.Enemy.PlayerId);
+        Assert.Equal(game.Me.AttackTarget, GameModel.Api.RandomEnemy.PlayerId);
+        Assert.False(GameModel.Api.AttackPlayer.IsX2);
+        Assert.True(GameModel.Api.Me.isFirstSpinAttack);
+
+        Spin(game, SpinValue.Steal);
+        Assert.Equal(game.Me.StealTargets, GameModel.Api.StealPlayer.Enemys.Select(e => e.PlayerId));
+        Assert.Equal(3, GameModel.Api.StealPlayer.Enemys.Count);
+        Assert.False(GameModel.Api.StealPlayer.IsLucky);
+        Assert.True(GameModel.Api.Me.isFirstSpinSteal);
+        Assert.Equal(48, GameModel.Api.Me.CurrentSpin.Data);
+    }
+
+    [Fact]
+    public void SupportItemPickedOnSpinUiViewDecidesTheSpin()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        GiveItem(game, SpecialItemType.Steal);
+        GiveItem(game, SpecialItemType.X2);
+        var ui = game.View<SpinUiView>();
+        game.Settle();
+
+        // a Steal item forces the steal slot whatever the wheel would give, and is used up
+        ui.StealOnclick();
+        Assert.Equal(SpecialItemType.Steal, GameModel.Api.CurrentItemSelect);
+        Assert.Equal((int)SpinValue.Steal, Spin(game, SpinValue.Money1K)[0]);
+        Assert.Null(GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Steal));
+        Assert.Equal(0, game.Me.SpecialItems[(int)SpecialItemType.Steal]);
+
+        // X2 doubles the gold; a second tap on a picked item drops the pick
+        ui.X2Onclick();
+        ui.X2Onclick();
+        Assert.Equal(SpecialItemType.None, GameModel.Api.CurrentItemSelect);
+        ui.X2Onclick();
+        Assert.Equal(SpecialItemType.X2, GameModel.Api.CurrentItemSelect);
+        Spin(game, SpinValue.Money5K);
+        Assert.Equal(15000, GameModel.Api.Me.Gold.Data);
+        Assert.Equal(15000, game.Me.Gold);
+    }
+
+    [Fact]
+    public void NoSpinsLeftSendsNoSpin()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+
+        // SpinView.OnMouseDown with no spins offers the spin shop (a box of the Home scene's tagged canvas) instead
+        var spin = game.View<SpinView>();
+        GameController.Api.SetSceneState(SceneName.Spin);
+        GameController.Api.IsReady = true;
+        GameModel.Api.Me.SetSpin(0);
+        Assert.IsType<NullReferenceException>(Record.Exception(() => spin.OnMouseDown()));
+        Assert.True(GameController.Api.IsReady);
+        Assert.Equal(0, TestGame.PendingCommands);
+
+        // the server refuses a spin it has none for: nothing changes
+        GameModel.Api.Me.SetSpin(5);
+        lock (game.Server.World.Lock)
+        {
+            game.Me.Spin = 0;
+            game.Me.SpinRegenFrom = DateTime.UtcNow;
+        }
+        GameService.Api.RequestSpin(data => Assert.Fail("no spin reply expected"));
+        game.RunUntil(() => GameController.Api.IsReady);
+        Assert.Equal(5000, GameModel.Api.Me.Gold.Data);
+        Assert.Equal(5, GameModel.Api.Me.CurrentSpin.Data);
+        Assert.Equal(0, game.Me.Spin);
+    }
+
+    [Fact]
+    public void FreeSpinsComeBackWithTheRegenTime()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        // full at login: no countdown; the refill period is the server's
+        Assert.True(GameModel.Api.Me.GetTimerFreeSpin() < 0);
+        Assert.Equal(Player.TimeRegenSpin, GameModel.Api.Me.TotalTimeFreeSpin);
+
+        // two regen periods gone by on the server: two spins back, one spent
+        lock (game.Server.World.Lock)
+        {
+            game.Me.Spin = 10;
+            game.Me.SpinRegenFrom = DateTime.UtcNow.AddSeconds(-2 * Player.TimeRegenSpin - 10);
+        }
+        Spin(game, SpinValue.Money1K);
+        Assert.Equal(11, GameModel.Api.Me.CurrentSpin.Data);
+    }
+
+    [Fact]
+    public void AttackPickedItemBreaksIt()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        Spin(game, SpinValue.Attack);
+        Player target = Server(game, game.Me.AttackTarget);
+        lock (game.Server.World.Lock)
+        {
+            target.Levels[(int)ItemType.House] = 2;
+        }
+
+        var view = game.View<AttackIslandUiView>();
+        view.HouseOnclick();
+        game.Settle();
+
+        Assert.Equal(AttackStatus.Normal, GameModel.Api.AttackPlayer.Status);
+        Assert.Equal(55000, GameModel.Api.Me.Gold.Data);
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal((int)ItemStatus.Broken, target.Statuses[(int)ItemType.House]);
+            Assert.Equal(game.Me.Id, target.Enemies[0]);
+            Assert.Equal(55000, game.Me.Gold);
+        }
+    }
+
+    [Fact]
+    public void AttackOnAShieldOrABrokenItem()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+
+        // a shield takes the hit and pays less
+        Spin(game, SpinValue.Attack);
+        Player target = Server(game, game.Me.AttackTarget);
+        lock (game.Server.World.Lock)
+        {
+            target.Shield = 1;
+            target.Levels[(int)ItemType.Ship] = 2;
+        }
+        game.Request(cb => GameService.Api.RequestSubmitAttack((int)ItemType.Ship, cb));
+        Assert.Equal(AttackStatus.Shield, GameModel.Api.AttackPlayer.Status);
+        Assert.Equal(15000, GameModel.Api.Me.Gold.Data);
+
+        // a broken item is destroyed: one level down
+        Spin(game, SpinValue.Attack);
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal(0, target.Shield);
+            target.Statuses[(int)ItemType.Ship] = (int)ItemStatus.Broken;
+        }
+        game.Request(cb => GameService.Api.RequestSubmitAttack((int)ItemType.Ship, cb));
+        Assert.Equal(AttackStatus.Normal, GameModel.Api.AttackPlayer.Status);
+        Assert.Equal(65000, GameModel.Api.Me.Gold.Data);
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal((int)ItemStatus.Destroy, target.Statuses[(int)ItemType.Ship]);
+            Assert.Equal(1, target.Levels[(int)ItemType.Ship]);
+        }
+    }
+
+    [Fact]
+    public void AttackTargetChangesFromFriendsNearbyAndRevenge()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        Spin(game, SpinValue.Attack);
+        GameModel.Api.AttackPlayer.IsX2 = true;
+        lock (game.Server.World.Lock)
+        {
+            game.Me.Enemies.Add(3);
+            game.Server.World.FindPlayer(4).Latitude = 1;
+            game.Server.World.FindPlayer(5).Latitude = 0.01;
+        }
+
+        // the lists the FriendListView, RevengeListView and NeighborListView rows (prefabs) are made from
+        game.Request(cb => GameService.Api.RequestGetFriend(cb));
+        Assert.Equal(game.Me.Friends, GameModel.Api.Me.FriendList.Keys);
+        game.Request(cb => GameService.Api.RequestRevengeList(cb));
+        Assert.Equal(new[] { 3 }, GameModel.Api.Me.RevengeList.Keys);
+        var near = (Dictionary<string, object>)game.Request(cb => GameService.Api.RequestGetNeighbor(cb, 0, 0.02f))[0];
+        var nearest = new EnemyData((Dictionary<string, object>)Utils.Get<List<object>>(near, "list_near_by")[0]);
+        Assert.Equal(5, nearest.PlayerId);
+        Assert.InRange(nearest.Distance, 1.0f, 1.3f);
+
+        // a row's click (ElementOnclick): GATTACK with the list's number
+        foreach (var (id, list) in new[] { (2, 1), (3, 2), (5, 3) })
+        {
+            game.Request(cb => GameService.Api.RequestChangeAttack(id, cb, list));
+            Assert.Equal(id, GameModel.Api.AttackPlayer.Enemy.PlayerId);
+            Assert.Equal(id, game.Me.AttackTarget);
+        }
+        Assert.True(GameModel.Api.AttackPlayer.IsX2);
+        game.Request(cb => GameService.Api.RequestSubmitAttack((int)ItemType.Tree, cb));
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal(game.Me.Id, game.Server.World.FindPlayer(5).Enemies[0]);
+        }
+    }
+
+    [Fact]
+    public void AttackX2FollowUpAttacksAgain()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        GiveItem(game, SpecialItemType.X2);
+        GameModel.Api.CurrentItemSelect = SpecialItemType.X2;
+        Spin(game, SpinValue.Attack);
+        Assert.True(GameModel.Api.AttackPlayer.IsX2);
+        GameModel.Api.CurrentItemSelect = SpecialItemType.None;
+
+        var view = game.View<AttackIslandUiView>();
+        view.IconOnclick();
+        game.Settle();
+        // AttackIslandUiView.FinishOnclick: GET_NEXT_ATTACK gives the second target, without x2
+        var first = GameModel.Api.AttackPlayer;
+        view.FinishOnclick();
+        game.RunUntil(() => GameModel.Api.AttackPlayer != first);
+        Assert.False(GameModel.Api.AttackPlayer.IsX2);
+        Assert.Equal(game.Me.AttackTarget, GameModel.Api.AttackPlayer.Enemy.PlayerId);
+        Assert.Equal(game.Me.AttackTarget, GameModel.Api.RandomEnemy.PlayerId);
+        game.Settle();
+
+        // after it, Finish goes back to the wheel
+        game.Request(cb => GameService.Api.RequestSubmitAttack((int)ItemType.Icon, cb));
+        view.FinishOnclick();
+        game.RunUntil(() => GameController.Api.GetSceneState() == SceneName.Spin);
+        game.Settle();
+    }
+
+    [Fact]
+    public void StealPickedIslandTakesGold()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        Spin(game, SpinValue.Steal);
+        var targets = game.Me.StealTargets.Select(id => Server(game, id)).ToList();
+        SetGold(game, targets[0], 1000);
+        SetGold(game, targets[1], 9000);
+        SetGold(game, targets[2], 3000);
+
+        // StealIslandUiView.Island2Onclick: the richest island gives 30%
+        var view = game.View<StealIslandUiView>();
+        GameController.Api.IsReady = true;
+        view.Island2Onclick();
+        game.Settle();
+        Assert.Equal(7700, GameModel.Api.Me.Gold.Data);
+        Assert.Equal(new long[] { 1000, 9000, 3000 }, GameModel.Api.StealPlayer.EnemysInfo.Select(i => i.Gold));
+        Assert.True(GameModel.Api.StealPlayer.IsCashking(2));
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal(6300, targets[1].Gold);
+            Assert.Equal(7700, game.Me.Gold);
+            Assert.Equal(game.Me.Id, targets[1].Enemies[0]);
+        }
+
+        // any other island gives 10%
+        Spin(game, SpinValue.Steal);
+        targets = game.Me.StealTargets.Select(id => Server(game, id)).ToList();
+        SetGold(game, targets[0], 50000);
+        SetGold(game, targets[1], 10000);
+        SetGold(game, targets[2], 20000);
+        view.Island3Onclick();
+        game.Settle();
+        Assert.False(GameModel.Api.StealPlayer.IsCashking(3));
+        Assert.Equal(9700, GameModel.Api.Me.Gold.Data);
+    }
+
+    [Fact]
+    public void StealVipLuckyPickHidesThePoorestIsland()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        lock (game.Server.World.Lock)
+        {
+            game.Me.VipId = 1;
+            game.Me.VipEnd = DateTime.UtcNow.AddDays(1);
+        }
+        Spin(game, SpinValue.Steal);
+        Assert.True(GameModel.Api.StealPlayer.IsLucky);
+        var targets = game.Me.StealTargets.Select(id => Server(game, id)).ToList();
+        SetGold(game, targets[0], 9000);
+        SetGold(game, targets[1], 1000);
+        SetGold(game, targets[2], 3000);
+
+        // StealIslandUiView.LuckyOnclick
+        var view = game.View<StealIslandUiView>();
+        GameController.Api.IsReady = true;
+        view.LuckyOnclick();
+        game.Settle();
+        Assert.False(GameModel.Api.StealPlayer.IsLucky);
+        Assert.Equal(targets[1].Id, GameModel.Api.StealPlayer.LuckyPlayerId);
+        Assert.False(view.Obj2.activeSelf);
+        Assert.True(view.Obj1.activeSelf);
+        Assert.False(view.LuckyButton.activeSelf);
+
+        // the hidden island cannot be robbed
+        GameService.Api.RequestSubmitSteal(2, data => Assert.Fail("no steal reply expected"));
+        game.RunUntil(() => GameController.Api.IsReady);
+        Assert.Equal(5000, GameModel.Api.Me.Gold.Data);
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal(1000, targets[1].Gold);
+        }
+    }
+
+    [Fact]
+    public void StealX2FollowUpStealsAgain()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        GiveItem(game, SpecialItemType.X2);
+        GameModel.Api.CurrentItemSelect = SpecialItemType.X2;
+        Spin(game, SpinValue.Steal);
+        Assert.True(GameModel.Api.StealPlayer.IsX2);
+        GameModel.Api.CurrentItemSelect = SpecialItemType.None;
+        var view = game.View<StealIslandUiView>();
+        GameController.Api.IsReady = true;
+        view.Island1Onclick();
+        game.Settle();
+
+        // what StealIslandUiView.OnStealFinish asks for on x2 (its reply reloads the three IslandViews)
+        game.Request(cb => GameService.Api.RequestGetNextSteal(cb));
+        Assert.False(GameModel.Api.StealPlayer.IsX2);
+        Assert.Equal(game.Me.StealTargets, GameModel.Api.StealPlayer.Enemys.Select(e => e.PlayerId));
+        view.Island2Onclick();
+        game.Settle();
+        Assert.Equal(3, GameModel.Api.StealPlayer.EnemysInfo.Count);
+
+        // without x2 the steal ends back on the wheel
+        view.OnStealFinish();
+        Assert.Equal(SceneName.Spin, GameController.Api.GetSceneState());
+    }
+
+    [Fact]
+    public void BuildAnItem()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        // ShopView.ItemOnclick (its rows are prefabs) checks the price, then sends BUILD
+        Assert.Equal(1000, GameModel.Api.GetPriceItem(ItemType.House, 0));
+        var reply = game.Request(cb => GameService.Api.RequestBuildIsland((int)ItemType.House, cb));
+        Assert.Equal(new object[] { (int)ItemType.House, 1 }, reply);
+        Assert.Equal(1, GameModel.Api.Me.BaseData.LevelHouse);
+        Assert.Equal(1, GameModel.Api.Me.BaseData.Star.Data);
+        Assert.Equal(4000, GameModel.Api.Me.Gold.Data);
+        Assert.False(GameModel.Api.Me.IsNextIsland());
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal(1, game.Me.Levels[(int)ItemType.House]);
+            Assert.Equal(4000, game.Me.Gold);
+        }
+    }
+
+    private static MyIslandUiView BrokenHouse(TestGame game, long gold)
+    {
+        lock (game.Server.World.Lock)
+        {
+            game.Me.Levels[(int)ItemType.House] = 3;
+            game.Me.Statuses[(int)ItemType.House] = (int)ItemStatus.Broken;
+            game.Me.Gold = gold;
+            Pushes.Attacked(game.Me, (int)ItemType.House, 0);
+            Pushes.Gold(game.Me);
+        }
+        game.RunUntil(() => GameModel.Api.Me.BaseData.StatusHouse == ItemStatus.Broken && GameModel.Api.Me.Gold.Data == gold);
+        var view = game.View<MyIslandUiView>();
+        game.Settle();
+        GameController.Api.IsReady = true;
+        return view;
+    }
+
+    [Fact]
+    public void RepairABrokenItem()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        var view = BrokenHouse(game, 5000);
+
+        // MyIslandUiView.OnFixHouseClick: half the price of level 2 to 3
+        view.OnFixHouseClick();
+        game.RunUntil(() => GameModel.Api.Me.BaseData.StatusHouse == ItemStatus.Normal);
+        Assert.Equal(3, GameModel.Api.Me.BaseData.LevelHouse);
+        Assert.Equal(3000, GameModel.Api.Me.Gold.Data);
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal((int)ItemStatus.Normal, game.Me.Statuses[(int)ItemType.House]);
+            Assert.Equal(3, game.Me.Levels[(int)ItemType.House]);
+            Assert.Equal(3000, game.Me.Gold);
+        }
+    }
+
+    [Fact]
+    public void RepairWithoutEnoughGoldSendsNothing()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        var view = BrokenHouse(game, 1500);
+
+        // the client's check asks the gold cash box (a box of the Home scene's tagged canvas) for the 500 missing
+        Assert.IsType<NullReferenceException>(Record.Exception(() => view.OnFixHouseClick()));
+        Assert.Equal(500, GameModel.Api.GoldTemp);
+        Assert.Equal(0, TestGame.PendingCommands);
+        Assert.Equal(ItemStatus.Broken, GameModel.Api.Me.BaseData.StatusHouse);
+    }
+
+    [Fact]
+    public void AFullIslandMovesOnToTheNext()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        lock (game.Server.World.Lock)
+        {
+            game.Me.Levels = new[] { 0, 4, 5, 5, 5, 5 };
+            game.Me.Gold = 20000;
+        }
+        game.Request(cb => GameService.Api.RequestBuildIsland((int)ItemType.House, cb));
+        Assert.True(GameModel.Api.Me.IsNextIsland());
+        Assert.Equal(1, GameModel.Api.Me.BaseData.CurrentIsland.Id);
+
+        // IslandView's build animation ends in GameController.ProcessNewIsland; HomeView then asks for the islands
+        GameController.Api.ProcessNewIsland();
+        Assert.Equal(2, GameModel.Api.Me.BaseData.CurrentIsland.Id);
+        Assert.Equal(0, GameModel.Api.Me.BaseData.LevelHouse);
+        GameController.Api.GetMyIslandDataAfterGoToNextIsLand();
+        game.Settle();
+        Assert.True(GameModel.Api.Islands.Data[1].isFullBuilding);
+        Assert.True(GameModel.Api.Islands.Data[2].isUnlocked);
+        Assert.False(GameModel.Api.Islands.Data[3].isUnlocked);
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal(2, game.Me.IslandId);
+            Assert.Equal(4000, game.Me.Gold);
+        }
+    }
+
+    [Fact]
+    public void MySpaceWorkerProductionAndClaim()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        lock (game.Server.World.Lock)
+        {
+            game.Me.Gold = 20000;
+        }
+
+        // UpgradeWorkerContainer's worker button: ADD_WORKER, its reply parsed by MyIslandView (GameController.OnWorkerChange)
+        object[] changed = null;
+        GameController.Api.OnWorkerChange += data => changed = data;
+        var reply = (Dictionary<string, object>)game.Request(cb => GameService.Api.AddWorker(1, cb))[0];
+        Assert.Same(reply, changed[0]);
+        Assert.Equal(15000, GameModel.Api.Me.Gold.Data);
+        GameModel.Api.Islands.ParseMyIslandData(reply);
+        Assert.Equal(1, GameModel.Api.Islands.Data[1].totalWorker);
+        Assert.True(GameModel.Api.Islands.Data[1].workerList[0].isUpgraded);
+        Assert.False(GameModel.Api.Islands.Data[1].workerList[1].isUpgraded);
+        Assert.Equal(5, GameModel.Api.Islands.goldProductPerSecond);
+
+        // production (GMYISLANDINFO, MyIslandView.Show) counts from the worker's time
+        lock (game.Server.World.Lock)
+        {
+            game.Me.GoldFrom = DateTime.UtcNow.AddSeconds(-100);
+        }
+        var info = (Dictionary<string, object>)game.Request(cb => GameService.Api.RequestMyIslandData(cb))[0];
+        GameModel.Api.Islands.ParseMyIslandData(info);
+        Assert.InRange(GameModel.Api.Islands.totalGoldCanCollect, 500, 520);
+        Assert.Equal(5 * 3600 * 8, GameModel.Api.Islands.maximumGoldCanProduce);
+
+        // MyIslandView.OnBtnClaimClick's request
+        game.Request(cb => GameService.Api.ClaimGold(cb));
+        Assert.InRange(GameModel.Api.Me.Gold.Data, 15500, 15520);
+        lock (game.Server.World.Lock)
+        {
+            Assert.Equal(1, game.Me.Workers[1]);
+            Assert.Equal(GameModel.Api.Me.Gold.Data, game.Me.Gold);
+        }
+    }
+}

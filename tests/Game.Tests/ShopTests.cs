@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+public class ShopTests
+{
+    private static Dictionary<string, object> Web(TestGame game, Action<Action<Dictionary<string, object>>> send)
+    {
+        Dictionary<string, object> result = null;
+        send(data => result = data);
+        game.RunUntil(() => result != null);
+        return result;
+    }
+
+    private static Dictionary<string, object> Reply(TestGame game, Action<Action<object[]>> send)
+    {
+        return (Dictionary<string, object>)game.Request(send)[0];
+    }
+
+    [Fact]
+    public void CashShopTabsListSpinPacksAndSupportItems()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        Assert.Equal("v_6", GameModel.Api.ShopItem.GetShopItemDataList(ShopItemDataType.vip)[1].iconPath);
+
+        // ShopItemView.LoadAgain: LOAD_SHOP_SPIN replaces the spin packs
+        var spin = game.Request(cb => GameService.Api.RequestGetShopSpin(cb));
+        GameModel.Api.ShopItem.Data.Remove(ShopItemDataType.spin);
+        GameModel.Api.ShopItem.Parse(spin, ShopItemDataType.spin, "shop");
+        var packs = GameModel.Api.ShopItem.GetShopItemDataList(ShopItemDataType.spin);
+        Assert.Equal(new[] { "10", "40" }, packs.Select(p => p.priceDisplay));
+        Assert.Equal("100", packs[1].valueDisplay);
+        Assert.True(packs[1].Issaleoff);
+
+        // ShopContainerView.OnGetItemComplete: LOAD_SHOP_ITEM lists the support items with the count owned
+        lock (game.Server.World.Lock)
+        {
+            game.Me.SpecialItems[2] = 4;
+        }
+        var items = Reply(game, cb => GameService.Api.RequestGetShopItem(cb));
+        Assert.Equal("", Utils.Get<string>(items, "MessageNotify"));
+        var shield = Utils.Get<List<object>>(items, "shop").Select(i => new SpecialItemInfo((Dictionary<string, object>)i))
+            .Single(i => i.Type == SpecialItemType.Shield);
+        Assert.Equal(5, shield.Price);
+        Assert.Equal(4, shield.RemainUse);
+        Assert.True(shield.IsActive);
+    }
+
+    [Fact(Skip = "GameService.BuyShopItem shows the loading box, which needs the Home scene's \"2dui\" canvas")]
+    public void BuyShopItemPaysGemsForAGoldPackAndSupportItems()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+
+        // ShopItemView.OnAcceptBuy: gold pack 101, 10 gems for 10000 gold
+        game.Request(cb => GameService.Api.BuyShopItem(101, cb));
+        game.Settle();
+        Assert.Equal(40, GameModel.Api.Me.Gem.Data);
+        Assert.Equal(15000, GameModel.Api.Me.Gold.Data);
+
+        // SpecialItemView.OnAcceptBuy: three shields at 5 gems; OnBuyComplete reads id and isactive
+        var bought = Reply(game, cb => GameService.Api.BuyShopItem(2, 3, cb));
+        game.Settle();
+        Assert.Equal(2, Utils.Get<int>(bought, "id"));
+        Assert.Equal(1, Utils.Get<int>(bought, "isactive"));
+        Assert.Equal(25, GameModel.Api.Me.Gem.Data);
+        Assert.Equal(3, GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Shield).Quantity);
+        Assert.Equal(25, game.Me.Gem);
+    }
+
+    [Fact(Skip = "GameService.BuyShopItem shows the loading box, which needs the Home scene's \"2dui\" canvas")]
+    public void BuyShopItemWithoutEnoughGemsGivesNothing()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        lock (game.Server.World.Lock)
+        {
+            game.Me.Gem = 3;
+        }
+
+        // ec 1002 goes to the CashGem box; the callback never runs
+        bool bought = false;
+        GameService.Api.BuyShopItem(2, 1, data => bought = true);
+        game.Request(cb => GameService.Api.RequestGetShopItem(cb));
+        Assert.False(bought);
+        Assert.Equal(3, game.Me.Gem);
+        Assert.False(game.Me.SpecialItems.ContainsKey(2));
+    }
+
+    [Fact]
+    public void BuyingGemsByCardAndQrCodeOnceAndNotByAnUnpaidPurchase()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+
+        // GemContainerView.OnMectelSubmitClick: web bg; OnSendCardPaymentCompleted reads res and g in data
+        var card = Web(game, cb => WebService.Api.PaymentByCard("CARD-1000-0001", cb));
+        Assert.Equal("2", card["res"]);
+        Assert.Equal(100, Utils.Get<int>(card, "g"));
+        var used = Web(game, cb => WebService.Api.PaymentByCard("CARD-1000-0001", cb));
+        Assert.Equal("3", used["res"]);
+        Assert.NotEqual("", used["msg"]);
+
+        // GemContainerView.ConfirmReddot: web bgbr, an empty msg is success
+        Assert.Equal("", Web(game, cb => WebService.Api.RequestConfirmQrCode("QR-0001", cb))["msg"]);
+        Assert.NotEqual("", Web(game, cb => WebService.Api.RequestConfirmQrCode("QR-9999", cb))["msg"]);
+
+        // ShopItemView.Unibiller_onPurchaseComplete: web iapIos grants nothing for a receipt no store paid
+        Assert.NotEqual("", Web(game, cb => WebService.Api.PaymentViaIAP("1", "unpaid-receipt", cb))["msg"]);
+        game.Settle();
+        Assert.Equal(200, GameModel.Api.Me.Gem.Data);
+        Assert.Equal(200, game.Me.Gem);
+    }
+
+    [Fact]
+    public void DailyBonusCardFlipAndTreasureAddGold()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        game.View<SoundFxController>();
+        var bonus = game.View<DailyBonusView>();
+        var card = game.View<CardView>();
+        game.Settle();
+        var me = GameModel.Api.Me;
+
+        // the treasure stays shut while locks are left
+        bonus.TreasureOnclick();
+        Assert.True(GameController.Api.IsReady);
+
+        lock (game.Server.World.Lock)
+        {
+            game.Me.TreasureLocks = 0;
+        }
+        me.TimeTreasure = 0;
+        long gold = me.Gold.Data;
+        bonus.OnShowComplete();
+        bonus.CardOnclick(card);
+        game.RunUntil(() => me.GetTimerDailyBonus() > 0);
+        Assert.True(me.Gold.Data > gold);
+        Assert.Equal(game.Me.Gold, me.Gold.Data);
+
+        bonus.TreasureOnclick();
+        game.RunUntil(() => me.TimeTreasure == 3);
+        Assert.Equal(game.Me.Gold, me.Gold.Data);
+    }
+
+    [Fact]
+    public void DailyRewardOpensOnTheBoardAndIsClaimedOnceADay()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+
+        // DailyRewardIconView.OpenDailyReward: OPEN_DAILY_REWARD reaches GameModel.OnOpenDailyReward
+        Dictionary<string, object> days = null;
+        GameModel.Api.OnDailyRewardOpen = data => days = data;
+        GameService.Api.RequestListDailyReward();
+        game.RunUntil(() => days != null);
+        Assert.Equal(1, Utils.Get<int>((Dictionary<string, object>)Utils.Get<List<object>>(days, "items")[0], "isactive"));
+
+        // DailyRewardControler.ClaimReward: day 1 gives 2000 gold
+        game.Request(cb => GameService.Api.RequestClaimDailyRewardItem(cb));
+        game.Settle();
+        Assert.Equal(7000, GameModel.Api.Me.Gold.Data);
+
+        bool claimed = false;
+        GameService.Api.RequestClaimDailyRewardItem(data => claimed = true);
+        game.RunUntil(() => GameController.Api.IsReady);
+        Assert.False(claimed);
+        Assert.Equal(7000, game.Me.Gold);
+
+        // the board takes the model's data
+        var board = game.View<DailyRewardControler>();
+        Assert.Equal((Action<Dictionary<string, object>>)board.OpenDailyReward, GameModel.Api.OnDailyRewardOpen);
+    }
+
+    [Fact]
+    public void GachaOpensNormalAndVipSpinsTheWheelOnATicketAndKeepsHistory()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        lock (game.Server.World.Lock)
+        {
+            game.Me.Gem = 100;
+        }
+
+        // GachaControler.GetRewardGacha: OPEN_GACHA costs 10 gems, OPEN_GACHA_VIP 50, each reply gives the next cost
+        Assert.Equal(10, Utils.Get<int>(Reply(game, cb => GameService.Api.RequestOpenGacha(cb)), "cog"));
+        Assert.Equal(50, Utils.Get<int>(Reply(game, cb => GameService.Api.RequestOpenGachaVip(cb)), "cogv"));
+        game.Settle();
+        Assert.True(game.Me.Gem <= 75);
+        Assert.Equal(game.Me.Gem, GameModel.Api.Me.Gem.Data);
+
+        lock (game.Server.World.Lock)
+        {
+            game.Me.Ticket = 1;
+        }
+        game.View<SoundFxController>();
+        var gacha = game.View<GachaControler>();
+        gacha.SpinRewardGacha();
+        game.RunUntil(() => !gacha.ButtonSpinGacha.interactable);
+        game.RunUntil(() => gacha.ButtonSpinGacha.interactable);
+        Assert.Equal(0, GameModel.Api.Me.Ticket);
+
+        // GachaControler.OpenHistoryReward: SPIN_GACHA_HISTORY_REWARD
+        Assert.Single(Utils.Get<List<object>>(Reply(game, cb => GameService.Api.RequestGachaHistoryReward(cb)), "gshr"));
+
+        // no ticket left: refused
+        UnityEngine.Object.Destroy(gacha.gameObject);
+        game.Advance(0.1f);
+        bool spun = false;
+        GameService.Api.RequestSpinGacha(data => spun = true);
+        game.RunUntil(() => GameController.Api.IsReady);
+        Assert.False(spun);
+        Assert.Single(game.Me.GachaHistory);
+    }
+
+    [Fact]
+    public void VideoAdRewardFollowsTheAdTiming()
+    {
+        GameConfig.InfoTimeAd = new InfoTimeAd();
+        using var game = new TestGame();
+        game.LoginGuest();
+        // UPDATE_TIME_ADS after GPI: time 0, an ad may open now
+        Assert.True(GameConfig.InfoTimeAd.IsOpenAd);
+
+        var ad = game.View<OpenAdControler>();
+        game.RunUntil(() => ad.ButtonOpenAd.interactable);
+        long before = game.Me.Gold + game.Me.Gem + game.Me.Spin;
+        int items = game.Me.SpecialItems.Values.Sum();
+        ad.ShowAd();
+        game.RunUntil(() => GameConfig.InfoTimeAd.TimeAdsShow == 1);
+        game.Settle();
+        Assert.False(ad.ButtonOpenAd.interactable);
+        Assert.InRange(GameConfig.InfoTimeAd.CurTime, 290, 300);
+        Assert.True(game.Me.Gold + game.Me.Gem + game.Me.Spin > before || game.Me.SpecialItems.Values.Sum() > items);
+        Assert.Equal(game.Me.Gold, GameModel.Api.Me.Gold.Data);
+        Assert.Equal(game.Me.Spin, GameModel.Api.Me.CurrentSpin.Data);
+
+        // the countdown ends and another ad loads
+        game.Advance(301);
+        game.RunUntil(() => ad.ButtonOpenAd.interactable);
+    }
+}
