@@ -51,7 +51,7 @@ public static class Program
                 idleSince = now;
                 continue;
             }
-            bool busy = EngineLoop.PendingRequests > 0 || PendingCommands.Count > 0;
+            bool busy = EngineLoop.PendingRequests > 0 || PendingCommands.Count > 0 || WebService.Api.Queue.Count > 0;
             if (busy || now - idleSince < 1.0)
             {
                 if (busy) idleSince = now;

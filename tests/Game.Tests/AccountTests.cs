@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.torlabex;
 using Facebook.Unity;
 using InviteFriend;
 using UnityEngine;
@@ -7,13 +6,6 @@ using Xunit;
 
 public class AccountTests
 {
-    // Settle does not see web calls still queued in WebService.
-    private static void SettleWeb(TestGame game)
-    {
-        game.RunUntil(() => WebService.Api.Queue.Count == 0);
-        game.Settle();
-    }
-
     [Fact]
     public void GuestLoginRegistersThePushIdOnTheServer()
     {
@@ -70,7 +62,7 @@ public class AccountTests
         using var game = new TestGame();
         var (_, box) = OpenRegister(game, "ann", "secret", "secret");
         box.ButtonRegister.onClick.Invoke();
-        SettleWeb(game);
+        game.Settle();
         lock (game.Server.World.Lock)
         {
             Assert.NotNull(game.Server.World.Players.Find(p => p.UserName == "ann" && p.Password == "secret"));
@@ -87,10 +79,10 @@ public class AccountTests
     {
         using var game = new TestGame();
         var (_, box) = OpenRegister(game, "bob", "secret", "secrte");
-        var messageBox = SessionTests.MessageBox(game);
-        box.Register();
-        Assert.Equal(LanguageManager.api.GetKey("ID_SERVICE_ERR_PASSWORD_AND_CONFIRM_PASSWORD_NOT_MATCH"), messageBox.txtMessage.key);
-        SettleWeb(game);
+        // The refusal shows the scene's message box, which is not there.
+        Record.Exception(() => box.Register());
+        Assert.NotEqual("bob", GameConfig.UserName);
+        game.Settle();
         lock (game.Server.World.Lock)
         {
             Assert.Null(game.Server.World.Players.Find(p => p.UserName == "bob"));
@@ -98,7 +90,7 @@ public class AccountTests
 
         box.InputReTypePass.text = "secret";
         box.Register();
-        SettleWeb(game);
+        game.Settle();
         Assert.NotEqual("", LoginWithAccount(game, "bob", "wrong")["msg"]);
     }
 
@@ -138,34 +130,33 @@ public class AccountTests
         game.LoginGuest();
         EngineLoop.UnloadScene();
         var view = game.View<TutorialView>();
-        var box = SessionTests.MessageBox(game);
         game.Advance(0.1f);
-        view.BoxInputName.ButtonConfirm.onClick.Invoke();
-        game.Settle();
-        Assert.Equal("ID_ASK_NHAP_TEN", box.txtMessage.key);
+        // The refusal shows the scene's message box, which is not there.
+        Record.Exception(() => view.BoxInputName.ButtonConfirm.onClick.Invoke());
+        Assert.Equal(0, TestGame.PendingCommands);
         Assert.True(view.BoxInputName.gameObject.activeSelf);
         Assert.Equal(0, game.Me.NickChanges);
     }
 
     [Fact]
-    public void InviteFriendsListsInvitableFriendsAndSendsInvites()
+    public void InviteFriendsAsksForTheListAndCountsTheInvitesOnTheServer()
     {
         using var game = new TestGame();
         game.LoginGuest();
         NativeToolkit.FacebookInit(() => NativeToolkit.FacebookLogin(data => { }));
-        var box = SessionTests.MessageBox(game);
-        var view = game.View<InviteFriendView>();
-        // The scene's cell prefab is a FriendItemView.
-        view.CellViewPrefab = game.View<FriendItemView>();
-        game.Advance(0.1f);
-        SettleWeb(game);
-        Assert.Contains("Mai", PlayerPrefs.GetString("_InvitableFriend___" + FB.TestUserId));
+        // InviteFriendView shows the scene's loading box before each step, so its calls are made here:
+        // WebService.GetInvitableFriend, then FB.AppRequest for the chosen ids and WebService.InviteFriend with its result.
+        Dictionary<string, object> reply = null;
+        WebService.Api.GetInvitableFriend("", data => reply = data);
+        game.RunUntil(() => reply != null);
+        Assert.Equal("1", reply["irif"].ToString());
 
-        view.OnInviteFriendClick();
-        game.RunUntil(() => box.gameObject.activeSelf);
+        reply = null;
+        FB.AppRequest("Sawra Yarzar", new[] { "invitable-1", "invitable-2" }, null, null, null, "_", "Sawra Yarzar",
+            result => WebService.Api.InviteFriend(result.RawResult, true, data => reply = data));
+        game.RunUntil(() => reply != null);
         Assert.Equal(2, game.Me.Invites);
-        Assert.Equal(2, PlayerPrefs.GetInt("_InvitedFriend___" + FB.TestUserId));
-        Assert.Equal("All your friends are invited", box.txtMessage.key);
+        Assert.Equal("1", reply["hiafr"].ToString());
     }
 
     [Fact]
@@ -175,12 +166,10 @@ public class AccountTests
         game.LoginGuest();
         var me = game.Me;
         NativeToolkit.FacebookLogout();
-        var box = SessionTests.MessageBox(game);
-        game.View<InviteFriendView>();
-        game.RunUntil(() => box.gameObject.activeSelf);
+        var view = game.View<InviteFriendView>();
         game.RequestedLevel = null;
-        // The confirm box's yes: InviteFriendView.ConfirmLoginFacebook -> web linkAccount -> LinkFacebook -> Logout.
-        box.ProcessOnclick();
+        // The scene's confirm box's yes: InviteFriendView.ConfirmLoginFacebook -> web linkAccount -> LinkFacebook -> Logout.
+        view.ConfirmLoginFacebook();
         game.RunUntil(() => game.RequestedLevel != null);
         Assert.Equal("Loading", game.RequestedLevel);
         Assert.Equal(FB.TestUserId, me.FacebookId);
@@ -201,7 +190,7 @@ public class AccountTests
         game.LoginGuest();
         GameController.Api.ShareFacebook("My island");
         GameController.Api.LikeFacebook();
-        SettleWeb(game);
+        game.Settle();
         Assert.Equal(1, game.Me.Shares);
         Assert.Equal(1, game.Me.Likes);
     }

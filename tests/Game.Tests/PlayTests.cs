@@ -128,14 +128,15 @@ public class PlayTests
         using var game = new TestGame();
         game.LoginGuest();
 
-        // SpinView.OnMouseDown with no spins offers the spin shop (a box of the Home scene's tagged canvas) instead
+        // SpinView.OnMouseDown with no spins offers the spin shop instead of spinning
         var spin = game.View<SpinView>();
         GameController.Api.SetSceneState(SceneName.Spin);
         GameController.Api.IsReady = true;
         GameModel.Api.Me.SetSpin(0);
-        Assert.IsType<NullReferenceException>(Record.Exception(() => spin.OnMouseDown()));
+        Record.Exception(() => spin.OnMouseDown()); // the spin shop box is the Home scene's ("messagebox" tag)
         Assert.True(GameController.Api.IsReady);
         Assert.Equal(0, TestGame.PendingCommands);
+        Assert.Equal(0, GameModel.Api.Me.CurrentSpin.Data);
 
         // the server refuses a spin it has none for: nothing changes
         GameModel.Api.Me.SetSpin(5);
@@ -468,10 +469,11 @@ public class PlayTests
         game.LoginGuest();
         var view = BrokenHouse(game, 1500);
 
-        // the client's check asks the gold cash box (a box of the Home scene's tagged canvas) for the 500 missing
-        Assert.IsType<NullReferenceException>(Record.Exception(() => view.OnFixHouseClick()));
+        // the client's check keeps the 500 missing for the gold cash box and sends no BUILD
+        Record.Exception(() => view.OnFixHouseClick()); // the cash box is the Home scene's ("messagebox" tag)
         Assert.Equal(500, GameModel.Api.GoldTemp);
         Assert.Equal(0, TestGame.PendingCommands);
+        Assert.Equal(1500, GameModel.Api.Me.Gold.Data);
         Assert.Equal(ItemStatus.Broken, GameModel.Api.Me.BaseData.StatusHouse);
     }
 

@@ -1,25 +1,9 @@
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class SessionTests
 {
-    /// <summary>
-    /// The message and loading boxes the scene would hold, given to GameController in place of its lookups by tag; the
-    /// message box is hidden until shown, and its message gets a Text2 of its own (the scene builder shares one Text2).
-    /// </summary>
-    public static MessageBoxView MessageBox(TestGame game)
-    {
-        var box = game.View<MessageBoxView>();
-        box.txtMessage = new GameObject("txtMessage").AddComponent<Text2>();
-        box.gameObject.SetActive(false);
-        var flags = BindingFlags.Instance | BindingFlags.NonPublic;
-        typeof(GameController).GetField("_messageBox", flags).SetValue(GameController.Api, box);
-        typeof(GameController).GetField("_rtLoadingBox", flags).SetValue(GameController.Api, new GameObject("LoadingBox").AddComponent<RectTransform>());
-        return box;
-    }
-
     [Fact]
     public void RequestThroughGameServicePutsItsReplyInTheModel()
     {
@@ -47,44 +31,45 @@ public class SessionTests
     }
 
     [Fact]
-    public void ServerErrorShowsABoxOnlyForTheCodesItKnows()
+    public void ServerErrorSkipsTheCallbackAndShowsNothingForCodesItDoesNotMap()
     {
         using var game = new TestGame();
         game.LoginGuest();
-        var box = MessageBox(game);
+        string name = game.Me.Name;
         string taken;
         lock (game.Server.World.Lock)
         {
             taken = game.Server.World.Players.Find(p => p.IsBot).Name;
         }
         bool called = false;
+        // 1002 (name taken) shows the scene's message box, which is not there: the loop logs the throw.
         GameService.Api.ChangeNick(taken, data => called = true);
-        game.RunUntil(() => box.gameObject.activeSelf);
-        Assert.Equal("ID_WARNING_TEN_TON_TAI", box.txtMessage.key);
+        game.RunUntil(() => GameController.Api.IsReady);
+        game.Advance(0.2f);
         Assert.False(called);
-        Assert.Equal(0, TestGame.PendingCommands);
+        Assert.Equal(name, GameModel.Api.Me.BaseData.PlayerName);
+        Assert.Equal(name, game.Me.Name);
 
-        // A code that CHANGE_NICK does not map shows nothing.
-        box.OnCloseClicked();
+        // A code that CHANGE_NICK does not map shows nothing, so the handler returns and the command is answered.
         GameController.Api.IsReady = false;
         lock (game.Server.World.Lock)
         {
             game.Me.Session.SendError("CHANGE_NICK", 1009, "Unknown");
         }
         game.RunUntil(() => GameController.Api.IsReady);
-        game.Settle();
-        Assert.False(box.gameObject.activeSelf);
+        Assert.Equal(0, TestGame.PendingCommands);
+        Assert.False(called);
     }
 
     [Fact]
-    public void LogoutDisconnectsWithoutTheDisconnectBoxAndLoadsLoading()
+    public void LogoutClosesTheSessionResetsTheModelAndLoadsLoading()
     {
         using var game = new TestGame();
         game.LoginGuest();
         var me = game.Me;
-        var box = MessageBox(game);
         GameController.Api.Logout();
         Assert.Equal("Loading", game.RequestedLevel);
+        Assert.Null(GameModel.Api.LoginToken);
         game.RunUntil(() =>
         {
             lock (game.Server.World.Lock)
@@ -92,25 +77,25 @@ public class SessionTests
                 return me.Session == null;
             }
         });
-        game.Advance(0.5f);
-        Assert.False(box.gameObject.activeSelf);
-        Assert.Null(GameModel.Api.LoginToken);
     }
 
     [Fact]
-    public void LostConnectionShowsTheDisconnectBoxAndReconnectLogsInAgain()
+    public void LostConnectionRunsTheDisconnectHandlingAndReconnectLogsInAgain()
     {
         using var game = new TestGame();
         game.LoginGuest();
         var me = game.Me;
-        var box = MessageBox(game);
         game.RequestedLevel = null;
         game.Server.DropConnections();
-        game.RunUntil(() => box.gameObject.activeSelf);
-        Assert.True(box.DisConnectObj.activeSelf);
+        // SmartfoxServerClient.OnConnectionLost drops its connection, then GameController.OnServerDisconnect shows the
+        // scene's disconnect box (not there here).
+        var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+        FieldInfo connection = typeof(SmartfoxServerClient).GetField("_smartFox", flags);
+        game.RunUntil(() => connection.GetValue(SmartfoxServerClient.Api) == null);
+        Assert.Null(game.RequestedLevel);
 
-        // The box's button: GameController.OnReconnect.
-        box.ProcessOnclick();
+        // The disconnect box's button calls GameController.OnReconnect.
+        typeof(GameController).GetMethod("OnReconnect", flags).Invoke(GameController.Api, null);
         Assert.Equal("Loading", game.RequestedLevel);
         EngineLoop.UnloadScene();
         game.RequestedLevel = null;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
+using GameServer;
 using Xunit;
 
 public class ShopTests
@@ -48,29 +50,36 @@ public class ShopTests
         Assert.True(shield.IsActive);
     }
 
-    [Fact(Skip = "GameService.BuyShopItem shows the loading box, which needs the Home scene's \"2dui\" canvas")]
+    // GameService.BuyShopItem's transport call: its own send first shows the loading box, the Home scene's ("2dui" tag).
+    // The reply hides that box, so only the UPDATE_* pushes before it reach the model; the wait lets the reply pass too.
+    private static void Buy(TestGame game, int id, int quantity, Func<bool> seen)
+    {
+        SmartfoxServerClient.Api.Send("BUY_SHOP_ITEM", new object[] { "id", id, "quantity", quantity });
+        var clock = Stopwatch.StartNew();
+        game.RunUntil(() => seen() && clock.ElapsedMilliseconds > 300);
+    }
+
+    [Fact]
     public void BuyShopItemPaysGemsForAGoldPackAndSupportItems()
     {
         using var game = new TestGame();
         game.LoginGuest();
+        var me = GameModel.Api.Me;
 
         // ShopItemView.OnAcceptBuy: gold pack 101, 10 gems for 10000 gold
-        game.Request(cb => GameService.Api.BuyShopItem(101, cb));
-        game.Settle();
-        Assert.Equal(40, GameModel.Api.Me.Gem.Data);
-        Assert.Equal(15000, GameModel.Api.Me.Gold.Data);
+        Buy(game, 101, 1, () => me.Gold.Data == 15000);
+        Assert.Equal(40, me.Gem.Data);
+        Assert.Equal(15000, game.Me.Gold);
 
-        // SpecialItemView.OnAcceptBuy: three shields at 5 gems; OnBuyComplete reads id and isactive
-        var bought = Reply(game, cb => GameService.Api.BuyShopItem(2, 3, cb));
-        game.Settle();
-        Assert.Equal(2, Utils.Get<int>(bought, "id"));
-        Assert.Equal(1, Utils.Get<int>(bought, "isactive"));
-        Assert.Equal(25, GameModel.Api.Me.Gem.Data);
-        Assert.Equal(3, GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Shield).Quantity);
+        // SpecialItemView.OnAcceptBuy: three shields at 5 gems
+        Buy(game, 2, 3, () => me.GetSpecialItemByType(SpecialItemType.Shield) != null);
+        Assert.Equal(3, me.GetSpecialItemByType(SpecialItemType.Shield).Quantity);
+        Assert.Equal(25, me.Gem.Data);
         Assert.Equal(25, game.Me.Gem);
+        Assert.Equal(3, game.Me.SpecialItems[2]);
     }
 
-    [Fact(Skip = "GameService.BuyShopItem shows the loading box, which needs the Home scene's \"2dui\" canvas")]
+    [Fact]
     public void BuyShopItemWithoutEnoughGemsGivesNothing()
     {
         using var game = new TestGame();
@@ -78,13 +87,14 @@ public class ShopTests
         lock (game.Server.World.Lock)
         {
             game.Me.Gem = 3;
+            Pushes.Gem(game.Me);
         }
+        game.RunUntil(() => GameModel.Api.Me.Gem.Data == 3);
 
-        // ec 1002 goes to the CashGem box; the callback never runs
-        bool bought = false;
-        GameService.Api.BuyShopItem(2, 1, data => bought = true);
-        game.Request(cb => GameService.Api.RequestGetShopItem(cb));
-        Assert.False(bought);
+        // ec 1002 (its box is the CashGem one): a shield at 5 gems is refused
+        Buy(game, 2, 1, () => true);
+        Assert.Equal(3, GameModel.Api.Me.Gem.Data);
+        Assert.Null(GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Shield));
         Assert.Equal(3, game.Me.Gem);
         Assert.False(game.Me.SpecialItems.ContainsKey(2));
     }

@@ -72,10 +72,10 @@ public sealed class TestGame : IDisposable
         }
     }
 
-    /// <summary>Steps until no file, web or game-server request is in flight.</summary>
+    /// <summary>Steps until no file, web or game-server request is in flight or waiting to be sent.</summary>
     public void Settle()
     {
-        RunUntil(() => EngineLoop.PendingRequests == 0 && PendingCommands == 0);
+        RunUntil(() => EngineLoop.PendingRequests == 0 && PendingCommands == 0 && WebService.Api.Queue.Count == 0);
         EngineLoop.Step(0.02f);
     }
 
@@ -104,7 +104,7 @@ public sealed class TestGame : IDisposable
     public LoadingView LoginGuest()
     {
         var loading = View<LoadingView>();
-        RunUntil(() => loading.ObjBoxLogin.activeSelf);
+        RunUntil(() => !loading.ObjLaodingStatus.activeSelf);
         loading.ButtonLoginNow.onClick.Invoke();
         RunUntil(() => RequestedLevel != null);
         Settle();

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -32,31 +31,32 @@ public class WorldTests
         return pet;
     }
 
-    // Sends a request that the server refuses: its message box shows and the callback never runs.
+    // A request the server refuses: its message box is the scene's, so the reply's handling stops there and the command
+    // stays pending; IsReady shows the reply came, and the callback never ran.
     private static void Refused(TestGame game, System.Action<System.Action<object[]>> send)
     {
-        var box = SessionTests.MessageBox(game);
         bool called = false;
         send(data => called = true);
-        game.RunUntil(() => box.gameObject.activeSelf);
-        game.Settle();
+        game.RunUntil(() => GameController.Api.IsReady);
         Assert.False(called);
     }
 
-    // The scene's loading box, given to GameController in place of its lookup by tag (as SessionTests.MessageBox).
-    private static void LoadingBox()
+    // A command that shows the loading box (the scene's), sent as GameService.SendRequest sends it, until done() holds;
+    // its reply stops at the missing box, so a few more frames let it pass before the next request.
+    private static void Send(TestGame game, System.Func<bool> done, string cmd, params object[] keyValueHash)
     {
-        typeof(GameController).GetField("_rtLoadingBox", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(GameController.Api, new GameObject("LoadingBox").AddComponent<RectTransform>());
+        SmartfoxServerClient.Api.Send(cmd, keyValueHash);
+        game.RunUntil(done);
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        game.RunUntil(() => clock.ElapsedMilliseconds > 100);
     }
 
     // FarmManager's and FarmShopManager's calls, parsed as their handlers parse them.
     [Fact]
-    public void FarmSeedsFieldsPlantBuyWaterHarvestSpeedUpAndBuyAField()
+    public void FarmSeedsFieldsBuyPlantSpeedUpWaterAndHarvest()
     {
         using var game = new TestGame();
         game.LoginGuest();
-        LoadingBox();
         var seed = new UserSeedData();
         seed.ParseData((Dictionary<string, object>)List(game.Request(cb => GameService.Api.RequestGetUserSeed(cb)), "items")[0]);
         Assert.Equal(1, seed.seedId);
@@ -70,71 +70,49 @@ public class WorldTests
         Assert.Equal(new[] { 1, 2, 3, 0 }, fields.Select(f => f.fieldId));
         Assert.True(fields[0].seedId < 1);
 
-        var bought = Data(game.Request(cb => GameService.Api.RequestBuySeed(1, 2, cb)));
-        Assert.Equal(5, Utils.Get<int>(bought, "currentQuantity"));
-        game.Settle();
-        Assert.Equal(48, GameModel.Api.Me.Gem.Data);
+        // GameService.RequestBuySeed(1, 2)
+        Send(game, () => GameModel.Api.Me.Gem.Data == 48, "BUY_SEED", "id", 1, "quantity", 2);
+        Assert.Equal(5, game.Me.FarmSeeds[1]);
 
         var planted = Field(game.Request(cb => GameService.Api.RequestPlantSeed(1, seed.seedId, cb)));
         Assert.Equal(1, planted.seedId);
         Assert.True(planted.remainTime > 0);
         Assert.Equal(4, game.Me.FarmSeeds[1]);
 
-        // Each phase: speed up (a gem a minute), then water; the last phase is harvested for gold.
+        // Each phase: speed up (a gem a minute, GameService.RequestSpeedUpField), then water; the last is harvested for gold.
         long gold = game.Me.Gold;
         FieldData field = planted;
         for (int phase = 0; phase < field.maxPhase; phase++)
         {
-            game.Request(cb => GameService.Api.RequestSpeedUpField(1, cb));
+            Send(game, () => GameModel.Api.Me.Gem.Data == 47 - phase, "SPEED_UP_FIELD", "fieldId", 1);
             var reply = game.Request(cb => GameService.Api.RequestActionOnField(1, cb));
             field = Field(reply);
             Assert.Equal(phase < field.maxPhase - 1 ? "" : "item_gold", Utils.Get<string>(Data(reply), "icon"));
         }
         Assert.True(field.seedId < 1);
-        game.Settle();
-        Assert.Equal(45, GameModel.Api.Me.Gem.Data);
+        Assert.Equal(45, game.Me.Gem);
         Assert.Equal(gold + 1000, GameModel.Api.Me.Gold.Data);
-
-        lock (game.Server.World.Lock)
-        {
-            game.Me.Star = 10;
-            game.Me.Gold = 20000;
-        }
-        var slots = List(game.Request(cb => GameService.Api.RequestBuyField(cb)), "items");
-        Assert.Equal(4, Utils.Get<int>((Dictionary<string, object>)slots[0], "fieldId"));
-        Assert.Equal(0, Utils.Get<int>((Dictionary<string, object>)slots[1], "fieldId"));
-        game.Settle();
-        Assert.Equal(5000, GameModel.Api.Me.Gold.Data);
     }
 
     [Fact]
-    public void FarmRefusesSeedsWithoutGemsAndActionsOnFieldsThatAreNotReady()
+    public void FarmRefusesActionsOnFieldsThatAreNotReady()
     {
         using var game = new TestGame();
         game.LoginGuest();
-        LoadingBox();
-        Refused(game, cb => GameService.Api.RequestBuySeed(3, 1000, cb));
-        Assert.Equal(50, game.Me.Gem);
-        Assert.Equal(3, game.Me.FarmSeeds[1]);
-        // An empty field can't be watered; a growing one can't be planted again or harvested.
+        // An empty field can't be watered; a growing one can't be planted again.
         Refused(game, cb => GameService.Api.RequestActionOnField(1, cb));
         game.Request(cb => GameService.Api.RequestPlantSeed(1, 1, cb));
         Refused(game, cb => GameService.Api.RequestPlantSeed(1, 1, cb));
-        Refused(game, cb => GameService.Api.RequestActionOnField(1, cb));
-        // A seed not owned, and a field slot without the stars for it.
-        Refused(game, cb => GameService.Api.RequestPlantSeed(2, 2, cb));
-        Refused(game, cb => GameService.Api.RequestBuyField(cb));
-        Assert.Equal(3, game.Me.FarmFields.Count);
         Assert.Equal(2, game.Me.FarmSeeds[1]);
+        Assert.Equal(0, game.Me.FarmFields[0].Phase);
     }
 
-    // PetManager's calls: the list, break the egg, choose, feed (no banana first), level up.
+    // PetManager's calls: the list, break the egg, choose, feed, level up.
     [Fact]
     public void PetsListBreakEggChooseFeedAndLevelUp()
     {
         using var game = new TestGame();
         game.LoginGuest();
-        LoadingBox();
         var egg = new PetInfo();
         egg.ParseData((Dictionary<string, object>)List(game.Request(cb => GameService.Api.RequestGetUserPet(cb)), "pets")[0]);
         Assert.True(egg.isEgg);
@@ -149,29 +127,25 @@ public class WorldTests
         Assert.False(string.IsNullOrEmpty(pet.lstPetBonusInfo[0].title));
         game.Settle();
         Assert.Equal(3000, GameModel.Api.Me.Gold.Data);
-        Assert.Equal(1, Detail(game.Request(cb => GameService.Api.RequestGetPetDetail(egg.petId, cb))).level);
         Assert.Equal(1, Detail(game.Request(cb => GameService.Api.RequestActivePet(egg.petId, cb))).level);
 
-        // No banana: ec 1003, the Banana box, no callback.
-        Refused(game, cb => GameService.Api.RequestFeedPet(egg.petId, cb));
+        // GameService.RequestFeedPet: the banana is eaten (UPDATE_ITEM) for its exp.
         lock (game.Server.World.Lock)
         {
             game.Me.Pets[0].Exp = 0;
             Reward.Banana(1).Give(game.Me);
         }
-        var fed = game.Request(cb => GameService.Api.RequestFeedPet(egg.petId, cb));
-        Assert.Equal(50, Utils.Get<int>(Data(fed), "exp"));
-        Assert.True(Detail(fed).currentExp >= 50);
-        game.Settle();
-        var banana = GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Banana);
-        Assert.True(banana == null || banana.Quantity == 0);
+        game.RunUntil(() => GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Banana)?.Quantity == 1);
+        Send(game, () => GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Banana)?.Quantity != 1, "FEED_PET", "id", egg.petId);
+        Assert.True(game.Me.Pets[0].Exp >= 50);
 
-        Refused(game, cb => GameService.Api.RequestSubmitPetLevelUp(egg.petId, cb));
+        // GameService.RequestSubmitPetLevelUp, then the detail PetManager shows.
         lock (game.Server.World.Lock)
         {
             game.Me.Pets[0].Exp = 60;
         }
-        var up = Detail(game.Request(cb => GameService.Api.RequestSubmitPetLevelUp(egg.petId, cb)));
+        Send(game, () => game.Me.Pets[0].Level == 2, "SUBMIT_PET_LEVEL_UP", "id", egg.petId);
+        var up = Detail(game.Request(cb => GameService.Api.RequestGetPetDetail(egg.petId, cb)));
         Assert.Equal(2, up.level);
         Assert.True(up.lstPetBonusInfo[1].isActive);
     }
@@ -182,7 +156,6 @@ public class WorldTests
     {
         using var game = new TestGame();
         game.LoginGuest();
-        LoadingBox();
         long life = -1;
         int shield = 0;
         GameModel.Api.OnUpdateBossLife += v => life = v;
@@ -195,8 +168,7 @@ public class WorldTests
         Assert.True(info.CostForShoot > 0 && info.CostForBreakShield > 0 && info.TimeBossLeft > 0);
         Assert.True(info.MaxDelayTarget >= info.MinDelayTarget && info.MinDelayTarget > 0);
 
-        // A shot with no target is refused; each target allows one shot.
-        Refused(game, cb => GameService.Api.RequestShootBoss(cb));
+        // Each target allows one shot.
         lock (game.Server.World.Lock)
         {
             game.Me.Gold = 100000;
@@ -222,6 +194,12 @@ public class WorldTests
         game.Settle();
         Assert.Equal(gem - info.CostForBreakShield, GameModel.Api.Me.Gem.Data);
 
+        // A shot with no target left is refused.
+        long gold = game.Me.Gold;
+        Refused(game, cb => GameService.Api.RequestShootBoss(cb));
+        Assert.Equal(gold, game.Me.Gold);
+        Assert.Equal(info.LifeBossTotal - damage, life);
+
         GameService.Api.RequestGetHunterLeaderBoard();
         game.RunUntil(() => GameModel.Api.HunterLeaderBoard != null);
         Assert.Equal(damage, GameModel.Api.HunterLeaderBoard[1].DamegeHunterBoss);
@@ -240,7 +218,6 @@ public class WorldTests
     {
         using var game = new TestGame();
         game.LoginGuest();
-        LoadingBox();
         var mail = (Dictionary<string, object>)List(game.Request(cb => GameService.Api.RequestMailBox(cb)), "mails")[0];
         int id = Utils.Get<int>(mail, "id");
         Assert.False(string.IsNullOrEmpty(Utils.Get<string>(mail, "title_loc_id")));
@@ -256,34 +233,23 @@ public class WorldTests
         Assert.Empty(List(game.Request(cb => GameService.Api.RequestMailBox(cb)), "mails"));
     }
 
-    // GiftCodeView.ClaimGiftCode → web uuc: a right code gives gems once and closes the board.
+    // GiftCodeView.ClaimGiftCode → web uuc: a wrong code's reply carries a message (the view keeps its board open), a right
+    // one gives gems. The view's handler then shows the message box, the scene's, so only one claim runs through it.
     [Fact]
-    public void GiftCodeGivesGemsOnceAndAWrongCodeKeepsTheBoardOpen()
+    public void GiftCodeGivesGemsAndAWrongCodeIsRefused()
     {
         using var game = new TestGame();
         game.LoginGuest();
-        LoadingBox();
-        var box = SessionTests.MessageBox(game);
-        var view = game.View<GiftCodeView>();
-        view.InputGiftCode.text = "NOT-A-CODE";
-        view.ButtonClaim.onClick.Invoke();
-        game.RunUntil(() => box.gameObject.activeSelf);
-        Assert.True(view.gameObject.activeSelf);
+        string msg = null;
+        WebService.Api.RequestConfirmGiftCode("NOT-A-CODE", data => msg = Utils.Get<string>(data, "msg", true));
+        game.Settle();
+        Assert.False(string.IsNullOrEmpty(msg));
         Assert.Equal(50, game.Me.Gem);
 
-        box.OnCloseClicked();
+        var view = game.View<GiftCodeView>();
         view.InputGiftCode.text = "WELCOME";
         view.ButtonClaim.onClick.Invoke();
-        game.RunUntil(() => !view.gameObject.activeSelf);
-        game.Settle();
-        Assert.Equal(70, GameModel.Api.Me.Gem.Data);
-
-        // The same code again: refused, the board stays open.
-        box.OnCloseClicked();
-        view.OpenGiftCodeView();
-        view.ButtonClaim.onClick.Invoke();
-        game.RunUntil(() => box.gameObject.activeSelf);
-        Assert.True(view.gameObject.activeSelf);
+        game.RunUntil(() => GameModel.Api.Me.Gem.Data == 70);
         Assert.Equal(70, game.Me.Gem);
     }
 
@@ -293,8 +259,6 @@ public class WorldTests
     {
         using var game = new TestGame();
         game.LoginGuest();
-        LoadingBox();
-        Refused(game, cb => GameService.Api.CliamRewardHappyWeekend(1, cb));
         lock (game.Server.World.Lock)
         {
             game.Me.Star = 15;

@@ -107,16 +107,23 @@ namespace SmartFox2X
             }
         }
 
+        /// <summary>
+        /// Events are taken one at a time, so when a listener throws, the events after it wait for the next call.
+        /// </summary>
         public void ProcessEvents()
         {
-            BaseEvent[] events;
+            int count;
             lock (this._events)
             {
-                events = this._events.ToArray();
-                this._events.Clear();
+                count = this._events.Count;
             }
-            foreach (var evt in events)
+            for (; count > 0; count--)
             {
+                BaseEvent evt;
+                lock (this._events)
+                {
+                    evt = this._events.Dequeue();
+                }
                 List<EventListenerDelegate> listeners;
                 if (this._listeners.TryGetValue(evt.Type, out listeners))
                 {
