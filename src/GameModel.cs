@@ -79,11 +79,12 @@ public class GameModel
     public Action<int> OnEnableShield;
     public Action<long> OnUpdateBossLife;
     public Action OnSpinHaveTicket;
-    // No view in the tree holds these; the scene's views subscribe to them.
+    public Action<Dictionary<string, object>> OnDailyRewardOpen;
+    // Nothing in the tree subscribes to these: their views (mail mark, boss reward alert, boss
+    // start, boss reward board, boss leaderboard) are not in the tree.
     public Action OnMailNotify;
     public Action OnRewardBossAlert;
     public Action OnTimeEventBossStart;
-    public Action<Dictionary<string, object>> OnDailyRewardOpen;
     public Action<Dictionary<string, object>> OnRewardHunterList;
     public Action<object[]> OnHunterLeaderBoard;
 

@@ -93,8 +93,8 @@ public class GameModelConfig
     }
 
     /// <summary>
-    /// Restores the stored account choice. Both choices of the login box (guest and Facebook) go
-    /// through WebService.Api.Login, where isPlayAsGuest tells them apart.
+    /// For a stored account choice: both choices of the login box (guest and Facebook) go through
+    /// WebService.Api.Login, where isPlayAsGuest tells them apart.
     /// </summary>
     public void GetAcc()
     {

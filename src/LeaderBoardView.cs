@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
+using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
 using System.Linq;
 

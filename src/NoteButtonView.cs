@@ -18,23 +18,22 @@ public class NoteButtonView : MonoBehaviour
 
     private void OnMouseDown()
     {
-        if (!_isEnable)
-        {
-            return;
-        }
-        _isEnable = false;
-        _controller.OnClickButtonNote(transform.position, true, this);
-        Destroy(gameObject);
+        Finish(true);
     }
 
     private void OnTimeUp()
+    {
+        Finish(false);
+    }
+
+    private void Finish(bool isTouch)
     {
         if (!_isEnable)
         {
             return;
         }
         _isEnable = false;
-        _controller.OnClickButtonNote(transform.position, false, this);
+        _controller.OnClickButtonNote(transform.position, isTouch, this);
         Destroy(gameObject);
     }
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds the UI atlas in the Loading scene (LoadingView.AtlasPrefferrence), so the atlas stays
-/// loaded; ImageUIHelper finds the sprites by name.
+/// The Loading scene's reference to the UI atlas (LoadingView.AtlasPrefferrence). It holds nothing
+/// here: ImageUIHelper makes a blank sprite for each name.
 /// </summary>
 public class RefPrefabManageUI : MonoBehaviour
 {

@@ -1,15 +1,15 @@
 using System;
 
 /// <summary>
-/// The current UI action; SetAction stores it and tells every listener, even when it is the same.
+/// A current value; SetAction stores it and tells every listener, even when it is the same.
 /// </summary>
-public class UiAction
+public class ActionState<T>
 {
-    public UiActionName Current;
+    public T Current;
 
-    private Action<UiActionName> _listeners;
+    private Action<T> _listeners;
 
-    public void SetAction(UiActionName action)
+    public void SetAction(T action)
     {
         this.Current = action;
         if (this._listeners != null)
@@ -18,34 +18,24 @@ public class UiAction
         }
     }
 
-    public void AddListener(Action<UiActionName> listener)
+    public void AddListener(Action<T> listener)
     {
         this._listeners += listener;
     }
 }
 
 /// <summary>
-/// The current scene state; SetAction stores it and tells every listener, even when it is the same.
+/// The current UI action.
 /// </summary>
-public class SceneState
+public class UiAction : ActionState<UiActionName>
 {
-    public SceneName Current;
+}
 
-    private Action<SceneName> _listeners;
-
-    public void SetAction(SceneName state)
-    {
-        this.Current = state;
-        if (this._listeners != null)
-        {
-            this._listeners(state);
-        }
-    }
-
-    public void AddListener(Action<SceneName> listener)
-    {
-        this._listeners += listener;
-    }
+/// <summary>
+/// The current scene state.
+/// </summary>
+public class SceneState : ActionState<SceneName>
+{
 }
 
 /// <summary>

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
 using UnityEngine.UI;
+using Facebook;
 using Facebook.MiniJSON;
 using Facebook.Unity;
 using welralia;

@@ -69,7 +69,7 @@ namespace GameServer
             this.Send(cmd, Params.D("ec", ec, "erorrString", erorrString));
         }
 
-        // Runs the [Command] handler for cmd under World.Lock; an unknown command gets the same cmd with empty params.
+        // Runs the [Command] handler for cmd under World.Lock; an unknown command gets no answer.
         public void Dispatch(string cmd, Dictionary<string, object> data)
         {
             Action<Session, Dictionary<string, object>> handler;
@@ -78,7 +78,6 @@ namespace GameServer
             {
                 if (!Handlers.TryGetValue(cmd, out handler))
                 {
-                    this.Send(cmd, new Dictionary<string, object>());
                     return;
                 }
                 try

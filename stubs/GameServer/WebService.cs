@@ -37,8 +37,12 @@ namespace GameServer
                     case "r":
                         return Register(world, form["un"] ?? "", form["ps"] ?? "");
                     case "bgii":
-                    case "gtf":
+                        // the web page's parameters, sent once for the record
                         return Ok(null);
+                    case "gtf":
+                        string user = FacebookUser(form["ft"] ?? "");
+                        var invited = world.Players.Find(p => p.FacebookId != "" && p.FacebookId == user);
+                        return invited == null ? Fail("ID_LOGIN_FAIL") : Ok(Params.D("total", invited.Invites));
                 }
                 var player = world.Players.Find(p => p.Token != "" && p.Token == form["wst"]);
                 if (player == null)
@@ -88,7 +92,7 @@ namespace GameServer
                         player.Likes++;
                         return Ok(null);
                     case "receiveSevenDayReward":
-                        return Fail("There is no reward to claim");
+                        return RewardCommands.GiveDailyReward(player) ? Ok(null) : Fail("Today's reward is already claimed");
                     case "linkAccount":
                         string token = FacebookUser(form["ft"] ?? "");
                         if (world.Players.Any(p => p != player && p.FacebookId != "" && p.FacebookId == token))

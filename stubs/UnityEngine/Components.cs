@@ -135,13 +135,11 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-
         public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture?.name };
+            return new Sprite { rect = rect, name = texture?.name };
         }
     }
 
@@ -215,11 +213,7 @@ namespace UnityEngine
         public string text { get; set; }
     }
 
-    public class Collider : Behaviour
-    {
-    }
-
-    public sealed class BoxCollider : Collider
+    public sealed class BoxCollider : Behaviour
     {
         public Vector3 center { get; set; }
 

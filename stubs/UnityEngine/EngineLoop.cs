@@ -142,11 +142,7 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -156,7 +152,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public bool isDone { get; internal set; }
 
@@ -167,7 +163,7 @@ namespace UnityEngine
     }
 
     // A running coroutine: a stack of enumerators (nested IEnumerators run inside it) and what it waits for.
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
         internal readonly string method;

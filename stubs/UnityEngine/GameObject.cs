@@ -207,12 +207,6 @@ namespace UnityEngine
             set { this.owner.name = value; }
         }
 
-        public string tag
-        {
-            get { return this.owner.tag; }
-            set { this.owner.tag = value; }
-        }
-
         internal override void DestroyNow()
         {
             if (!(this is Transform) && !this.destroyed)
@@ -245,11 +239,6 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             return this.owner.GetComponents<T>();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return this.owner.GetComponentInChildren<T>();
         }
 
         public void SendMessage(string methodName)
@@ -450,12 +439,6 @@ namespace UnityEngine
         {
             get { return this.localRotation; }
             set { this.localRotation = value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return this.localEulerAngles; }
-            set { this.localEulerAngles = value; }
         }
 
         public Transform parent

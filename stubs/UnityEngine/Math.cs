@@ -30,8 +30,6 @@ namespace UnityEngine
 
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 
-        public static Vector2 operator *(float d, Vector2 a) => a * d;
-
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).x * (a - b).x + (a - b).y * (a - b).y < 1e-10f;
 
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -79,16 +77,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
-
-        public static bool operator ==(Vector3 a, Vector3 b)
-        {
-            Vector3 d = a - b;
-            return d.x * d.x + d.y * d.y + d.z * d.z < 1e-10f;
-        }
-
-        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
         public override bool Equals(object other) => other is Vector3 v && this.x == v.x && this.y == v.y && this.z == v.z;
 
@@ -208,15 +196,9 @@ namespace UnityEngine
     {
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
             this.width = width;
             this.height = height;
         }
-
-        public float x { get; set; }
-
-        public float y { get; set; }
 
         public float width { get; set; }
 

@@ -28,8 +28,6 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
         WindowsPlayer = 2,
         OSXWebPlayer = 3,
         WindowsWebPlayer = 5,
@@ -133,7 +131,6 @@ namespace UnityEngine
     {
         Stopped,
         Initializing,
-        Running,
         Failed
     }
 
@@ -217,11 +214,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 }

@@ -7,27 +7,18 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
 
     [Serializable]
-    public abstract class UnityEventBase
+    public class UnityEvent
     {
         [NonSerialized] internal List<UnityAction> listeners = new List<UnityAction>();
 
-        public void RemoveAllListeners()
-        {
-            this.listeners.Clear();
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
         public void AddListener(UnityAction call)
         {
             this.listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
+        public void RemoveAllListeners()
         {
-            this.listeners.Remove(call);
+            this.listeners.Clear();
         }
 
         public void Invoke()
@@ -42,24 +33,12 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public class UIBehaviour : MonoBehaviour
-    {
-    }
-
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
     }
 
-    public class BaseEventData
-    {
-    }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public Vector2 position { get; set; }
     }
@@ -68,9 +47,8 @@ namespace UnityEngine.EventSystems
 namespace UnityEngine.UI
 {
     using UnityEngine.Events;
-    using UnityEngine.EventSystems;
 
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         private Material graphicMaterial;
 
@@ -88,11 +66,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         private string content = "";
 
@@ -103,7 +77,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
 
@@ -118,12 +92,12 @@ namespace UnityEngine.UI
         }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture { get; set; }
     }
 
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
         private Image targetImage;
 
@@ -162,15 +136,15 @@ namespace UnityEngine.UI
         public string text { get; set; } = "";
     }
 
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : MonoBehaviour
     {
     }
 
-    public class ToggleGroup : UIBehaviour
+    public class ToggleGroup : MonoBehaviour
     {
     }
 
-    public class Outline : UIBehaviour
+    public class Outline : MonoBehaviour
     {
     }
 

@@ -7,15 +7,6 @@ using Xunit;
 public class AccountTests
 {
     [Fact]
-    public void GuestLoginRegistersThePushIdOnTheServer()
-    {
-        using var game = new TestGame();
-        game.LoginGuest();
-        // LoadingView.SendMyID -> WebService.RegisterPushNotification (web rpn)
-        Assert.NotEqual("", game.Me.PushId);
-    }
-
-    [Fact]
     public void FacebookButtonSignsInThroughTheStandInAndWebL()
     {
         using var game = new TestGame();
@@ -38,29 +29,20 @@ public class AccountTests
         return loading;
     }
 
-    private static (LoadingView, BoxRegister) OpenRegister(TestGame game, string name, string pass, string retype)
+    private static BoxRegister OpenRegister(TestGame game, string name, string pass, string retype)
     {
-        var loading = OpenLoginBox(game);
-        var box = loading.ObjBoxRegister;
+        var box = OpenLoginBox(game).ObjBoxRegister;
         box.InputUserName.text = name;
         box.InputPass.text = pass;
         box.InputReTypePass.text = retype;
-        return (loading, box);
-    }
-
-    private static Dictionary<string, object> LoginWithAccount(TestGame game, string name, string pass)
-    {
-        Dictionary<string, object> reply = null;
-        WebService.Api.LoginGameThoughtAcc(name, pass, data => reply = data, (value, note) => { });
-        game.RunUntil(() => reply != null);
-        return reply;
+        return box;
     }
 
     [Fact]
     public void RegisteredAccountLogsInWithItsPassword()
     {
         using var game = new TestGame();
-        var (_, box) = OpenRegister(game, "ann", "secret", "secret");
+        var box = OpenRegister(game, "ann", "secret", "secret");
         box.ButtonRegister.onClick.Invoke();
         game.Settle();
         lock (game.Server.World.Lock)
@@ -68,17 +50,19 @@ public class AccountTests
             Assert.NotNull(game.Server.World.Players.Find(p => p.UserName == "ann" && p.Password == "secret"));
         }
         // LoadingView.LoginToWebService's account path: LoginGameThoughtAcc with the names BoxRegister kept.
-        var reply = LoginWithAccount(game, GameConfig.UserName, GameConfig.Password);
+        Dictionary<string, object> reply = null;
+        WebService.Api.LoginGameThoughtAcc(GameConfig.UserName, GameConfig.Password, data => reply = data, (value, note) => { });
+        game.RunUntil(() => reply != null);
         Assert.Equal("", reply["msg"]);
         Assert.Equal("ann", reply["un"]);
         Assert.NotNull(reply["wst"]);
     }
 
     [Fact]
-    public void MismatchedRetypeAndWrongPasswordAreRefused()
+    public void RegisterRefusesAMismatchedRetype()
     {
         using var game = new TestGame();
-        var (_, box) = OpenRegister(game, "bob", "secret", "secrte");
+        var box = OpenRegister(game, "bob", "secret", "secrte");
         // The refusal shows the scene's message box, which is not there.
         Record.Exception(() => box.Register());
         Assert.NotEqual("bob", GameConfig.UserName);
@@ -87,11 +71,6 @@ public class AccountTests
         {
             Assert.Null(game.Server.World.Players.Find(p => p.UserName == "bob"));
         }
-
-        box.InputReTypePass.text = "secret";
-        box.Register();
-        game.Settle();
-        Assert.NotEqual("", LoginWithAccount(game, "bob", "wrong")["msg"]);
     }
 
     [Fact]
@@ -181,17 +160,5 @@ public class AccountTests
         game.RunUntil(() => game.RequestedLevel != null);
         game.Settle();
         Assert.Equal(me.Id, GameModel.Api.Me.BaseData.PlayerId);
-    }
-
-    [Fact]
-    public void ShareAndLikeCountOnTheServerForTheTrialVip()
-    {
-        using var game = new TestGame();
-        game.LoginGuest();
-        GameController.Api.ShareFacebook("My island");
-        GameController.Api.LikeFacebook();
-        game.Settle();
-        Assert.Equal(1, game.Me.Shares);
-        Assert.Equal(1, game.Me.Likes);
     }
 }

@@ -32,18 +32,7 @@ public class ComponentTests
             Assert.Equal(2, game.Me.Tutorials[5]);
             Assert.Equal(1, game.Me.FirstTimeEnterGame);
         }
-
-        // the welcome's last step is marked "finish": FINISH_TUTORIAL ends the first run on the server
-        tut.RequestTutorial(config.tutorialIdWellcome);
-        tut.InvokeCurrentStep();
-        Assert.Equal("Spin the wheel to get gold, then build your island.", tut.TextStep.text);
-        tut.InvokeCurrentStep();
-        Assert.Equal(2, ended);
-        game.Settle();
-        lock (game.Server.World.Lock)
-        {
-            Assert.Equal(0, game.Me.FirstTimeEnterGame);
-        }
+        // the welcome's "finish" step (FINISH_TUTORIAL): AccountTests.TutorialNamesThePlayerFinishesAndGoesHome
     }
 
     [Fact]
@@ -52,8 +41,6 @@ public class ComponentTests
         using var game = new TestGame();
         // the login's OnLoadBackgroundSpin counts these five callbacks before the scene after Loading is asked for
         game.LoginGuest();
-        Assert.Equal("Tutorial", game.RequestedLevel);
-
         var names = new List<string>();
         string bundle = GameModel.Api.Islands.Data[3].BundleName;
         foreach (string name in new[] { "spin_bg", "spin_top", "spin_foot", "spin_arrow" })
@@ -64,20 +51,5 @@ public class ComponentTests
         game.RunUntil(() => names.Count == 5);
         names.Sort();
         Assert.Equal(new[] { "gacha_item", "spin_arrow", "spin_bg", "spin_foot", "spin_top" }, names);
-    }
-
-    [Fact]
-    public void ChangeSkyBoxChoosingOneSendsSetSkyBox()
-    {
-        using var game = new TestGame();
-        game.LoginGuest();
-        var view = game.View<ChangeSkyBox>();
-
-        view.ChooseSkyBox(new SkyBoxData { id = 3, nameSkybox = "skybox_3" });
-        game.Settle();
-        lock (game.Server.World.Lock)
-        {
-            Assert.Equal(3, game.Me.SkyBox);
-        }
     }
 }

@@ -25,9 +25,9 @@ public class ModelTests
             "lvlho", lvlho, "ifixho", ifixho, "lvlsh", 1, "assetNamePrefix", "1");
     }
 
-    private static void Command(string cmd, Dictionary<string, object> data, System.Action<object[]> onComplete = null)
+    private static void Command(string cmd, Dictionary<string, object> data)
     {
-        GameController.Api.OnServerComand(cmd, data, onComplete);
+        GameController.Api.OnServerComand(cmd, data, null);
     }
 
     [Fact]
@@ -45,6 +45,8 @@ public class ModelTests
         Assert.Contains("ID_TUT_PET_MANAGER_2", config.tutorialData);
         // resource config and locale
         Assert.NotNull(GameModel.Api.Bundle.GetMinionBundle("2"));
+        Assert.Null(GameModel.Api.Bundle.GetMinionBundle("9"));
+        Assert.EndsWith("/bundles/islandthumb", GameModel.Api.Bundle.GetDataIslandthumb().BundleUrl);
         Assert.Equal(new List<string> { "my" }, LanguageManager.api.GetLocales());
         Assert.EndsWith("/localize/flag_my.png", LanguageManager.api.GetFlagUrl("my"));
         Assert.Equal("Palm Island", LanguageManager.api.GetKey(GameModel.Api.Islands.Data[2].islandName));
@@ -104,17 +106,7 @@ public class ModelTests
         Assert.Equal(900, GameModel.Api.GetPriceItem(ItemType.Icon, 0));
         Assert.Equal(12800, GameModel.Api.Islands.Data[2].GetPrice(ItemType.Ship, 4, true));
         Assert.Equal(25600, GameModel.Api.Islands.Data[2].GetPrice(ItemType.Ship, 4, false));
-
-        // the server charges a repair by the same rule (BUILD through GameService)
-        lock (game.Server.World.Lock)
-        {
-            game.Me.Levels[(int)ItemType.House] = 3;
-            game.Me.Statuses[(int)ItemType.House] = (int)ItemStatus.Broken;
-        }
-        game.Request(cb => GameService.Api.RequestBuildIsland((int)ItemType.House, cb));
-        Assert.Equal(5000 - 2000, GameModel.Api.Me.Gold.Data);
-        Assert.Equal(ItemStatus.Normal, me.StatusHouse);
-        Assert.Equal(3, me.LevelHouse);
+        // the server charges a repair by the same rule: PlayTests.RepairABrokenItem
     }
 
     [Fact]
@@ -146,76 +138,6 @@ public class ModelTests
         Command("GPI", D("gold", 700L, "plbase", PlBase(5, 2), "cash_king", D("gold", 1L)));
         Assert.Null(GameModel.Api.News);
         Assert.False(GameModel.Api.IsNewsNotify());
-    }
-
-    [Fact]
-    public void BuildReplySetsTheItemAndTheLastBuildMovesToTheNextIsland()
-    {
-        using var game = new TestGame();
-        game.LoginGuest();
-        PlayerInfo me = GameModel.Api.Me;
-        var changes = new List<string>();
-        GameModel.Api.OnIslandChange = (type, level) => changes.Add(type + " " + level);
-        GameModel.Api.OnGoldChange = () => changes.Add("gold");
-        GameModel.Api.OnNewIslandChange = () => changes.Add("new island");
-        object[] reply = null;
-
-        Command("BUILD", D("gold", 4000L, "star", 1, "itemtyp", 1, "itemlvl", 1, "islid", 1, "status", 0, "MessageNotify", ""), r => reply = r);
-        Assert.Equal(new object[] { 1, 1 }, reply);
-        Assert.Equal(4000, me.Gold.Data);
-        Assert.Equal(1, me.BaseData.Star.Data);
-        Assert.Equal(1, me.BaseData.LevelHouse);
-        Assert.Equal(new[] { "House 1", "gold" }, changes);
-        GameModel.Api.NextIsland();
-        Assert.Same(GameModel.Api.Islands.Data[1], me.BaseData.CurrentIsland);
-
-        // a repair leaves the level and clears the broken status
-        me.BaseData.SetLevel(ItemType.Ship, 3, ItemStatus.Broken);
-        Command("BUILD", D("gold", 3000L, "star", 1, "itemtyp", 2, "itemlvl", 3, "islid", 1, "status", 0));
-        Assert.Equal(ItemStatus.Normal, me.BaseData.StatusShip);
-        Assert.Equal(3, me.BaseData.LevelShip);
-
-        // the build that fills island 1 names island 2; the move waits for NextIsland (after the animation)
-        Command("BUILD", D("gold", 100L, "star", 25, "itemtyp", 5, "itemlvl", 5, "islid", 2, "status", 0));
-        Assert.Same(GameModel.Api.Islands.Data[1], me.BaseData.CurrentIsland);
-        GameModel.Api.NextIsland();
-        Assert.Same(GameModel.Api.Islands.Data[2], me.BaseData.CurrentIsland);
-        Assert.Equal(0, me.BaseData.GetLevel(ItemType.Icon) + me.BaseData.LevelShip + me.BaseData.LevelHouse);
-        Assert.Equal("new island", changes[changes.Count - 1]);
-        Assert.Equal(1600, GameModel.Api.GetPriceItem(ItemType.Ship, 0));
-    }
-
-    [Fact]
-    public void AttackAndStealRepliesGiveTheResultTheirViewsShow()
-    {
-        using var game = new TestGame();
-        game.LoginGuest();
-        PlayerInfo me = GameModel.Api.Me;
-
-        Command("GET_NEXT_ATTACK", D("plbase", PlBase(7, 3, 4, 0), "x2", 1));
-        Assert.Equal(7, GameModel.Api.RandomEnemy.PlayerId);
-        Assert.Equal(4, GameModel.Api.AttackPlayer.Enemy.LevelHouse);
-        Command("SBATTACK", D("gold", 5600L, "atkstt", (int)AttackStatus.Shield));
-        Assert.Equal(AttackStatus.Shield, GameModel.Api.AttackPlayer.Status);
-        Assert.True(GameModel.Api.AttackPlayer.IsX2);
-        Assert.Equal(600, me.GetDifGold());
-        // a revenge or friend pick replaces the target and keeps the double reward
-        Command("GATTACK", D("plbase", PlBase(8, 1)));
-        Assert.Equal(8, GameModel.Api.AttackPlayer.Enemy.PlayerId);
-        Assert.True(GameModel.Api.AttackPlayer.IsX2);
-
-        Command("GET_NEXT_STEAL", D("vipCanRemoveIsland", 1, "x2", 0,
-            "stealinf", new List<object> { PlBase(11, 1), PlBase(12, 2), PlBase(13, 3) }));
-        Assert.True(GameModel.Api.StealPlayer.IsLucky);
-        Assert.Equal(12, GameModel.Api.StealPlayer.GetPlayerByIndex(1).PlayerId);
-        Command("SBSTEAL", D("gold", 6600L, "stealinf", new List<object>
-        {
-            D("plname", "P11", "gold", 3000L), D("plname", "P12", "gold", 10000L), D("plname", "P13", "gold", 2000L)
-        }));
-        Assert.Equal(1000, me.GetDifGold());
-        Assert.Equal(10000, GameModel.Api.StealPlayer.GetGoldByIndex(1).Gold);
-        Assert.True(GameModel.Api.StealPlayer.IsCashking(2));
-        Assert.False(GameModel.Api.StealPlayer.IsCashking(1));
     }
 
     [Fact]
@@ -251,34 +173,21 @@ public class ModelTests
         Command("UINF", D("itemtyp", 4, "itemlvl", 0, "ifix", (int)ItemStatus.Broken));
         Command("UPDATE_NEWS", D("news", D("plname", "Z", "newsKey", "ATTACK_BROKEN", "time", 0)));
 
+        // the values over the wire: SocialTests.ServerPushesReachTheModel
         Assert.Equal(new[] { "gold", "ticket", "gem", "vip", "flect", "items", "items", "island1 Pet 0 Broken", "notify", "ATTACK_BROKEN", "notify" }, told);
-        Assert.Equal(9000, me.Gold.Data);
-        Assert.Equal(2, me.Ticket);
-        Assert.Equal(77, me.Gem.Data);
-        Assert.Equal(12, me.CurrentSpin.Data);
         Assert.True(me.IsSuperVip() && me.BaseData.IsHaveShieldVip);
-        Assert.Equal(2, me.Shield.Data);
         Assert.Equal(5, me.MaxShield);
-        Assert.Equal(1, me.ActiveFlectStatus);
-        Assert.Equal(3, me.FreeDailyBonus.Data);
         Assert.Empty(me.ItemsSupport);
-        Assert.Equal(ItemStatus.Broken, me.BaseData.StatusPet);
-        Assert.True(GameModel.Api.IsIslandNotify());
     }
 
     [Fact]
-    public void BossCommandsFillTheEventAndTellTheBossScreen()
+    public void BossEventAndJoinFillTheEventAndStartTheBossScreen()
     {
         using var game = new TestGame();
         game.LoginGuest();
         HunterBossEventInfo boss = GameModel.Api.hunterBossEventInfo;
-        int started = 0, shield = 0;
-        long life = 0;
-        object[] board = null;
+        int started = 0;
         GameModel.Api.OnTimeEventBossStart = () => started++;
-        GameModel.Api.OnEnableShield = seconds => shield = seconds;
-        GameModel.Api.OnUpdateBossLife = left => life = left;
-        GameModel.Api.OnHunterLeaderBoard = data => board = data;
 
         Command("BOSS_EVENT", D("BossName", "John", "LifeBossLeft", 900L, "LifeBossTotal", 1000L, "TimeBossLeft", 120));
         Command("JoinBossEvent", D("BossName", "John", "LifeBossLeft", 800L, "LifeBossTotal", 1000L, "TimeBossLeft", 100,
@@ -289,18 +198,6 @@ public class ModelTests
         Assert.Equal(2000, boss.CostForShoot);
         Assert.Equal(3, boss.RankUser);
         Assert.Equal(2000, boss.MaxDelayTarget);
-
-        Command("BOSS_SHIELD", D("TimeShield", 10));
-        Command("UPDATE_BOSS_HP", D("LifeBossLeft", 650L, "LifeBossTotal", 1000L));
-        Command("BOSS_LEADER_BOARD", D("items", new List<object>
-        {
-            D("plid", 5, "nick", "Top", "score", 300, "rank", 1), D("plid", 6, "nick", "Next", "score", 100, "rank", 2)
-        }));
-        Assert.Equal(10, shield);
-        Assert.Equal(650, life);
-        Assert.Equal(650, boss.LifeBossLeft);
-        Assert.Equal("Next", GameModel.Api.HunterLeaderBoard[2].PlayerName);
-        Assert.Equal(300, GameModel.Api.HunterLeaderBoard[1].DamegeHunterBoss);
-        Assert.NotNull(board);
+        // shield, life and leader board from the server: WorldTests.HunterBossJoinShootShieldLifeRewardsAndLeaderBoard
     }
 }

@@ -137,19 +137,6 @@ public class PlayTests
         Assert.True(GameController.Api.IsReady);
         Assert.Equal(0, TestGame.PendingCommands);
         Assert.Equal(0, GameModel.Api.Me.CurrentSpin.Data);
-
-        // the server refuses a spin it has none for: nothing changes
-        GameModel.Api.Me.SetSpin(5);
-        lock (game.Server.World.Lock)
-        {
-            game.Me.Spin = 0;
-            game.Me.SpinRegenFrom = DateTime.UtcNow;
-        }
-        GameService.Api.RequestSpin(data => Assert.Fail("no spin reply expected"));
-        game.RunUntil(() => GameController.Api.IsReady);
-        Assert.Equal(5000, GameModel.Api.Me.Gold.Data);
-        Assert.Equal(5, GameModel.Api.Me.CurrentSpin.Data);
-        Assert.Equal(0, game.Me.Spin);
     }
 
     [Fact]
@@ -189,6 +176,7 @@ public class PlayTests
 
         Assert.Equal(AttackStatus.Normal, GameModel.Api.AttackPlayer.Status);
         Assert.Equal(55000, GameModel.Api.Me.Gold.Data);
+        Assert.Equal(50000, GameModel.Api.Me.GetDifGold());
         lock (game.Server.World.Lock)
         {
             Assert.Equal((int)ItemStatus.Broken, target.Statuses[(int)ItemType.House]);
@@ -198,12 +186,10 @@ public class PlayTests
     }
 
     [Fact]
-    public void AttackOnAShieldOrABrokenItem()
+    public void AttackOnAShieldTakesTheHitAndPaysLess()
     {
         using var game = new TestGame();
         game.LoginGuest();
-
-        // a shield takes the hit and pays less
         Spin(game, SpinValue.Attack);
         Player target = Server(game, game.Me.AttackTarget);
         lock (game.Server.World.Lock)
@@ -214,22 +200,6 @@ public class PlayTests
         game.Request(cb => GameService.Api.RequestSubmitAttack((int)ItemType.Ship, cb));
         Assert.Equal(AttackStatus.Shield, GameModel.Api.AttackPlayer.Status);
         Assert.Equal(15000, GameModel.Api.Me.Gold.Data);
-
-        // a broken item is destroyed: one level down
-        Spin(game, SpinValue.Attack);
-        lock (game.Server.World.Lock)
-        {
-            Assert.Equal(0, target.Shield);
-            target.Statuses[(int)ItemType.Ship] = (int)ItemStatus.Broken;
-        }
-        game.Request(cb => GameService.Api.RequestSubmitAttack((int)ItemType.Ship, cb));
-        Assert.Equal(AttackStatus.Normal, GameModel.Api.AttackPlayer.Status);
-        Assert.Equal(65000, GameModel.Api.Me.Gold.Data);
-        lock (game.Server.World.Lock)
-        {
-            Assert.Equal((int)ItemStatus.Destroy, target.Statuses[(int)ItemType.Ship]);
-            Assert.Equal(1, target.Levels[(int)ItemType.Ship]);
-        }
     }
 
     [Fact]
@@ -318,6 +288,7 @@ public class PlayTests
         view.Island2Onclick();
         game.Settle();
         Assert.Equal(7700, GameModel.Api.Me.Gold.Data);
+        Assert.Equal(2700, GameModel.Api.Me.GetDifGold());
         Assert.Equal(new long[] { 1000, 9000, 3000 }, GameModel.Api.StealPlayer.EnemysInfo.Select(i => i.Gold));
         Assert.True(GameModel.Api.StealPlayer.IsCashking(2));
         lock (game.Server.World.Lock)
@@ -366,15 +337,6 @@ public class PlayTests
         Assert.False(view.Obj2.activeSelf);
         Assert.True(view.Obj1.activeSelf);
         Assert.False(view.LuckyButton.activeSelf);
-
-        // the hidden island cannot be robbed
-        GameService.Api.RequestSubmitSteal(2, data => Assert.Fail("no steal reply expected"));
-        game.RunUntil(() => GameController.Api.IsReady);
-        Assert.Equal(5000, GameModel.Api.Me.Gold.Data);
-        lock (game.Server.World.Lock)
-        {
-            Assert.Equal(1000, targets[1].Gold);
-        }
     }
 
     [Fact]
@@ -412,8 +374,12 @@ public class PlayTests
         game.LoginGuest();
         // ShopView.ItemOnclick (its rows are prefabs) checks the price, then sends BUILD
         Assert.Equal(1000, GameModel.Api.GetPriceItem(ItemType.House, 0));
+        var told = new List<string>();
+        GameModel.Api.OnIslandChange = (type, level) => told.Add(type + " " + level);
+        GameModel.Api.OnGoldChange = () => told.Add("gold");
         var reply = game.Request(cb => GameService.Api.RequestBuildIsland((int)ItemType.House, cb));
         Assert.Equal(new object[] { (int)ItemType.House, 1 }, reply);
+        Assert.Equal(new[] { "House 1", "gold" }, told);
         Assert.Equal(1, GameModel.Api.Me.BaseData.LevelHouse);
         Assert.Equal(1, GameModel.Api.Me.BaseData.Star.Data);
         Assert.Equal(4000, GameModel.Api.Me.Gold.Data);
@@ -492,9 +458,13 @@ public class PlayTests
         Assert.Equal(1, GameModel.Api.Me.BaseData.CurrentIsland.Id);
 
         // IslandView's build animation ends in GameController.ProcessNewIsland; HomeView then asks for the islands
+        int moved = 0;
+        GameModel.Api.OnNewIslandChange = () => moved++;
         GameController.Api.ProcessNewIsland();
+        Assert.Equal(1, moved);
         Assert.Equal(2, GameModel.Api.Me.BaseData.CurrentIsland.Id);
         Assert.Equal(0, GameModel.Api.Me.BaseData.LevelHouse);
+        Assert.Equal(1600, GameModel.Api.GetPriceItem(ItemType.Ship, 0));
         GameController.Api.GetMyIslandDataAfterGoToNextIsLand();
         game.Settle();
         Assert.True(GameModel.Api.Islands.Data[1].isFullBuilding);

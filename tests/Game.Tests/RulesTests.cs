@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// The in-tree rules the jobs rest on: dictionary reads, observable values, number and time formats, timers, texts,
-/// the UI/scene state and the config files as the game reads them.
+/// the UI/scene state and the JSON node; the config files as the game reads them are in ModelTests.
 /// </summary>
 public class RulesTests
 {
@@ -202,11 +202,7 @@ public class RulesTests
         Assert.False(ad.TimeCounter.isCounting);
         game.Advance(2f);
         Assert.Equal(0, ad.CurTime);
-
-        // A time of zero opens the ad at once.
-        ad.IsOpenAd = false;
-        GameController.Api.OnServerComand("UPDATE_TIME_ADS", new Dictionary<string, object> { { "time", 0L } }, null);
-        Assert.True(GameConfig.InfoTimeAd.IsOpenAd);
+        // a time of zero at login: ShopTests.VideoAdRewardFollowsTheAdTiming
     }
 
     [Fact]
@@ -298,30 +294,6 @@ public class RulesTests
         Assert.Equal(0, json["a"]["s"].As<int>(false));
         Assert.Null((Dictionary<string, object>)json["a"]["l"]);
         Assert.Equal(5L, ((Dictionary<string, object>)json["a"])["n"]);
-    }
-
-    [Fact]
-    public void ResourceAndShopConfigsReadTheDataFiles()
-    {
-        // The load chain's parse (GameModel.ParseResourceConfig) of the same file; ModelTests checks what the views read.
-        var resources = new ResourceConfig().Parse(ReadData("resource_config.json"));
-        Assert.EndsWith("/localize/my.txt", resources.GetAllUrlLocalize()["my"]);
-        Assert.Equal(1, resources.Localize["my"].BundleVersion);
-        Assert.EndsWith("/bundles/islandthumb", resources.GetDataIslandthumb().BundleUrl);
-        Assert.Equal(3, resources.GetAllUrlBundleMinion().Count);
-        Assert.Null(resources.GetMinionBundle("9"));
-
-        var shop = new ShopItemConfig();
-        shop.Parse(ReadData("shop_item_config.json"));
-        var gold = shop.GetShopItemDataList(ShopItemDataType.gold);
-        var vip = shop.GetShopItemDataList(ShopItemDataType.vip);
-        Assert.Equal(101, gold[0].id);
-        Assert.False(gold[0].Issaleoff);
-        Assert.Equal(20, gold[1].discoundPercent);
-        Assert.Equal("ID_N_GOLD", gold[0].localizeValueId);
-        Assert.Equal("ID_N_DAY", vip[1].localizeValueId);
-        Assert.Equal("ID_N_GEM", vip[1].localizeId);
-        Assert.Equal(0, vip[1].iapItemIdx);
     }
 
     [Fact]

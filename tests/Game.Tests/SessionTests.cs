@@ -4,16 +4,7 @@ using Xunit;
 
 public class SessionTests
 {
-    [Fact]
-    public void RequestThroughGameServicePutsItsReplyInTheModel()
-    {
-        using var game = new TestGame();
-        game.LoginGuest();
-        // GameService.ChangeFlag -> SET_USER_FLAG -> GameModel.UpdateFlag
-        game.Request(cb => GameService.Api.ChangeFlag(3, cb));
-        Assert.Equal(3, GameModel.Api.Me.BaseData.CurrentFlag);
-        Assert.Equal(3, game.Me.Flag);
-    }
+    // A request through GameService with its reply in the model: SocialTests.ProfileChangesFlagSkyBoxAndLanguage.
 
     [Fact]
     public void SecondSendOfAPendingCommandIsDropped()
@@ -87,15 +78,20 @@ public class SessionTests
         var me = game.Me;
         game.RequestedLevel = null;
         game.Server.DropConnections();
-        // SmartfoxServerClient.OnConnectionLost drops its connection, then GameController.OnServerDisconnect shows the
-        // scene's disconnect box (not there here).
-        var flags = BindingFlags.Instance | BindingFlags.NonPublic;
-        FieldInfo connection = typeof(SmartfoxServerClient).GetField("_smartFox", flags);
-        game.RunUntil(() => connection.GetValue(SmartfoxServerClient.Api) == null);
+        // SmartfoxServerClient.OnConnectionLost, then GameController.OnServerDisconnect shows the scene's disconnect box
+        // (not there here); the loss itself loads nothing.
+        game.RunUntil(() =>
+        {
+            lock (game.Server.World.Lock)
+            {
+                return me.Session == null;
+            }
+        });
+        game.Advance(0.2f);
         Assert.Null(game.RequestedLevel);
 
         // The disconnect box's button calls GameController.OnReconnect.
-        typeof(GameController).GetMethod("OnReconnect", flags).Invoke(GameController.Api, null);
+        typeof(GameController).GetMethod("OnReconnect", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(GameController.Api, null);
         Assert.Equal("Loading", game.RequestedLevel);
         EngineLoop.UnloadScene();
         game.RequestedLevel = null;

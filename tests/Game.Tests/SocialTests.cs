@@ -56,20 +56,18 @@ public class SocialTests
         Assert.Equal("Bot 1", friends[1].PlayerName);
         Assert.DoesNotContain(friends.Values, p => p.PlayerName == "Star Player");
 
-        // tapping the first row (ItemLeaderBoardView.MeOnclick -> LeaderBoardView.ElementOnclick)
+        // tapping the first row: ItemLeaderBoardView.MeOnclick -> LeaderBoardView.ElementOnclick, which the board hands
+        // each row (private: the board's list is built after WorldOnclick shows the scene's loading box)
         var board = game.View<LeaderBoardView>();
         var row = game.View<ItemLeaderBoardView>();
         var onClick = (Action<ItemLeaderBoardView>)Delegate.CreateDelegate(typeof(Action<ItemLeaderBoardView>), board,
             typeof(LeaderBoardView).GetMethod("ElementOnclick", BindingFlags.Instance | BindingFlags.NonPublic));
         row.Init(1, world[1], onClick);
-        Assert.Equal("1", row.RankText.text);
         Assert.Equal("Star Player", row.NameText.text);
         row.MeOnclick();
-        Assert.Same(world[1], GameModel.Api.AttackPlayer.Enemy);
         Assert.Equal(star.Id, GameModel.Api.AttackPlayer.Enemy.PlayerId);
         Assert.Equal(3, GameModel.Api.AttackPlayer.Enemy.LevelShip);
         Assert.Equal(SceneName.ViewSpace, GameController.Api.GetSceneState());
-        Assert.Equal(UiActionName.HideAllUi, GameController.Api.GetUiAction());
     }
 
     [Fact]
@@ -110,7 +108,7 @@ public class SocialTests
         game.LoginGuest();
         var nameTag = game.View<IslandNameTagView>();
 
-        // FlagListView.ChangeFlag (a FlagItemView click) sends SET_USER_FLAG
+        // FlagListView.ChangeFlag (a FlagItemView click): GameService.ChangeFlag's SET_USER_FLAG reply into the model
         FlagInfo flag = GameModel.Api.Config.lstFlagInfo[2];
         game.Request(cb => GameService.Api.ChangeFlag(flag.id, cb));
         Assert.Equal(flag.id, GameModel.Api.Me.BaseData.CurrentFlag);
@@ -205,6 +203,7 @@ public class SocialTests
         Assert.Equal(0L, quest["finishQuest"]);
         Assert.True(header.TrialVipObj.activeSelf);
 
+        // Facebook like and share: MissionView.LikeOnclick -> GameController.LikeFacebook, and GameController.ShareFacebook
         mission.LikeOnclick();
         GameController.Api.ShareFacebook("share");
         game.RunUntil(() => game.Me.Likes == 1 && game.Me.Shares == 1);

@@ -13,15 +13,14 @@ public class StartTests
     }
 
     [Fact]
-    public void GuestLoginLoadsEveryConfigAndReachesTheTutorial()
+    public void GuestLoginRegistersThePushIdAndReachesTheTutorial()
     {
+        // the load chain's files: ModelTests.LoadChainParsesEveryDataFileIntoWhatTheViewsRead
         using var game = new TestGame();
         game.LoginGuest();
         Assert.Equal("Tutorial", game.RequestedLevel);
-        Assert.Equal(3, GameModel.Api.Islands.Data.Count);
-        Assert.NotEmpty(GameModel.Api.Config.lstFlagInfo);
-        Assert.NotNull(GameModel.Api.ShopItem);
-        Assert.NotNull(GameModel.Api.ServiceConfig);
+        // LoadingView.SendMyID -> WebService.RegisterPushNotification (web rpn)
+        Assert.NotEqual("", game.Me.PushId);
         Assert.Equal(5000, GameModel.Api.Me.Gold.Data);
         Assert.Equal(game.Me.Name, GameModel.Api.Me.BaseData.PlayerName);
     }

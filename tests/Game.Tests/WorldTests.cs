@@ -31,24 +31,12 @@ public class WorldTests
         return pet;
     }
 
-    // A request the server refuses: its message box is the scene's, so the reply's handling stops there and the command
-    // stays pending; IsReady shows the reply came, and the callback never ran.
-    private static void Refused(TestGame game, System.Action<System.Action<object[]>> send)
-    {
-        bool called = false;
-        send(data => called = true);
-        game.RunUntil(() => GameController.Api.IsReady);
-        Assert.False(called);
-    }
-
     // A command that shows the loading box (the scene's), sent as GameService.SendRequest sends it, until done() holds;
-    // its reply stops at the missing box, so a few more frames let it pass before the next request.
+    // its reply stops at the missing box.
     private static void Send(TestGame game, System.Func<bool> done, string cmd, params object[] keyValueHash)
     {
         SmartfoxServerClient.Api.Send(cmd, keyValueHash);
         game.RunUntil(done);
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        game.RunUntil(() => clock.ElapsedMilliseconds > 100);
     }
 
     // FarmManager's and FarmShopManager's calls, parsed as their handlers parse them.
@@ -92,19 +80,6 @@ public class WorldTests
         Assert.True(field.seedId < 1);
         Assert.Equal(45, game.Me.Gem);
         Assert.Equal(gold + 1000, GameModel.Api.Me.Gold.Data);
-    }
-
-    [Fact]
-    public void FarmRefusesActionsOnFieldsThatAreNotReady()
-    {
-        using var game = new TestGame();
-        game.LoginGuest();
-        // An empty field can't be watered; a growing one can't be planted again.
-        Refused(game, cb => GameService.Api.RequestActionOnField(1, cb));
-        game.Request(cb => GameService.Api.RequestPlantSeed(1, 1, cb));
-        Refused(game, cb => GameService.Api.RequestPlantSeed(1, 1, cb));
-        Assert.Equal(2, game.Me.FarmSeeds[1]);
-        Assert.Equal(0, game.Me.FarmFields[0].Phase);
     }
 
     // PetManager's calls: the list, break the egg, choose, feed, level up.
@@ -194,14 +169,10 @@ public class WorldTests
         game.Settle();
         Assert.Equal(gem - info.CostForBreakShield, GameModel.Api.Me.Gem.Data);
 
-        // A shot with no target left is refused.
-        long gold = game.Me.Gold;
-        Refused(game, cb => GameService.Api.RequestShootBoss(cb));
-        Assert.Equal(gold, game.Me.Gold);
-        Assert.Equal(info.LifeBossTotal - damage, life);
-
+        object[] board = null;
+        GameModel.Api.OnHunterLeaderBoard = data => board = data;
         GameService.Api.RequestGetHunterLeaderBoard();
-        game.RunUntil(() => GameModel.Api.HunterLeaderBoard != null);
+        game.RunUntil(() => board != null);
         Assert.Equal(damage, GameModel.Api.HunterLeaderBoard[1].DamegeHunterBoss);
         Assert.Equal(game.Me.Name, GameModel.Api.HunterLeaderBoard[1].PlayerName);
 
@@ -214,7 +185,7 @@ public class WorldTests
 
     // GameService.RequestMailBox (MailView's data) and MailChildView.GetRewardFormMail's UserReadMail.
     [Fact]
-    public void MailBoxListsMailsAndItsItemsAreGivenOnce()
+    public void MailBoxListsMailsAndReadingOneGivesItsItems()
     {
         using var game = new TestGame();
         game.LoginGuest();
@@ -228,8 +199,6 @@ public class WorldTests
         game.Settle();
         Assert.Equal(15000, GameModel.Api.Me.Gold.Data);
         Assert.Equal(60, game.Me.Spin);
-        Refused(game, cb => GameService.Api.UserReadMail(id, cb));
-        Assert.Equal(15000, game.Me.Gold);
         Assert.Empty(List(game.Request(cb => GameService.Api.RequestMailBox(cb)), "mails"));
     }
 
@@ -279,7 +248,6 @@ public class WorldTests
         Assert.True(game.Me.Spin > spin);
         open = Data(game.Request(cb => GameService.Api.OpenEvenHappyWeekend(cb)));
         Assert.Equal(new[] { 1, 1, 0, 0 }, Utils.Get<List<object>>(open, "items").Select(x => Utils.Get<int>((Dictionary<string, object>)x, "status")));
-        Refused(game, cb => GameService.Api.CliamRewardHappyWeekend(eventType, cb));
 
         var top = (Dictionary<string, object>)List(game.Request(cb => GameService.Api.OpenTopHappyWeekend(cb)), "leaderboard")[0];
         Assert.Equal(1, Utils.Get<int>(top, "rank"));

@@ -165,11 +165,20 @@ namespace GameServer
         [Command("CLAIM_DAILY_REWARD")]
         public static void ClaimDailyReward(Session session, Dictionary<string, object> data)
         {
-            var p = session.Player;
-            if (!CanClaimDaily(p))
+            if (!GiveDailyReward(session.Player))
             {
                 session.SendError("CLAIM_DAILY_REWARD", 1001, "Today's reward is already claimed");
                 return;
+            }
+            session.Send("CLAIM_DAILY_REWARD", new Dictionary<string, object>());
+        }
+
+        // The day's reward of the seven-day round, once a day (also the web service's receiveSevenDayReward).
+        public static bool GiveDailyReward(Player p)
+        {
+            if (!CanClaimDaily(p))
+            {
+                return false;
             }
             foreach (var r in DailyRewards[p.DailyRewardDay % DailyRewards.Length])
             {
@@ -177,7 +186,7 @@ namespace GameServer
             }
             p.DailyRewardDay++;
             p.DailyRewardClaimed = DateTime.UtcNow;
-            session.Send("CLAIM_DAILY_REWARD", new Dictionary<string, object>());
+            return true;
         }
 
         [Command("OPEN_GACHA")]

@@ -1,26 +1,24 @@
-// Stand-in for JSONObject (Matt Schoen / Defective Studios): real JSON, handed on to System.Text.Json.
-using System.Text.Json;
+// Stand-in for JSONObject (Matt Schoen / Defective Studios): real JSON, handed on to Facebook.MiniJSON.Json.
+using System.Collections.Generic;
+using Facebook.MiniJSON;
 
 public class JSONObject
 {
-    private readonly JsonElement element;
+    private readonly object value;
 
     /// <summary>
     /// The value when this object is a JSON string, else null.
     /// </summary>
     public string str;
 
-    public JSONObject(string str) : this(JsonDocument.Parse(str).RootElement)
+    public JSONObject(string str) : this(Json.Deserialize(str))
     {
     }
 
-    private JSONObject(JsonElement element)
+    private JSONObject(object value)
     {
-        this.element = element;
-        if (element.ValueKind == JsonValueKind.String)
-        {
-            this.str = element.GetString();
-        }
+        this.value = value;
+        this.str = value as string;
     }
 
     public JSONObject this[string index]
@@ -30,11 +28,8 @@ public class JSONObject
 
     public JSONObject GetField(string name)
     {
-        JsonElement field;
-        if (this.element.ValueKind == JsonValueKind.Object && this.element.TryGetProperty(name, out field))
-        {
-            return new JSONObject(field);
-        }
-        return null;
+        var fields = this.value as Dictionary<string, object>;
+        object field;
+        return fields != null && fields.TryGetValue(name, out field) ? new JSONObject(field) : null;
     }
 }

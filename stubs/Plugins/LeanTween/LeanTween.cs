@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 public enum LeanTweenType
 {
-    notUsed,
     linear,
     easeOutCubic,
     easeOutCirc,

@@ -22,8 +22,6 @@ namespace SmartFox2X.Entities.Data
         void PutDouble(string key, double val);
         void PutBool(string key, bool val);
         void PutUtfString(string key, string val);
-        void PutSFSObject(string key, ISFSObject val);
-        void PutSFSArray(string key, ISFSArray val);
         string[] GetKeys();
         SFSDataWrapper GetData(string key);
     }
@@ -38,19 +36,12 @@ namespace SmartFox2X.Entities.Data
     {
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
-        public static SFSObject NewInstance()
-        {
-            return new SFSObject();
-        }
-
         public void PutInt(string key, int val) { this.Values[key] = val; }
         public void PutLong(string key, long val) { this.Values[key] = val; }
         public void PutFloat(string key, float val) { this.Values[key] = val; }
         public void PutDouble(string key, double val) { this.Values[key] = val; }
         public void PutBool(string key, bool val) { this.Values[key] = val; }
         public void PutUtfString(string key, string val) { this.Values[key] = val; }
-        public void PutSFSObject(string key, ISFSObject val) { this.Values[key] = val; }
-        public void PutSFSArray(string key, ISFSArray val) { this.Values[key] = val; }
 
         public string[] GetKeys()
         {
@@ -67,11 +58,6 @@ namespace SmartFox2X.Entities.Data
     public class SFSArray : ISFSArray
     {
         internal readonly List<object> Values = new List<object>();
-
-        public static SFSArray NewInstance()
-        {
-            return new SFSArray();
-        }
 
         public int Size()
         {

@@ -33,7 +33,7 @@ namespace SmartFox2X.Requests
     {
         public ExtensionRequest(string extCmd, ISFSObject parameters)
         {
-            this.Message = new Dictionary<string, object> { { "t", "ext" }, { "cmd", extCmd }, { "params", parameters ?? new SFSObject() } };
+            this.Message = new Dictionary<string, object> { { "t", "ext" }, { "cmd", extCmd }, { "params", ((SFSObject)parameters ?? new SFSObject()).Values } };
         }
     }
 }

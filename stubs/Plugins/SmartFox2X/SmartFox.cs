@@ -5,8 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text;
-using System.Text.Json;
 using System.Threading;
+using Facebook.MiniJSON;
 using SmartFox2X.Core;
 using SmartFox2X.Entities.Data;
 using SmartFox2X.Requests;
@@ -59,11 +59,6 @@ namespace SmartFox2X
         private volatile bool _connected;
         private volatile bool _closing;
 
-        public bool IsConnected
-        {
-            get { return this._connected; }
-        }
-
         public void AddEventListener(string eventType, EventListenerDelegate listener)
         {
             if (!this._listeners.ContainsKey(eventType))
@@ -100,7 +95,7 @@ namespace SmartFox2X
 
         public void Send(IRequest request)
         {
-            var line = SFSJson.Write(((BaseRequest)request).Message);
+            var line = Json.Serialize(((BaseRequest)request).Message);
             lock (this._writer)
             {
                 this._writer.WriteLine(line);
@@ -158,7 +153,7 @@ namespace SmartFox2X
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {
-                    this.OnMessage((SFSObject)SFSJson.Read(line));
+                    this.OnMessage((Dictionary<string, object>)Json.Deserialize(line));
                 }
             }
             catch (Exception)
@@ -171,9 +166,8 @@ namespace SmartFox2X
             }
         }
 
-        private void OnMessage(SFSObject message)
+        private void OnMessage(Dictionary<string, object> values)
         {
-            var values = message.Values;
             var ok = values.ContainsKey("ok") && (bool)values["ok"];
             switch ((string)values["t"])
             {
@@ -198,9 +192,34 @@ namespace SmartFox2X
                     }
                     break;
                 case "ext":
-                    this.Enqueue(SFSEvent.EXTENSION_RESPONSE, "cmd", values["cmd"], "params", values["params"]);
+                    this.Enqueue(SFSEvent.EXTENSION_RESPONSE, "cmd", values["cmd"], "params", ToSFS(values["params"]));
                     break;
             }
+        }
+
+        /// <summary>
+        /// JSON objects become SFSObject and arrays SFSArray, as the real client hands them on.
+        /// </summary>
+        private static object ToSFS(object value)
+        {
+            var values = value as Dictionary<string, object>;
+            if (values != null)
+            {
+                var obj = new SFSObject();
+                foreach (var pair in values)
+                {
+                    obj.Values[pair.Key] = ToSFS(pair.Value);
+                }
+                return obj;
+            }
+            var list = value as List<object>;
+            if (list == null)
+            {
+                return value;
+            }
+            var array = new SFSArray();
+            array.Values.AddRange(list.Select(ToSFS));
+            return array;
         }
 
         private void Enqueue(string type, params object[] keyValues)
@@ -213,109 +232,6 @@ namespace SmartFox2X
             lock (this._events)
             {
                 this._events.Enqueue(new SFSEvent(type, args));
-            }
-        }
-    }
-
-    /// <summary>
-    /// SFSObject/SFSArray to and from the stand-in's JSON lines: JSON integers come back as long,
-    /// other numbers as double.
-    /// </summary>
-    internal static class SFSJson
-    {
-        public static string Write(object value)
-        {
-            using (var stream = new MemoryStream())
-            {
-                using (var writer = new Utf8JsonWriter(stream))
-                {
-                    WriteValue(writer, value);
-                }
-                return Encoding.UTF8.GetString(stream.ToArray());
-            }
-        }
-
-        public static object Read(string text)
-        {
-            using (var document = JsonDocument.Parse(text))
-            {
-                return ReadValue(document.RootElement);
-            }
-        }
-
-        private static void WriteValue(Utf8JsonWriter writer, object value)
-        {
-            if (value is SFSObject)
-            {
-                WriteValue(writer, ((SFSObject)value).Values);
-            }
-            else if (value is SFSArray)
-            {
-                writer.WriteStartArray();
-                foreach (var item in ((SFSArray)value).Values)
-                {
-                    WriteValue(writer, item);
-                }
-                writer.WriteEndArray();
-            }
-            else if (value is Dictionary<string, object>)
-            {
-                writer.WriteStartObject();
-                foreach (var pair in (Dictionary<string, object>)value)
-                {
-                    writer.WritePropertyName(pair.Key);
-                    WriteValue(writer, pair.Value);
-                }
-                writer.WriteEndObject();
-            }
-            else if (value is string)
-            {
-                writer.WriteStringValue((string)value);
-            }
-            else if (value is bool)
-            {
-                writer.WriteBooleanValue((bool)value);
-            }
-            else if (value is int || value is long)
-            {
-                writer.WriteNumberValue(Convert.ToInt64(value));
-            }
-            else if (value is float || value is double)
-            {
-                writer.WriteNumberValue(Convert.ToDouble(value));
-            }
-            else
-            {
-                writer.WriteNullValue();
-            }
-        }
-
-        private static object ReadValue(JsonElement element)
-        {
-            switch (element.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    var obj = new SFSObject();
-                    foreach (var property in element.EnumerateObject())
-                    {
-                        obj.Values[property.Name] = ReadValue(property.Value);
-                    }
-                    return obj;
-                case JsonValueKind.Array:
-                    var array = new SFSArray();
-                    array.Values.AddRange(element.EnumerateArray().Select(ReadValue));
-                    return array;
-                case JsonValueKind.String:
-                    return element.GetString();
-                case JsonValueKind.Number:
-                    long l;
-                    return element.TryGetInt64(out l) ? (object)l : element.GetDouble();
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
-                default:
-                    return null;
             }
         }
     }

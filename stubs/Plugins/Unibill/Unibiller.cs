@@ -1,17 +1,14 @@
-// Stand-in for Unibill (Outlaw Games) in-app purchases: answers unpaid; only a test's own call makes it answer paid.
+// Stand-in for Unibill (Outlaw Games) in-app purchases: answers unpaid, there is no store.
 using System;
 
 namespace Unibill
 {
     public class PurchaseFailedEvent
     {
-        public PurchaseFailedEvent(PurchasableItem purchasedItem, string message)
+        public PurchaseFailedEvent(string message)
         {
-            this.PurchasedItem = purchasedItem;
             this.Message = message;
         }
-
-        public PurchasableItem PurchasedItem { get; private set; }
 
         public string Message { get; private set; }
     }
@@ -31,11 +28,6 @@ public class PurchasableItem
 
 public static class Unibiller
 {
-    /// <summary>
-    /// TEST ONLY: when a test sets this, initiatePurchase answers paid. Nothing outside tests sets it.
-    /// </summary>
-    public static bool AnswerPaidForTest;
-
     public static event Action<PurchasableItem> onPurchaseComplete;
 
     public static event Action<Unibill.PurchaseFailedEvent> onPurchaseFailed;
@@ -51,22 +43,13 @@ public static class Unibiller
     };
 
     /// <summary>
-    /// There is no store here: the purchase fails unless a test asked for a paid answer.
+    /// There is no store here: the purchase fails.
     /// </summary>
     public static void initiatePurchase(PurchasableItem item, string developerPayload)
     {
-        if (AnswerPaidForTest)
-        {
-            item.receipt = "test-receipt-" + Guid.NewGuid().ToString("N");
-            if (onPurchaseComplete != null)
-            {
-                onPurchaseComplete(item);
-            }
-            return;
-        }
         if (onPurchaseFailed != null)
         {
-            onPurchaseFailed(new Unibill.PurchaseFailedEvent(item, "No store on this machine"));
+            onPurchaseFailed(new Unibill.PurchaseFailedEvent("No store on this machine"));
         }
     }
 }
