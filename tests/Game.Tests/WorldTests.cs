@@ -80,6 +80,17 @@ public class WorldTests
         Assert.True(field.seedId < 1);
         Assert.Equal(45, game.Me.Gem);
         Assert.Equal(gold + 1000, GameModel.Api.Me.Gold.Data);
+
+        // GameService.RequestBuyField: the purchasable slot (fieldId < 1) for its stars and gold.
+        lock (game.Server.World.Lock)
+        {
+            game.Me.Star = fields[3].starRequireUpgrade;
+            game.Me.Gold = 20000;
+            Pushes.Gold(game.Me);
+        }
+        game.RunUntil(() => GameModel.Api.Me.Gold.Data == 20000);
+        Send(game, () => GameModel.Api.Me.Gold.Data == 20000 - fields[3].goldRequireUpgrade, "BUY_FIELD");
+        Assert.Equal(4, game.Me.FarmFields.Count);
     }
 
     // PetManager's calls: the list, break the egg, choose, feed, level up.
