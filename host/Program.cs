@@ -2,7 +2,6 @@
 // start view on a GameObject whose serialized references are blank objects, steps the player loop, follows LoadLevel,
 // and delivers the user's input from standard input (`Path` clicks a Button, `Path=text` sets an InputField).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
@@ -51,7 +50,7 @@ public static class Program
                 idleSince = now;
                 continue;
             }
-            bool busy = EngineLoop.PendingRequests > 0 || PendingCommands.Count > 0 || WebService.Api.Queue.Count > 0;
+            bool busy = Scene.Busy;
             if (busy || now - idleSince < 1.0)
             {
                 if (busy) idleSince = now;
@@ -76,10 +75,6 @@ public static class Program
             idleSince = now;
         }
     }
-
-    // The game-server requests that wait for their reply (GameService keeps one per command name).
-    private static IDictionary PendingCommands =>
-        (IDictionary)typeof(GameService).GetField("_response", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameService.Api);
 
     private static readonly Queue<string> Lines = new Queue<string>();
     private static volatile bool _inputEnded;

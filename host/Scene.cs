@@ -1,5 +1,6 @@
 // Part of the start: builds a scene's start view the way a scene whose serialized references are all set gives it.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -7,6 +8,13 @@ using UnityEngine;
 public static class Scene
 {
     private static Dictionary<Type, MonoBehaviour> SceneViews;
+
+    /// <summary>The game-server requests that wait for their reply (GameService keeps one per command name).</summary>
+    public static int PendingCommands =>
+        ((IDictionary)typeof(GameService).GetField("_response", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameService.Api)).Count;
+
+    /// <summary>A file, web or game-server request is in flight or waiting to be sent: the game is not waiting for the user.</summary>
+    public static bool Busy => EngineLoop.PendingRequests > 0 || PendingCommands > 0 || WebService.Api.Queue.Count > 0;
 
     /// <summary>
     /// Creates the start view on a new root object, fills its references, then activates the root (Awake runs then).

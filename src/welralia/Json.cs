@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.Json;
 using UnityEngine;
 
 namespace welralia
@@ -94,44 +93,12 @@ namespace welralia
 
     public static class JsonUtils
     {
+        /// <summary>
+        /// The parsing is handed on to MiniJSON (the Facebook SDK's JSON reader in the project).
+        /// </summary>
         public static Json ToJson(string json)
         {
-            using (JsonDocument doc = JsonDocument.Parse(json))
-            {
-                return new Json(ToObject(doc.RootElement));
-            }
-        }
-
-        private static object ToObject(JsonElement e)
-        {
-            switch (e.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    Dictionary<string, object> dict = new Dictionary<string, object>();
-                    foreach (JsonProperty p in e.EnumerateObject())
-                    {
-                        dict[p.Name] = ToObject(p.Value);
-                    }
-                    return dict;
-                case JsonValueKind.Array:
-                    List<object> list = new List<object>();
-                    foreach (JsonElement item in e.EnumerateArray())
-                    {
-                        list.Add(ToObject(item));
-                    }
-                    return list;
-                case JsonValueKind.String:
-                    return e.GetString();
-                case JsonValueKind.Number:
-                    long l;
-                    return e.TryGetInt64(out l) ? (object)l : e.GetDouble();
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
-                default:
-                    return null;
-            }
+            return new Json(Facebook.MiniJSON.Json.Deserialize(json));
         }
     }
 }

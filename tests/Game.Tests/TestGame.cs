@@ -75,12 +75,11 @@ public sealed class TestGame : IDisposable
     /// <summary>Steps until no file, web or game-server request is in flight or waiting to be sent.</summary>
     public void Settle()
     {
-        RunUntil(() => EngineLoop.PendingRequests == 0 && PendingCommands == 0 && WebService.Api.Queue.Count == 0);
+        RunUntil(() => !Scene.Busy);
         EngineLoop.Step(0.02f);
     }
 
-    public static int PendingCommands =>
-        ((System.Collections.IDictionary)typeof(GameService).GetField("_response", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameService.Api)).Count;
+    public static int PendingCommands => Scene.PendingCommands;
 
     /// <summary>Moves game time on at once (timers, cooldowns), frame by frame.</summary>
     public void Advance(float seconds, float frame = 0.1f)
