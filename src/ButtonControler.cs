@@ -17,6 +17,21 @@ public class ButtonControler : MonoBehaviour
     /// </summary>
     public Button ButtonGarden;
     #endregion
+
+    public void Awake()
+    {
+        ButtonHunterBoss.onClick.AddListener(OnBtnGoToBossClicked);
+    }
+
+    private void OnBtnGoToBossClicked()
+    {
+        if (!GameController.Api.IsReady)
+        {
+            return;
+        }
+        GameController.Api.SetSceneState(SceneName.Home, UiActionName.ShowSanBoss, false);
+    }
+
     /// <summary>
     /// Execute when scene start
     /// </summary>

@@ -82,6 +82,7 @@ public class DailyRewardControler : MonoBehaviour
             ButtonDailyRewardIconView = GameObject.Find("Button_DailyReward").GetComponent<DailyRewardIconView>();
         }
         GameModel.Api.OnDailyRewardOpen = OpenDailyReward;
+        GameService.Api.RequestListDailyReward();
     }
 	
 	// when open game, add event function and delete button close dailyReward

@@ -51,16 +51,29 @@ public static class GameConfig
 public class InfoTimeAd
 {
     public bool IsOpenAd;
-    public int CurTime;
+    private int _curTime;
     public int TimeAdsShow;
     public int TimeMaxShowAd;
     public TimeCounter TimeCounter;
     public Action HandleOpenAd;
 
+    /// <summary>
+    /// Seconds until the next ad; a new countdown keeps the ad closed until it ends.
+    /// </summary>
+    public int CurTime
+    {
+        get { return this._curTime; }
+        set
+        {
+            this._curTime = value;
+            this.IsOpenAd = false;
+        }
+    }
+
     public void HandleUpdateTime()
     {
-        this.CurTime--;
-        if (this.CurTime > 0)
+        this._curTime--;
+        if (this._curTime > 0)
         {
             return;
         }

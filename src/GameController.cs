@@ -188,6 +188,7 @@ public class GameController
                 var cashkingData = Utils.Get<Dictionary<string, object>>(data, "cash_king");
                 GameModel.Api.ParseNews(Utils.Get<List<object>>(data, "news"));
                 GameModel.Api.Cashking = new CashkingData(cashkingData);
+                GameService.Api.RequestGetShopSpin(GameModel.Api.ParseShopSpin);
 
                 // Invoked without a null check, so a handler must be assigned before the GPI reply
                 // arrives.

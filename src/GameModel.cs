@@ -222,6 +222,15 @@ public class GameModel
     #region Server data
 
     /// <summary>
+    /// LOAD_SHOP_SPIN reply, asked for once the game info has arrived: it replaces the spin packs.
+    /// </summary>
+    public void ParseShopSpin(object[] data)
+    {
+        ShopItem.Data.Remove(ShopItemDataType.spin);
+        ShopItem.Parse(data, ShopItemDataType.spin, "shop");
+    }
+
+    /// <summary>
     /// A null list (no "news" key) leaves the news unloaded.
     /// </summary>
     public void ParseNews(List<object> data)

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The Home screen's own parts: the next-island animation, whose stages MyIslandAnim forwards, and
-/// the hints that lead the player between the build, pet and spin tutorials.
+/// The Home screen's own parts: the next-island animation, whose stages MyIslandAnim forwards, the
+/// hints that lead the player between the build, pet and spin tutorials, and the screens that
+/// follow the scene state.
 /// </summary>
 public class HomeView : MonoBehaviour
 {
@@ -10,16 +11,21 @@ public class HomeView : MonoBehaviour
     public IslandView MyIsland;
     public GameObject TutGotoPetManager;
     public GameObject TutGoBackSpin;
+    public AttackIslandUiView AttackIslandUi;
+    public StealIslandUiView StealIslandUi;
+    public SpinUiView SpinUi;
 
     private void Start()
     {
         GameModel.Api.OnNewIslandChange += OnNewIslandChange;
+        GameModel.Api.OnIslandChange += MyIsland.Build;
         GameController.Api.AddSceneStateListener(OnSceneStateChange);
     }
 
     private void OnDestroy()
     {
         GameModel.Api.OnNewIslandChange -= OnNewIslandChange;
+        GameModel.Api.OnIslandChange -= MyIsland.Build;
     }
 
     /// <summary>
@@ -81,6 +87,43 @@ public class HomeView : MonoBehaviour
         {
             GameController.Api.isRunTutorialBackToSpin = false;
             TutGoBackSpin.SetActive(false);
+        }
+
+        // In the scene a camera path plays between each screen's Begin and After.
+        switch (scene)
+        {
+            case SceneName.Attack:
+                AttackIslandUi.ShowAttackBegin();
+                AttackIslandUi.ShowAttackAfter();
+                break;
+            case SceneName.Steal:
+                StealIslandUi.ShowBegin();
+                StealIslandUi.ShowAfter();
+                break;
+            case SceneName.ViewSpace:
+                AttackIslandUi.ShowViewSpaceBegin();
+                AttackIslandUi.ShowViewSpaceAfter();
+                break;
+            case SceneName.HunterBoss:
+                // SanBossController reads GameModel.hunterBossEventInfo, which the join's reply fills.
+                GameService.Api.RequestJohnHunterBoss(data => SanBossController.LoadMe());
+                break;
+        }
+        if (scene == SceneName.Spin)
+        {
+            SpinUi.Show();
+        }
+        else
+        {
+            SpinUi.Hide();
+        }
+
+        // The UI action kept in UiShowLate until the scene actually changed.
+        UiActionName late = GameController.Api.UiShowLate;
+        if (late != UiActionName.None)
+        {
+            GameController.Api.UiShowLate = UiActionName.None;
+            GameController.Api.SetUiAction(late);
         }
     }
 }

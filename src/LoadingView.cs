@@ -67,6 +67,8 @@ public class LoadingView : MonoBehaviour
 
         ButtonLoginNow.onClick.AddListener(this.OnLoginGuest);
         ButtonFacebook.onClick.AddListener(this.OnFacebookClick);
+        ButtonLogin.onClick.AddListener(this.OnLoginAccount);
+        ObjBoxRegister.HandleRegisterComplete = this.OnRegisterComplete;
     }
 
 
@@ -168,6 +170,9 @@ public class LoadingView : MonoBehaviour
     private void OnLoadConfigComplete()
     {
         this.Analytics.Init();
+        Unibiller.onBillerReady -= this.OnBillerReady;
+        Unibiller.onBillerReady += this.OnBillerReady;
+        Unibiller.Initialise();
 
         // When assets are already loaded, bundle initialization is skipped and the chain goes
         // straight to the tutorial.
@@ -480,6 +485,42 @@ public class LoadingView : MonoBehaviour
         this.LoadingContinue();
     }
 
+    public void OnLoginAccount()
+    {
+        GameConfig.UserName = InputUserName.text;
+        GameConfig.Password = InputPassword.text;
+        this.LoginWithAccount();
+    }
+
+    /// <summary>
+    /// A refusal's msg is shown and the box stays open. On success the account that BoxRegister
+    /// stored in GameConfig logs in.
+    /// </summary>
+    private void OnRegisterComplete(Dictionary<string, object> data)
+    {
+        if (data.ContainsKey("msg") && Utils.Get<string>(data, "msg", true) != string.Empty)
+        {
+            GameController.Api.ShowMessageBox(Utils.Get<string>(data, "msg", true));
+            return;
+        }
+        this.ObjBoxRegister.gameObject.SetActive(false);
+        this.LoginWithAccount();
+    }
+
+    /// <summary>
+    /// HasChooseAccountType stays unset, so the login box comes back on the next start.
+    /// </summary>
+    private void LoginWithAccount()
+    {
+        this.ObjLaodingStatus.SetActive(true);
+        this.ObjBoxLogin.SetActive(false);
+        this.Loading.gameObject.SetActive(true);
+        GameConfig.IsLogin = false;
+        GameModel.Api.Config.isPlayAsGuest = false;
+        GameConfig.IsUserFacebookAcc = false;
+        this.LoadingContinue();
+    }
+
     public void HandlLoginFail()
     {
         this.ObjBoxLogin.SetActive(true);
@@ -535,6 +576,11 @@ public class LoadingView : MonoBehaviour
         this.StopAllCoroutines();
     }
     #endregion
+
+    private void OnBillerReady(UnibillState state)
+    {
+        GameConfig.IsUnibillReady = state == UnibillState.SUCCESS;
+    }
 
     private void OnProcess(float val, string progress)
     {

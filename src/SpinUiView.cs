@@ -41,6 +41,27 @@ public class SpinUiView : MonoBehaviour
     {
         // Applies the limit and config visibility before the first Show.
         CheckLimitFunction();
+        GameController.Api.OnFirstGiftReceive += OnFirstGiftReceive;
+        GameController.Api.OnSpecialItemChange += OnItemsChange;
+        OpenHappyButton.onClick.AddListener(OpenHappyWeekend);
+    }
+
+    private void OnDestroy()
+    {
+        GameController.Api.OnFirstGiftReceive -= OnFirstGiftReceive;
+        GameController.Api.OnSpecialItemChange -= OnItemsChange;
+    }
+
+    /// <summary>
+    /// Opens the weekend event under the "2dui" object; the event's data fills it when it arrives.
+    /// </summary>
+    private void OpenHappyWeekend()
+    {
+        var glass = GameObject.FindGameObjectWithTag("2dui").transform;
+        var view = Instantiate(new BundleData().GetPrefabEventHappyWeekendView()).GetComponent<EventHappyWeekend>();
+        view.transform.SetParent(glass);
+        view.transform.localScale = Vector3.one;
+        GameService.Api.OpenEvenHappyWeekend(view.OpenHappyWeekendView);
     }
 
     public void Show()

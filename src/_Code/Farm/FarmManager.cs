@@ -325,6 +325,7 @@ namespace Farm {
             var result = Utils.Get<Dictionary<string, object>>(response, "field");
             FieldData fi = new FieldData();
             fi.ParseData(result);
+            UpdateField(fi);
         }
 
         /// <summary>

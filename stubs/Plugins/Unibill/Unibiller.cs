@@ -26,8 +26,15 @@ public class PurchasableItem
     public string receipt { get; internal set; }
 }
 
+public enum UnibillState
+{
+    SUCCESS,
+}
+
 public static class Unibiller
 {
+    public static event Action<UnibillState> onBillerReady;
+
     public static event Action<PurchasableItem> onPurchaseComplete;
 
     public static event Action<Unibill.PurchaseFailedEvent> onPurchaseFailed;
@@ -41,6 +48,17 @@ public static class Unibiller
         new PurchasableItem("gem_pack_5"),
         new PurchasableItem("gem_pack_6")
     };
+
+    /// <summary>
+    /// Ready at once; only purchases need a store.
+    /// </summary>
+    public static void Initialise()
+    {
+        if (onBillerReady != null)
+        {
+            onBillerReady(UnibillState.SUCCESS);
+        }
+    }
 
     /// <summary>
     /// There is no store here: the purchase fails.
