@@ -60,12 +60,15 @@ public static class Scene
             return Activator.CreateInstance(type);
         }
         if (!typeof(UnityEngine.Object).IsAssignableFrom(type) || type.IsAbstract) return null;
-        if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly == typeof(SplashScreenView).Assembly)
+        // A part of a view (Text2, an ImageUIHelper on its Image) is its own blank object for each field.
+        bool part = type == typeof(Text2) || type == typeof(ImageUIHelper);
+        if (!part && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly == typeof(SplashScreenView).Assembly)
         {
             return SceneViews.TryGetValue(type, out var made) ? made : MakeView(type, parent);
         }
         var go = new GameObject(type.Name);
         go.transform.SetParent(parent);
+        if (type == typeof(ImageUIHelper)) go.AddComponent<UnityEngine.UI.Image>();
         if (type == typeof(GameObject)) return go;
         if (type == typeof(Transform)) return go.transform;
         if (typeof(Component).IsAssignableFrom(type)) return go.AddComponent(type);

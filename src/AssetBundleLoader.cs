@@ -8,7 +8,8 @@ using UnityEngine;
 /// { "island1": {"url":s,"version":i}, ..., "boss": {...}, "gacha": {...}, "farm": {...} }. Island
 /// art (and its shop thumbnails) is in the bundle named IslandData.BundleName, the boss in "boss",
 /// the gacha models and image in "gacha", the farm trees in "farm", and each pet in the resource
-/// config's "minion" entry named by the pet's asset prefix. A bundle is downloaded once and kept.
+/// config's "minion" entry named by the pet's asset prefix. GameResource downloads each bundle (or takes
+/// it from the cache) and unloads it once the asset is taken.
 /// </summary>
 public class AssetBundleLoader : MonoBehaviour
 {
@@ -29,12 +30,6 @@ public class AssetBundleLoader : MonoBehaviour
     }
 
     private Dictionary<string, BundleDetail> _bundleConfig = new Dictionary<string, BundleDetail>();
-    /// <summary>
-    /// Keyed by url. The request is kept from its start, so loads of one bundle that overlap share
-    /// one download.
-    /// </summary>
-    private Dictionary<string, WWW> _bundles = new Dictionary<string, WWW>();
-    private int _downloading;
 
     public IEnumerator Initialize(string url)
     {
@@ -105,34 +100,19 @@ public class AssetBundleLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// At most AssetBundleManager.MaxThread bundles download at once. A bundle that fails to
-    /// download is logged and dropped, so the next load tries again; its callbacks are not called.
+    /// Ends once the asset is given. A bundle that fails to download is tried again by GameResource.
     /// </summary>
     private IEnumerator LoadAsset<T>(BundleDetail detail, string assetName, Action<T> onComplete) where T : UnityEngine.Object
     {
-        WWW www;
-        while (!this._bundles.TryGetValue(detail.BundleUrl, out www) && this._downloading >= AssetBundleManager.MaxThread)
+        bool done = false;
+        GameResource.Api.LoadBundleFile(detail.BundleUrl, detail.BundleVersion, null, bundle =>
+        {
+            done = true;
+            onComplete(bundle.LoadAsset<T>(assetName));
+        }, true);
+        while (!done)
         {
             yield return null;
         }
-        if (www == null)
-        {
-            this._downloading++;
-            www = WWW.LoadFromCacheOrDownload(detail.BundleUrl, detail.BundleVersion);
-            this._bundles.Add(detail.BundleUrl, www);
-            yield return www;
-            this._downloading--;
-        }
-        else
-        {
-            yield return www;
-        }
-        if (www.error != null)
-        {
-            Debug.LogError("Download " + www.url + " error::" + www.error);
-            this._bundles.Remove(detail.BundleUrl);
-            yield break;
-        }
-        onComplete(www.assetBundle.LoadAsset<T>(assetName));
     }
 }

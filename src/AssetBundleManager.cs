@@ -4,7 +4,7 @@
 public static class AssetBundleManager
 {
     /// <summary>
-    /// How many bundles AssetBundleLoader downloads at once; LoadingView sets it before loading.
+    /// Set by LoadingView before loading. Unread: GameResource downloads the bundles one at a time.
     /// </summary>
     public static int MaxThread = 1;
 }

@@ -41,7 +41,7 @@ public class ChangeSkyBox : MonoBehaviour
         UpdateIcons();
     }
 
-    public void ChooseSkyBox(SkyBoxData skyBox)
+    private void ChooseSkyBox(SkyBoxData skyBox)
     {
         GameService.Api.RequestSubmitNewBackground(skyBox.id, objs =>
         {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The Loading scene's reference to the UI atlas (LoadingView.AtlasPrefferrence). It holds nothing
-/// here: ImageUIHelper makes a blank sprite for each name.
+/// here: ImageUIHelper loads each sprite by name from Resources.
 /// </summary>
 public class RefPrefabManageUI : MonoBehaviour
 {

@@ -15,11 +15,7 @@ public class ShopContainerView : MonoBehaviour {
     /// </summary>
     public enum KindItemType
     {
-        Spin = 0,
-        Gold = 1,
-        Gem = 2,
-        Vip = 3,
-        Item = 4
+        Gem = 2
     }
 
 	public GameObject otherResource;

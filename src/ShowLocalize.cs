@@ -38,7 +38,7 @@ public class ShowLocalize : MonoBehaviour
         }
     }
 
-    public void ChooseLocale(string locale)
+    private void ChooseLocale(string locale)
     {
         LanguageManager.api.SetLocale(locale);
         PlayerPrefs.SetString("PrefsKeyHasLocalizeDefault", locale);

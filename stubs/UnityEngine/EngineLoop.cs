@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public static event Action<string> LevelRequested;
 
-        public static string RequestedLevel;
-
         // Web requests (WWW) in flight.
         public static int PendingRequests
         {
@@ -107,7 +105,6 @@ namespace UnityEngine
             Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0f;
             Time.frameCount = 0;
             Application.platform = RuntimePlatform.Android;
-            RequestedLevel = null;
             LevelRequested = null;
         }
 
@@ -126,7 +123,6 @@ namespace UnityEngine
         internal static void RequestLevel(string name)
         {
             Debug.Log("LoadLevel " + name);
-            RequestedLevel = name;
             LevelRequested?.Invoke(name);
         }
     }
@@ -139,7 +135,7 @@ namespace UnityEngine
 
         public static float realtimeSinceStartup { get; internal set; }
 
-        public static int frameCount { get; internal set; }
+        internal static int frameCount { get; set; }
     }
 
     public sealed class WaitForSeconds

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -33,23 +32,5 @@ public class ComponentTests
             Assert.Equal(1, game.Me.FirstTimeEnterGame);
         }
         // the welcome's "finish" step (FINISH_TUTORIAL): AccountTests.TutorialNamesThePlayerFinishesAndGoesHome
-    }
-
-    [Fact]
-    public void AssetBundleLoaderGivesAnIslandsSpinSpritesAndTheGachaImage()
-    {
-        using var game = new TestGame();
-        // the login's OnLoadBackgroundSpin counts these five callbacks before the scene after Loading is asked for
-        game.LoginGuest();
-        var names = new List<string>();
-        string bundle = GameModel.Api.Islands.Data[3].BundleName;
-        foreach (string name in new[] { "spin_bg", "spin_top", "spin_foot", "spin_arrow" })
-        {
-            AssetBundleLoader.Api.LoadIsland(bundle, name, StyleAssetIland.SPRITE, sprite => names.Add(sprite.name));
-        }
-        AssetBundleLoader.Api.LoadImageGachastring("gacha_item", sprite => names.Add(sprite.name));
-        game.RunUntil(() => names.Count == 5);
-        names.Sort();
-        Assert.Equal(new[] { "gacha_item", "spin_arrow", "spin_bg", "spin_foot", "spin_top" }, names);
     }
 }

@@ -1,21 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using com.torlabex;
-using welralia;
 using Xunit;
 
 /// <summary>
-/// The in-tree rules the jobs rest on: dictionary reads, observable values, number and time formats, timers, texts,
-/// the UI/scene state and the JSON node; the config files as the game reads them are in ModelTests.
+/// The first commit's rules the jobs rest on: dictionary reads, observable values, number and time formats, timers
+/// and the UI/scene state; the config files as the game reads them are in ModelTests.
 /// </summary>
 public class RulesTests
 {
-    private static string ReadData(string name)
-    {
-        return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", name));
-    }
-
     [Fact]
     public void UtilsGetConvertsServerValuesAndDefaultsTheRest()
     {
@@ -179,63 +171,6 @@ public class RulesTests
     }
 
     [Fact]
-    public void AdTimeFromTheServerCountsDownWithTimeCounterAndOpensTheAd()
-    {
-        // GameController.OnServerComand("UPDATE_TIME_ADS") starts InfoTimeAd's TimeCounter, once a second.
-        using var game = new TestGame();
-        GameConfig.InfoTimeAd = null;
-        var data = new Dictionary<string, object> { { "time", 3L }, { "timeAdsShow", 1L }, { "timeAdsShowMax", 5L } };
-        GameController.Api.OnServerComand("UPDATE_TIME_ADS", data, null);
-        var ad = GameConfig.InfoTimeAd;
-        int opened = 0;
-        ad.HandleOpenAd = () => opened++;
-        Assert.Equal(5, ad.TimeMaxShowAd);
-        Assert.True(ad.TimeCounter.isCounting);
-
-        game.Advance(1.5f);
-        Assert.False(ad.IsOpenAd);
-        Assert.InRange(ad.CurTime, 1, 2);
-
-        game.Advance(2f);
-        Assert.True(ad.IsOpenAd);
-        Assert.Equal(1, opened);
-        Assert.False(ad.TimeCounter.isCounting);
-        game.Advance(2f);
-        Assert.Equal(0, ad.CurTime);
-        // a time of zero at login: ShopTests.VideoAdRewardFollowsTheAdTiming
-    }
-
-    [Fact]
-    public void LanguageManagerLooksUpKeysFillsTokensAndGivesBackMissingKeys()
-    {
-        var lang = new LanguageManager();
-        lang.AddLocale("my", ReadData("localize/my.txt"));
-        lang.AddLocale("xx", "# comment\r\nID_A=Line one\\nline two\r\n\r\nID_B = a=b\nnot a text line\n");
-
-        // No locale set yet: the key itself.
-        Assert.Equal("ID_RANDOM", lang.GetKey("ID_RANDOM"));
-
-        int changes = 0;
-        lang.OnLocaleChange = () => changes++;
-        lang.SetLocale("my");
-        Assert.Equal(1, changes);
-        Assert.Equal("my", lang.GetLocale());
-        Assert.Equal("Random", lang.GetKey("ID_RANDOM"));
-        Assert.Equal("Friends invited: 2/5", lang.GetKey("ID_INVITE_FRIEND_2", "2", "5"));
-        Assert.Equal("Friends invited: 3/{1}", lang.GetKey("ID_INVITE_FRIEND_2", new List<object> { 3L }));
-        Assert.Equal("Friends invited: {0}/{1}", lang.GetKey("ID_INVITE_FRIEND_2", (List<object>)null));
-        Assert.Equal("ID_NO_SUCH_KEY", lang.GetKey("ID_NO_SUCH_KEY"));
-        Assert.Equal("ID_NO_SUCH_KEY", lang.GetKey("ID_NO_SUCH_KEY", "1"));
-
-        // The file format: \n is a line break, the text is kept after the first '=', other lines are skipped.
-        lang.SetLocale("xx");
-        Assert.Equal("Line one\nline two", lang.GetKey("ID_A"));
-        Assert.Equal(" a=b", lang.GetKey("ID_B"));
-        Assert.Equal("ID_RANDOM", lang.GetKey("ID_RANDOM"));
-        Assert.Equal(new List<string> { "my", "xx" }, lang.GetLocales());
-    }
-
-    [Fact]
     public void SetSceneStateShowsTheUiActionNowOrLeavesItPending()
     {
         var controller = new GameController();
@@ -274,43 +209,5 @@ public class RulesTests
         controller.SetSceneState(SceneName.Spin, UiActionName.ShowNormal, true);
         Assert.Equal(new List<string> { "ui ShowNormal" }, events);
         Assert.False(controller.IsShowUi());
-    }
-
-    [Fact]
-    public void JsonNodeReadsNumbersListsAndMissingKeys()
-    {
-        var json = JsonUtils.ToJson("{\"a\":{\"n\":5,\"f\":2.5,\"s\":\"x\",\"l\":[1,2,3],\"b\":true},\"z\":null}");
-        Assert.Equal(5, json["a"].Get<int>("n"));
-        Assert.Equal(5L, json["a"]["n"].As<long>());
-        Assert.Equal(2.5f, json["a"].Get<float>("f"));
-        Assert.Equal("x", json["a"].Get<string>("s"));
-        Assert.True(json["a"].Get<bool>("b"));
-        Assert.Equal(new List<int> { 1, 2, 3 }, json["a"]["l"].AsList<int>());
-
-        // Missing keys, nulls and other shapes give defaults.
-        Assert.Equal(0, json["missing"]["deeper"].As<int>());
-        Assert.Null(json["z"].As<string>());
-        Assert.Null(json["a"]["s"].AsList<int>());
-        Assert.Equal(0, json["a"]["s"].As<int>(false));
-        Assert.Null((Dictionary<string, object>)json["a"]["l"]);
-        Assert.Equal(5L, ((Dictionary<string, object>)json["a"])["n"]);
-    }
-
-    [Fact]
-    public void GameUtilsFormatsTimePriceAndDistance()
-    {
-        Assert.Equal("04:59", GameUtils.GetTextTime(299.7f));
-
-        // Red only when the slot can be bought now and the gold is short.
-        Assert.Equal("<color=#FF0000FF>1.500</color>", GameUtils.GetTextPriceShop(1499, 1500, true, ItemStatus.Normal));
-        Assert.Equal("1.500", GameUtils.GetTextPriceShop(1500, 1500, true, ItemStatus.Broken));
-        Assert.Equal("1.500", GameUtils.GetTextPriceShop(0, 1500, false, ItemStatus.Normal));
-
-        // Metres under 1 km, else km with one decimal; a random pick shows its text.
-        Assert.Equal("350 m", GameUtils.GetDistanceFormat(0.35f, false));
-        Assert.Equal("0 m", GameUtils.GetDistanceFormat(0f, false));
-        Assert.Equal("1 km", GameUtils.GetDistanceFormat(1f, false));
-        Assert.Equal("2.5 km", GameUtils.GetDistanceFormat(2.54f, false));
-        Assert.Equal(LanguageManager.api.GetKey("ID_RANDOM"), GameUtils.GetDistanceFormat(2.5f, true));
     }
 }

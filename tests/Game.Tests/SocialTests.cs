@@ -4,6 +4,7 @@ using System.Reflection;
 using com.torlabex;
 using GameServer;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Leaderboards, news, profile, VIP and the server's pushes.</summary>
@@ -115,17 +116,25 @@ public class SocialTests
         Assert.Equal(GameUtils.GetFlagImage(flag.id), nameTag.FlagImage.NameTexUi);
         Assert.Equal(flag.id, game.Me.Flag);
 
-        // MenuView.AvatarOnclick lists the sky boxes; ChangeSkyBox.ChooseSkyBox picks one
+        // MenuView.AvatarOnclick lists the sky boxes; pressing one's icon (a Button with an ImageUIHelper) picks it
         var list = (List<object>)Data(game.Request(cb => GameService.Api.RequestGetSkyboxBackground(cb)))["lnsk"];
         Assert.Equal(3, list.Count);
         var chooser = game.View<ChangeSkyBox>();
-        chooser.ChooseSkyBox(new SkyBoxData { id = 3, nameSkybox = "skybox_3" });
+        chooser.IconPrefab.AddComponent<Image>();
+        chooser.IconPrefab.AddComponent<ImageUIHelper>();
+        chooser.IconPrefab.AddComponent<Button>();
+        chooser.CreateIconBackground(new List<SkyBoxData> { new SkyBoxData { id = 3, nameSkybox = "skybox_3" } });
+        chooser.Content.GetChild(0).GetComponent<Button>().onClick.Invoke();
         game.RunUntil(() => TestGame.PendingCommands == 0);
         Assert.Equal(3, game.Me.SkyBox);
         list = (List<object>)Data(game.Request(cb => GameService.Api.RequestGetSkyboxBackground(cb)))["lnsk"];
         Assert.Equal(true, ((Dictionary<string, object>)list[2])["isactive"]);
 
-        // ShowLocalize.ChooseLocale: every Text2 redraws and the choice is kept
+        // pressing a ShowLocalize flag (a Button with a RawImage): every Text2 redraws and the choice is kept
+        var languages = game.View<ShowLocalize>();
+        languages.FlagPrefab.AddComponent<RawImage>();
+        languages.FlagPrefab.AddComponent<Button>();
+        languages.CreateFlag();
         var text = new GameObject("label").AddComponent<Text2>();
         text.SetLocalize("ID_DA_CAP_NHAP_XONG");
         Assert.Equal("Updated.", text.text);
@@ -133,7 +142,7 @@ public class SocialTests
         LanguageManager.api.SetLocale("xx");
         PlayerPrefs.SetString("PrefsKeyHasLocalizeDefault", "xx");
         Assert.Equal("ID_DA_CAP_NHAP_XONG", text.text);
-        game.View<ShowLocalize>().ChooseLocale("my");
+        languages.Content.GetChild(LanguageManager.api.GetLocales().IndexOf("my")).GetComponent<Button>().onClick.Invoke();
         Assert.Equal("Updated.", text.text);
         Assert.Equal("my", PlayerPrefs.GetString("PrefsKeyHasLocalizeDefault"));
     }
