@@ -147,6 +147,12 @@ namespace GameServer
         {
             return (Dictionary<string, object>)Json.Parse(File.ReadAllText(Path.Combine(this.DataDir, relativePath)));
         }
+
+        // The stand-in's own data (codes.json, server_shop.json): copied beside its assembly, outside the served data/.
+        public static Dictionary<string, object> ReadOwn(string name)
+        {
+            return (Dictionary<string, object>)Json.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, name)));
+        }
     }
 
     public static class Json

@@ -44,7 +44,7 @@ namespace GameServer
         public DateTime GoldFrom = DateTime.UtcNow;
         public string PetAsset = "1";
         public int PetType;
-        // shop item id (data/server_shop.json "items") -> quantity owned
+        // shop item id (server_shop.json "items") -> quantity owned
         public Dictionary<int, int> SpecialItems = new Dictionary<int, int>();
         public List<int> Friends = new List<int>();
         public List<int> Enemies = new List<int>();
@@ -150,10 +150,10 @@ namespace GameServer
         }
 
         // R-special rows of the items this player owns, from the shop catalogue
-        public List<object> Specials(World world)
+        public List<object> Specials()
         {
             var result = new List<object>();
-            foreach (Dictionary<string, object> item in (List<object>)world.ReadData("server_shop.json")["items"])
+            foreach (Dictionary<string, object> item in (List<object>)World.ReadOwn("server_shop.json")["items"])
             {
                 int quantity;
                 if (this.SpecialItems.TryGetValue(item.Int("id"), out quantity) && quantity > 0)
@@ -170,15 +170,15 @@ namespace GameServer
             return result;
         }
 
-        public int CountSpecial(World world, int type)
+        public int CountSpecial(int type)
         {
-            return this.Specials(world).Cast<Dictionary<string, object>>().Where(i => i.Int("type") == type).Sum(i => i.Int("quantity"));
+            return this.Specials().Cast<Dictionary<string, object>>().Where(i => i.Int("type") == type).Sum(i => i.Int("quantity"));
         }
 
         // Uses one special item of this type (any pack of it); false when none is left.
-        public bool UseSpecial(World world, int type)
+        public bool UseSpecial(int type)
         {
-            foreach (Dictionary<string, object> item in this.Specials(world))
+            foreach (Dictionary<string, object> item in this.Specials())
             {
                 if (item.Int("type") == type)
                 {

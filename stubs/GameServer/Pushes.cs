@@ -39,7 +39,7 @@ namespace GameServer
 
         public static void Items(Player p, string desc = "")
         {
-            p.Session?.Send("UPDATE_ITEM", Params.D("items", p.Specials(p.Session.World), "desc", desc));
+            p.Session?.Send("UPDATE_ITEM", Params.D("items", p.Specials(), "desc", desc));
         }
 
         public static void FreeCard(Player p, string desc = "")

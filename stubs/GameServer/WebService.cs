@@ -218,10 +218,10 @@ namespace GameServer
                 "grpmgc", player.GemCardCost, "ttpmg", player.TreasureLocks));
         }
 
-        // The gems of a code in data/codes.json (section card, qr or gift), once per code (+ owner); 0 when invalid or used.
+        // The gems of a code in codes.json (section card, qr or gift), once per code (+ owner); 0 when invalid or used.
         private static int Redeem(StandInServer server, string section, string code, string owner)
         {
-            var codes = (Dictionary<string, object>)server.World.ReadData("codes.json")[section];
+            var codes = (Dictionary<string, object>)World.ReadOwn("codes.json")[section];
             if (!codes.ContainsKey(code) || !server.UsedCodes.Add(section + ":" + code + owner))
             {
                 return 0;

@@ -143,7 +143,7 @@ namespace GameServer
                 session.SendError("FEED_PET", 1001, "This pet is at its highest level");
                 return;
             }
-            if (!p.UseSpecial(session.World, Banana))
+            if (!p.UseSpecial(Banana))
             {
                 session.SendError("FEED_PET", 1003, "You have no banana");
                 return;

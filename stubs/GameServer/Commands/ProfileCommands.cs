@@ -123,7 +123,7 @@ namespace GameServer
         [Command("GET_FIRST_CHARGE_REWARD_INFO")]
         public static void FirstChargeInfo(Session session, Dictionary<string, object> data)
         {
-            var gift = (Dictionary<string, object>)session.World.ReadData("server_shop.json")["firstCharge"];
+            var gift = (Dictionary<string, object>)World.ReadOwn("server_shop.json")["firstCharge"];
             session.Send("GET_FIRST_CHARGE_REWARD_INFO", Params.D(
                 "vipid", Params.D("name", "VIP", "desc", gift.Int("vipDays") + " day(s) of VIP"),
                 "spin", Params.D("name", "Spins", "desc", gift.Int("spin") + " spins"),

@@ -46,7 +46,7 @@ namespace GameServer
                 "IsFirstTimeEnterGame", p.FirstTimeEnterGame,
                 "firstSpin", p.FirstSpin ? 1 : 0,
                 "receiveFirstCharge", p.ReceiveFirstCharge,
-                "items", p.Specials(world),
+                "items", p.Specials(),
                 "gemRequirePlayMiniGameCard", p.GemCardCost,
                 "cog", p.GachaCost,
                 "cogv", p.GachaVipCost,

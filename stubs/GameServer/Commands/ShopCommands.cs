@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the gem shop of support items and spin packs (data/server_shop.json), gold and VIP packs (data/shop_item_config.json).
+// Stand-in for the game's server: the gem shop of support items and spin packs (server_shop.json), gold and VIP packs (data/shop_item_config.json).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +17,7 @@ namespace GameServer
         {
             Player p = session.Player;
             var rows = new List<object>();
-            foreach (Dictionary<string, object> item in (List<object>)session.World.ReadData("server_shop.json")["items"])
+            foreach (Dictionary<string, object> item in (List<object>)World.ReadOwn("server_shop.json")["items"])
             {
                 int owned;
                 p.SpecialItems.TryGetValue(item.Int("id"), out owned);
@@ -33,14 +33,14 @@ namespace GameServer
         [Command("LOAD_SHOP_SPIN")]
         public static void LoadShopSpin(Session session, Dictionary<string, object> data)
         {
-            session.Send("LOAD_SHOP_SPIN", Params.D("shop", session.World.ReadData("server_shop.json")["spin"]));
+            session.Send("LOAD_SHOP_SPIN", Params.D("shop", World.ReadOwn("server_shop.json")["spin"]));
         }
 
         [Command("BUY_SHOP_ITEM")]
         public static void BuyShopItem(Session session, Dictionary<string, object> data)
         {
             Player p = session.Player;
-            var shop = session.World.ReadData("server_shop.json");
+            var shop = World.ReadOwn("server_shop.json");
             int id = data.Int("id");
             int quantity = Math.Max(1, data.Int("quantity"));
             Dictionary<string, object> item = Find(shop, "items", id);
