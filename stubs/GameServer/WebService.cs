@@ -78,9 +78,10 @@ namespace GameServer
                         }
                         player.Gem += cardGems;
                         Pushes.Gem(player);
+                        FirstCharge(player);
                         return Ok(Params.D("res", "2", "msg", "You received " + cardGems + " gems", "g", cardGems), "2");
                     case "bgbr":
-                        return Gems(player, Redeem(server, "qr", form["cc"] ?? "", ""), "Invalid or used code");
+                        return Gems(player, Redeem(server, "qr", form["cc"] ?? "", ""), "Invalid or used code", true);
                     case "uuc":
                         return Gems(player, Redeem(server, "gift", form["gc"] ?? "", "#" + player.Id), "ID_WARNING_DU_LIEU_KHONG_HOP_LE");
                     case "iapIos":
@@ -229,7 +230,8 @@ namespace GameServer
             return codes.Int(code);
         }
 
-        private static Dictionary<string, object> Gems(Player player, int gems, string error)
+        // QR codes (bgbr) are payments, gift codes (uuc) are not.
+        private static Dictionary<string, object> Gems(Player player, int gems, string error, bool payment = false)
         {
             if (gems == 0)
             {
@@ -237,7 +239,31 @@ namespace GameServer
             }
             player.Gem += gems;
             Pushes.Gem(player);
+            if (payment)
+            {
+                FirstCharge(player);
+            }
             return Ok(null);
+        }
+
+        // The first payment (card or QR) gives the first-charge gift of server_shop.json once, and tells the game session.
+        private static void FirstCharge(Player p)
+        {
+            if (p.ReceiveFirstCharge == 1)
+            {
+                return;
+            }
+            var gift = (Dictionary<string, object>)World.ReadOwn("server_shop.json")["firstCharge"];
+            p.ReceiveFirstCharge = 1;
+            p.VipId = Math.Max(p.CurrentVipId(), 1);
+            p.VipEnd = (p.VipEnd > DateTime.UtcNow ? p.VipEnd : DateTime.UtcNow).AddDays(gift.Int("vipDays"));
+            p.ActiveReflection = 2;
+            Pushes.Vip(p);
+            p.Shield = Math.Min(p.MaxShield, p.Shield + gift.Int("shield"));
+            Pushes.Shield(p);
+            Reward.Spin(gift.Int("spin")).Give(p);
+            Reward.Gold(gift.Int("gold")).Give(p);
+            p.Session?.Send("CONFIRM_RECEIVE_FIRST_CHARGE", new Dictionary<string, object>());
         }
 
         // ifd is the Facebook app-request result: {"request":..., "to":[ids] or "id,id"}.
