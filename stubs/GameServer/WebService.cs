@@ -37,7 +37,7 @@ namespace GameServer
                     case "r":
                         return Register(world, form["un"] ?? "", form["ps"] ?? "");
                     case "bgii":
-                        // the web page's parameters, sent once for the record
+                        // the web page's parameters (rp), sent once; nothing reads them, so the stand-in keeps none
                         return Ok(null);
                     case "gtf":
                         string user = FacebookUser(form["ft"] ?? "");
