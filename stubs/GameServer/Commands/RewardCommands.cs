@@ -76,6 +76,11 @@ namespace GameServer
                 case 4:
                     p.Ticket += this.Quantity;
                     Pushes.Ticket(p);
+                    if (p.Ticket == this.Quantity)
+                    {
+                        // none before: the spin screen turns to the ticket wheel
+                        p.Session?.Send("OPEN_SPIN_HAVE_TICKET", new Dictionary<string, object>());
+                    }
                     break;
                 case 5:
                     int owned;
