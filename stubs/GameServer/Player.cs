@@ -105,8 +105,9 @@ namespace GameServer
             return Math.Max(0, (int)(end - DateTime.UtcNow).TotalSeconds);
         }
 
-        // Spins come back one per TimeRegenSpin seconds up to MaxSpin, counted from the time, not a timer.
-        public void RegenSpin()
+        // Spins come back Config's FreeSpin (data/gameconfig_v14.json) per TimeRegenSpin seconds up to MaxSpin, as the client
+        // adds them, counted from the time, not a timer.
+        public void RegenSpin(World world)
         {
             DateTime now = DateTime.UtcNow;
             if (this.Spin >= this.MaxSpin)
@@ -115,13 +116,13 @@ namespace GameServer
                 return;
             }
             int n = (int)((now - this.SpinRegenFrom).TotalSeconds / TimeRegenSpin);
-            this.Spin = Math.Min(this.MaxSpin, this.Spin + n);
+            this.Spin = Math.Min(this.MaxSpin, this.Spin + n * world.ReadData("gameconfig_v14.json").Int("FreeSpin"));
             this.SpinRegenFrom = this.Spin >= this.MaxSpin ? now : this.SpinRegenFrom.AddSeconds(n * TimeRegenSpin);
         }
 
+        // seconds to the next refill, once RegenSpin has run
         public int RemainingRegenSpin()
         {
-            this.RegenSpin();
             return TimeRegenSpin - (int)(DateTime.UtcNow - this.SpinRegenFrom).TotalSeconds;
         }
 

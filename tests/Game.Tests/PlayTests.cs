@@ -148,14 +148,14 @@ public class PlayTests
         Assert.True(GameModel.Api.Me.GetTimerFreeSpin() < 0);
         Assert.Equal(Player.TimeRegenSpin, GameModel.Api.Me.TotalTimeFreeSpin);
 
-        // two regen periods gone by on the server: two spins back, one spent
+        // two regen periods gone by on the server: twice the config's FreeSpin back, as the client counts, one spent
         lock (game.Server.World.Lock)
         {
             game.Me.Spin = 10;
             game.Me.SpinRegenFrom = DateTime.UtcNow.AddSeconds(-2 * Player.TimeRegenSpin - 10);
         }
         Spin(game, SpinValue.Money1K);
-        Assert.Equal(11, GameModel.Api.Me.CurrentSpin.Data);
+        Assert.Equal(10 + 2 * GameModel.Api.Config.FreeSpin - 1, GameModel.Api.Me.CurrentSpin.Data);
     }
 
     [Fact]

@@ -21,7 +21,7 @@ namespace GameServer
                     other.AddNews(p, "NEW_LOGIN_USER");
                 }
             }
-            p.RegenSpin();
+            p.RegenSpin(world);
             Player king = world.Players.Where(o => o != p).OrderByDescending(o => o.Gold).FirstOrDefault() ?? p;
             session.Send("GPI", Params.D(
                 "status", 0,

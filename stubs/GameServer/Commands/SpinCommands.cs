@@ -17,7 +17,7 @@ namespace GameServer
         public static void GSpin(Session session, Dictionary<string, object> data)
         {
             Player p = session.Player;
-            p.RegenSpin();
+            p.RegenSpin(session.World);
             if (p.Spin <= 0)
             {
                 session.SendError("GSPIN", 1001, "No spins left");
