@@ -21,7 +21,7 @@ namespace GameServer
                     other.AddNews(p, "NEW_LOGIN_USER");
                 }
             }
-            p.RegenSpin();
+            p.RegenSpin(world);
             Player king = world.Players.Where(o => o != p).OrderByDescending(o => o.Gold).FirstOrDefault() ?? p;
             session.Send("GPI", Params.D(
                 "status", 0,
@@ -46,7 +46,7 @@ namespace GameServer
                 "IsFirstTimeEnterGame", p.FirstTimeEnterGame,
                 "firstSpin", p.FirstSpin ? 1 : 0,
                 "receiveFirstCharge", p.ReceiveFirstCharge,
-                "items", p.Specials(world),
+                "items", p.Specials(),
                 "gemRequirePlayMiniGameCard", p.GemCardCost,
                 "cog", p.GachaCost,
                 "cogv", p.GachaVipCost,
