@@ -70,7 +70,7 @@ public static class Scene
         go.transform.SetParent(parent);
         if (type == typeof(ImageUIHelper)) go.AddComponent<UnityEngine.UI.Image>();
         if (type == typeof(GameObject)) return go;
-        if (type == typeof(Transform)) return go.transform;
+        if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
         if (typeof(Component).IsAssignableFrom(type)) return go.AddComponent(type);
         UnityEngine.Object.Destroy(go);
         return Activator.CreateInstance(type);

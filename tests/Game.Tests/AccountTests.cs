@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using com.torlabex;
 using Facebook.Unity;
 using InviteFriend;
 using UnityEngine;
@@ -38,39 +39,73 @@ public class AccountTests
         return box;
     }
 
+    // BoxRegister's button: the new account's reply goes on through LoadingView to the account login (web lbunap).
     [Fact]
-    public void RegisteredAccountLogsInWithItsPassword()
+    public void RegisteredAccountLogsIn()
     {
         using var game = new TestGame();
         var box = OpenRegister(game, "ann", "secret", "secret");
         box.ButtonRegister.onClick.Invoke();
+        game.RunUntil(() => game.RequestedLevel != null);
         game.Settle();
+        Assert.Equal("Tutorial", game.RequestedLevel);
+        Assert.False(box.gameObject.activeSelf);
+        Assert.Equal("ann", game.Me.UserName);
+        Assert.False(game.Me.IsGuest);
+        // no choice is kept for an account: the login box comes back on the next start
+        Assert.False(GameModel.Api.Config.HasChooseAccountType);
+    }
+
+    // LoadingView's login button: a wrong password goes back to the login box, the right one logs in.
+    [Fact]
+    public void LoginButtonTakesTheNameAndPassword()
+    {
+        using var game = new TestGame();
         lock (game.Server.World.Lock)
         {
-            Assert.NotNull(game.Server.World.Players.Find(p => p.UserName == "ann" && p.Password == "secret"));
+            var account = game.Server.World.NewPlayer();
+            account.UserName = "cat";
+            account.Password = "secret";
         }
-        // LoadingView.LoginToWebService's account path: LoginGameThoughtAcc with the names BoxRegister kept.
-        Dictionary<string, object> reply = null;
-        WebService.Api.LoginGameThoughtAcc(GameConfig.UserName, GameConfig.Password, data => reply = data, (value, note) => { });
-        game.RunUntil(() => reply != null);
-        Assert.Equal("", reply["msg"]);
-        Assert.Equal("ann", reply["un"]);
-        Assert.NotNull(reply["wst"]);
+        var loading = OpenLoginBox(game);
+        loading.InputUserName.text = "cat";
+        loading.InputPassword.text = "wrong";
+        loading.ButtonLogin.onClick.Invoke();
+        Assert.False(loading.ObjBoxLogin.activeSelf);
+        game.RunUntil(() => loading.ObjBoxLogin.activeSelf);
+        Assert.Null(game.RequestedLevel);
+
+        loading.InputPassword.text = "secret";
+        loading.ButtonLogin.onClick.Invoke();
+        game.RunUntil(() => game.RequestedLevel != null);
+        game.Settle();
+        Assert.Equal("cat", game.Me.UserName);
     }
 
     [Fact]
-    public void RegisterRefusesAMismatchedRetype()
+    public void RegisterRefusesAMismatchedRetypeAndATakenName()
     {
         using var game = new TestGame();
         var box = OpenRegister(game, "bob", "secret", "secrte");
-        // The refusal shows the scene's message box, which is not there.
-        Record.Exception(() => box.Register());
+        box.ButtonRegister.onClick.Invoke();
+        Assert.True(game.Box.TextObj.activeSelf);
+        Assert.Equal(LanguageManager.api.GetKey("ID_SERVICE_ERR_PASSWORD_AND_CONFIRM_PASSWORD_NOT_MATCH"), game.Box.txtMessage.text);
         Assert.NotEqual("bob", GameConfig.UserName);
         game.Settle();
         lock (game.Server.World.Lock)
         {
             Assert.Null(game.Server.World.Players.Find(p => p.UserName == "bob"));
+            game.Server.World.NewPlayer().UserName = "bob";
         }
+
+        // the server's refusal is shown and the box stays
+        game.Box.gameObject.SetActive(false);
+        box.InputReTypePass.text = "secret";
+        box.ButtonRegister.onClick.Invoke();
+        game.RunUntil(() => game.Box.gameObject.activeSelf);
+        Assert.Equal("This user name is taken", game.Box.txtMessage.text);
+        Assert.True(box.gameObject.activeSelf);
+        Assert.Null(game.RequestedLevel);
     }
 
     [Fact]
@@ -108,10 +143,11 @@ public class AccountTests
         using var game = new TestGame();
         game.LoginGuest();
         EngineLoop.UnloadScene();
+        game.BuildBoxes();
         var view = game.View<TutorialView>();
         game.Advance(0.1f);
-        // The refusal shows the scene's message box, which is not there.
-        Record.Exception(() => view.BoxInputName.ButtonConfirm.onClick.Invoke());
+        view.BoxInputName.ButtonConfirm.onClick.Invoke();
+        Assert.True(game.Box.TextObj.activeSelf);
         Assert.Equal(0, TestGame.PendingCommands);
         Assert.True(view.BoxInputName.gameObject.activeSelf);
         Assert.Equal(0, game.Me.NickChanges);

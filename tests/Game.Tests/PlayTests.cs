@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -101,13 +102,21 @@ public class PlayTests
         game.LoginGuest();
         GiveItem(game, SpecialItemType.Steal);
         GiveItem(game, SpecialItemType.X2);
-        var ui = game.View<SpinUiView>();
+        var ui = game.View<HomeView>().SpinUi;
         game.Settle();
+        // the wheel's screen: HomeView shows the panel with the player's items
+        GameController.Api.SetSceneState(SceneName.Spin);
+        Assert.True(ui.gameObject.activeSelf);
+        Assert.Equal("X1", ui.StealText.text);
+        GameController.Api.IsReady = true;
 
         // a Steal item forces the steal slot whatever the wheel would give, and is used up
         ui.StealOnclick();
         Assert.Equal(SpecialItemType.Steal, GameModel.Api.CurrentItemSelect);
         Assert.Equal((int)SpinValue.Steal, Spin(game, SpinValue.Money1K)[0]);
+        // UPDATE_ITEM: the used-up item's pick is dropped (SpinUiView.OnItemsChange), so the next spin is a plain one
+        game.RunUntil(() => GameModel.Api.CurrentItemSelect == SpecialItemType.None);
+        Assert.Equal(string.Empty, ui.StealText.text);
         Assert.Null(GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Steal));
         Assert.Equal(0, game.Me.SpecialItems[(int)SpecialItemType.Steal]);
 
@@ -133,8 +142,9 @@ public class PlayTests
         GameController.Api.SetSceneState(SceneName.Spin);
         GameController.Api.IsReady = true;
         GameModel.Api.Me.SetSpin(0);
-        Record.Exception(() => spin.OnMouseDown()); // the spin shop box is the Home scene's ("messagebox" tag)
-        Assert.True(GameController.Api.IsReady);
+        spin.OnMouseDown();
+        Assert.True(game.Box.gameObject.activeSelf);
+        Assert.True(game.Box.SpinObj.activeSelf);
         Assert.Equal(0, TestGame.PendingCommands);
         Assert.Equal(0, GameModel.Api.Me.CurrentSpin.Data);
     }
@@ -163,6 +173,8 @@ public class PlayTests
     {
         using var game = new TestGame();
         game.LoginGuest();
+        var home = game.View<HomeView>();
+        game.Settle();
         Spin(game, SpinValue.Attack);
         Player target = Server(game, game.Me.AttackTarget);
         lock (game.Server.World.Lock)
@@ -170,7 +182,12 @@ public class PlayTests
             target.Levels[(int)ItemType.House] = 2;
         }
 
-        var view = game.View<AttackIslandUiView>();
+        // SpinView.RotateFinish on the attack slot: HomeView opens the attack screen
+        GameController.Api.SetSceneState(SceneName.Attack, UiActionName.HideAllUi);
+        var view = home.AttackIslandUi;
+        Assert.True(view.gameObject.activeSelf);
+        Assert.Equal(UiActionName.HideAllUi, GameController.Api.GetUiAction());
+        game.Settle();
         view.HouseOnclick();
         game.Settle();
 
@@ -276,14 +293,23 @@ public class PlayTests
     {
         using var game = new TestGame();
         game.LoginGuest();
+        var home = game.View<HomeView>();
+        var view = home.StealIslandUi;
+        game.FillArrays(view, 3);
+        game.Settle();
         Spin(game, SpinValue.Steal);
         var targets = game.Me.StealTargets.Select(id => Server(game, id)).ToList();
         SetGold(game, targets[0], 1000);
         SetGold(game, targets[1], 9000);
         SetGold(game, targets[2], 3000);
 
+        // SpinView.OnEffectConplete on the steal slot: HomeView opens the steal screen, which loads the three islands
+        GameController.Api.SetSceneState(SceneName.Steal, UiActionName.HideAllUi);
+        game.RunUntil(() => view.StealAnimator.gameObject.activeSelf);
+        Assert.True(view.StealIsland.All(island => island.gameObject.activeSelf));
+        Assert.False(view.LoadingIsland.enabled);
+
         // StealIslandUiView.Island2Onclick: the richest island gives 30%
-        var view = game.View<StealIslandUiView>();
         GameController.Api.IsReady = true;
         view.Island2Onclick();
         game.Settle();
@@ -367,19 +393,36 @@ public class PlayTests
         Assert.Equal(SceneName.Spin, GameController.Api.GetSceneState());
     }
 
+    // MenuView's shop button opens the shop through HomeView; a row's click (ShopView.ItemOnclick, which the board hands
+    // each row: the rows are prefabs) checks the price, shows the loading box and sends BUILD; HomeView has the island
+    // build the new item. (Its build effect is a prefab of the scene's, so the build stops before it hides the box.)
+    private static HomeView BuildFromTheShop(TestGame game, ItemType type)
+    {
+        var home = game.View<HomeView>();
+        var shop = game.View<ShopView>();
+        game.Settle();
+        GameController.Api.SetSceneState(SceneName.Spin);
+        GameController.Api.IsReady = true;
+        GameController.Api.SetUiAction(UiActionName.HideMenu);
+        GameController.Api.SetSceneState(SceneName.Home, UiActionName.ShowShop, false);
+        game.Advance(1);
+        Assert.True(shop.ContainGroup.activeSelf);
+        Assert.Equal(1400, shop.MySelfTransform.anchoredPosition.y);
+
+        typeof(ShopView).GetMethod("ItemOnclick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(shop, new object[] { type, 0 });
+        Assert.True(game.LoadingBox.activeSelf);
+        game.RunUntil(() => home.MyIsland.HolderItem.childCount > 0);
+        return home;
+    }
+
     [Fact]
     public void BuildAnItem()
     {
         using var game = new TestGame();
         game.LoginGuest();
-        // ShopView.ItemOnclick (its rows are prefabs) checks the price, then sends BUILD
         Assert.Equal(1000, GameModel.Api.GetPriceItem(ItemType.House, 0));
-        var told = new List<string>();
-        GameModel.Api.OnIslandChange = (type, level) => told.Add(type + " " + level);
-        GameModel.Api.OnGoldChange = () => told.Add("gold");
-        var reply = game.Request(cb => GameService.Api.RequestBuildIsland((int)ItemType.House, cb));
-        Assert.Equal(new object[] { (int)ItemType.House, 1 }, reply);
-        Assert.Equal(new[] { "House 1", "gold" }, told);
+        var home = BuildFromTheShop(game, ItemType.House);
+        Assert.Equal("p_build_1(Clone)", home.MyIsland.HolderItem.GetChild(0).name);
         Assert.Equal(1, GameModel.Api.Me.BaseData.LevelHouse);
         Assert.Equal(1, GameModel.Api.Me.BaseData.Star.Data);
         Assert.Equal(4000, GameModel.Api.Me.Gold.Data);
@@ -436,7 +479,8 @@ public class PlayTests
         var view = BrokenHouse(game, 1500);
 
         // the client's check keeps the 500 missing for the gold cash box and sends no BUILD
-        Record.Exception(() => view.OnFixHouseClick()); // the cash box is the Home scene's ("messagebox" tag)
+        view.OnFixHouseClick();
+        Assert.True(game.Box.CashObj.activeSelf);
         Assert.Equal(500, GameModel.Api.GoldTemp);
         Assert.Equal(0, TestGame.PendingCommands);
         Assert.Equal(1500, GameModel.Api.Me.Gold.Data);
@@ -453,19 +497,19 @@ public class PlayTests
             game.Me.Levels = new[] { 0, 4, 5, 5, 5, 5 };
             game.Me.Gold = 20000;
         }
-        game.Request(cb => GameService.Api.RequestBuildIsland((int)ItemType.House, cb));
+        var home = BuildFromTheShop(game, ItemType.House);
         Assert.True(GameModel.Api.Me.IsNextIsland());
         Assert.Equal(1, GameModel.Api.Me.BaseData.CurrentIsland.Id);
 
-        // IslandView's build animation ends in GameController.ProcessNewIsland; HomeView then asks for the islands
-        int moved = 0;
-        GameModel.Api.OnNewIslandChange = () => moved++;
+        // IslandView's build animation ends in GameController.ProcessNewIsland; HomeView plays the next-island animation
+        GameController.Api.IsReady = true;
         GameController.Api.ProcessNewIsland();
-        Assert.Equal(1, moved);
+        Assert.False(GameController.Api.IsReady);
         Assert.Equal(2, GameModel.Api.Me.BaseData.CurrentIsland.Id);
         Assert.Equal(0, GameModel.Api.Me.BaseData.LevelHouse);
         Assert.Equal(1600, GameModel.Api.GetPriceItem(ItemType.Ship, 0));
-        GameController.Api.GetMyIslandDataAfterGoToNextIsLand();
+        // the animation's first stage ends (MyIslandAnim): the islands are asked for
+        home.OnAnimNextIslandPart1Complete();
         game.Settle();
         Assert.True(GameModel.Api.Islands.Data[1].isFullBuilding);
         Assert.True(GameModel.Api.Islands.Data[2].isUnlocked);

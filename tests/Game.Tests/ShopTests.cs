@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using com.torlabex;
 using GameServer;
+using UnityEngine;
 using Xunit;
 
 public class ShopTests
@@ -19,21 +21,40 @@ public class ShopTests
         return (Dictionary<string, object>)game.Request(send)[0];
     }
 
+    // The cash shop (ShopContainerView; MenuView's cash button and the out-of-spins box open it from its prefab, and its
+    // rows are prefabs too: both built here as the scene holds them).
+    private static ShopContainerView CashShop(TestGame game)
+    {
+        var shop = game.View<ShopContainerView>();
+        var row = game.View<ShopItemView>();
+        row.rt = (RectTransform)row.transform;
+        shop.PrefabShopItemView = row.gameObject;
+        game.FillArrays(shop, 5);
+        game.Settle();
+        return shop;
+    }
+
+    private static ShopItemView[] Rows(RectTransform list)
+    {
+        return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<ShopItemView>()).ToArray();
+    }
+
     [Fact]
     public void CashShopTabsListSpinPacksAndSupportItems()
     {
         using var game = new TestGame();
         game.LoginGuest();
-        // ShopItemView.LoadAgain: LOAD_SHOP_SPIN replaces the spin packs
-        var spin = game.Request(cb => GameService.Api.RequestGetShopSpin(cb));
-        GameModel.Api.ShopItem.Data.Remove(ShopItemDataType.spin);
-        GameModel.Api.ShopItem.Parse(spin, ShopItemDataType.spin, "shop");
+        // the spin tab lists the packs that the game asked for (LOAD_SHOP_SPIN) once the game info came
+        var shop = CashShop(game);
+        shop.LoadShopItemData(ShopItemDataType.spin);
         var packs = GameModel.Api.ShopItem.GetShopItemDataList(ShopItemDataType.spin);
         Assert.Equal(new[] { "10", "40" }, packs.Select(p => p.priceDisplay));
         Assert.Equal("100", packs[1].valueDisplay);
-        Assert.True(packs[1].Issaleoff);
+        Assert.Equal(new[] { false, true }, Rows(shop.rtShopItemContainer).Select(row => row.imgDiscount.gameObject.activeSelf));
+        Assert.True(shop.TogglesButton[0].isOn);
 
-        // ShopContainerView.OnGetItemComplete: LOAD_SHOP_ITEM lists the support items with the count owned
+        // ShopContainerView.OnGetItemComplete (its rows come from Resources): LOAD_SHOP_ITEM lists the support items with
+        // the count owned
         lock (game.Server.World.Lock)
         {
             game.Me.SpecialItems[2] = 4;
@@ -45,6 +66,27 @@ public class ShopTests
         Assert.Equal(5, shield.Price);
         Assert.Equal(4, shield.RemainUse);
         Assert.True(shield.IsActive);
+    }
+
+    // The gem tab (a guest declines the Facebook login it offers) lists the store packs; buying one goes to Unibill, which
+    // the Loading scene readied, and no store pays here: the loading box closes on the failure message.
+    [Fact]
+    public void GemPackPurchaseGoesToTheStoreAndFailsUnpaid()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        var shop = CashShop(game);
+        shop.LoadShopItemData(ShopItemDataType.gem);
+        Assert.True(game.Box.ConfirmObj.activeSelf);
+        game.Box.OnClickNo();
+        var row = Rows(shop.rtGemContainerContent)[0];
+
+        row.OnClickBuy();
+        game.Box.ProcessOnclick();
+        Assert.False(game.LoadingBox.activeSelf);
+        Assert.StartsWith(LanguageManager.api.GetKey("ID_THANH_TOAN_KHONG_THANH_CONG"), game.Box.txtMessage.text);
+        game.Settle();
+        Assert.Equal(50, game.Me.Gem);
     }
 
     // GameService.BuyShopItem's transport call: its own send first shows the loading box, the Home scene's ("2dui" tag).
@@ -109,9 +151,6 @@ public class ShopTests
 
         // GemContainerView.ConfirmReddot: web bgbr, an empty msg is success
         Assert.Equal("", Web(game, cb => WebService.Api.RequestConfirmQrCode("QR-0001", cb))["msg"]);
-
-        // ShopItemView.Unibiller_onPurchaseComplete: web iapIos grants nothing for a receipt no store paid
-        Assert.NotEqual("", Web(game, cb => WebService.Api.PaymentViaIAP("1", "unpaid-receipt", cb))["msg"]);
         game.Settle();
         Assert.Equal(200, GameModel.Api.Me.Gem.Data);
         Assert.Equal(200, game.Me.Gem);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using com.torlabex;
 using GameServer;
@@ -59,8 +60,11 @@ public class SocialTests
 
         // tapping the first row: ItemLeaderBoardView.MeOnclick -> LeaderBoardView.ElementOnclick, which the board hands
         // each row (private: the board's list is built after WorldOnclick shows the scene's loading box)
+        var home = game.View<HomeView>();
         var board = game.View<LeaderBoardView>();
         var row = game.View<ItemLeaderBoardView>();
+        game.Settle();
+        GameController.Api.IsReady = true;
         var onClick = (Action<ItemLeaderBoardView>)Delegate.CreateDelegate(typeof(Action<ItemLeaderBoardView>), board,
             typeof(LeaderBoardView).GetMethod("ElementOnclick", BindingFlags.Instance | BindingFlags.NonPublic));
         row.Init(1, world[1], onClick);
@@ -69,6 +73,12 @@ public class SocialTests
         Assert.Equal(star.Id, GameModel.Api.AttackPlayer.Enemy.PlayerId);
         Assert.Equal(3, GameModel.Api.AttackPlayer.Enemy.LevelShip);
         Assert.Equal(SceneName.ViewSpace, GameController.Api.GetSceneState());
+        // HomeView shows that player's island on the attack screen
+        var island = home.AttackIslandUi.AttackIsland;
+        game.RunUntil(() => !home.AttackIslandUi.LoadingIsland.enabled);
+        Assert.True(island.gameObject.activeSelf);
+        var built = Enumerable.Range(0, island.HolderItem.childCount).Select(i => island.HolderItem.GetChild(i).name);
+        Assert.Equal(new[] { "p_fly_3(Clone)" }, built); // the ship of level 3
     }
 
     [Fact]

@@ -15,6 +15,8 @@ public sealed class TestGame : IDisposable
 {
     public readonly StandInServer Server;
     public string RequestedLevel;
+    public MessageBoxView Box;
+    public GameObject LoadingBox;
 
     public TestGame()
     {
@@ -23,6 +25,23 @@ public sealed class TestGame : IDisposable
         Server = StandInServer.Start();
         Environment.SetEnvironmentVariable("GAME_BASE_URL", Server.BaseUrl);
         EngineLoop.LevelRequested += level => RequestedLevel = level;
+        BuildBoxes();
+    }
+
+    /// <summary>
+    /// The scene's boxes as the scene holds them: a MessageBoxView "MessageBox" under the root tagged "messagebox",
+    /// a "LoadingBox" under the root tagged "2dui".
+    /// </summary>
+    public void BuildBoxes()
+    {
+        Box = View<MessageBoxView>();
+        Box.name = "MessageBox";
+        Box.transform.parent.gameObject.tag = "messagebox";
+        Box.gameObject.SetActive(false);
+        var ui = new GameObject("2dui") { tag = "2dui" };
+        LoadingBox = new GameObject("LoadingBox");
+        LoadingBox.AddComponent<RectTransform>();
+        LoadingBox.transform.SetParent(ui.transform);
     }
 
     public void Dispose()
@@ -94,6 +113,24 @@ public sealed class TestGame : IDisposable
     public T View<T>() where T : MonoBehaviour
     {
         return (T)Scene.Create(typeof(T));
+    }
+
+    /// <summary>
+    /// Gives each array reference of a view the scene's n objects (the start's blank references leave arrays empty).
+    /// </summary>
+    public void FillArrays(MonoBehaviour view, int n)
+    {
+        foreach (FieldInfo field in view.GetType().GetFields())
+        {
+            Type type = field.FieldType.GetElementType();
+            if (!field.FieldType.IsArray || !typeof(Component).IsAssignableFrom(type)) continue;
+            var items = Array.CreateInstance(type, n);
+            for (int i = 0; i < n; i++)
+            {
+                items.SetValue(typeof(MonoBehaviour).IsAssignableFrom(type) ? Scene.Create(type) : new GameObject(type.Name).AddComponent(type), i);
+            }
+            field.SetValue(view, items);
+        }
     }
 
     /// <summary>

@@ -136,9 +136,37 @@ public class WorldTests
         Assert.True(up.lstPetBonusInfo[1].isActive);
     }
 
+    // The boss button (ButtonControler) asks for ShowSanBoss once the scene is Home; MenuView (its buttons are the
+    // scene's) then sets HunterBoss, and HomeView joins the event. The join's reply goes on to build the boss screen
+    // from its prefab (SanBossController.LoadMe), which the engine scenes hold, so it stops there.
+    [Fact]
+    public void HunterBossButtonJoinsTheEvent()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        var asked = new List<UiActionName>();
+        GameController.Api.AddUiActionListener(asked.Add);
+        game.View<HomeView>();
+        var buttons = game.View<ButtonControler>();
+        game.Settle();
+        GameController.Api.SetSceneState(SceneName.Spin);
+        GameController.Api.IsReady = true;
+        buttons.ButtonHunterBoss.onClick.Invoke();
+        Assert.Equal(SceneName.Home, GameController.Api.GetSceneState());
+        Assert.Equal(new[] { UiActionName.ShowSanBoss }, asked);
+
+        GameController.Api.SetSceneState(SceneName.HunterBoss);
+        var info = GameModel.Api.hunterBossEventInfo;
+        game.RunUntil(() => info.LifeBossTotal > 0);
+        Assert.False(string.IsNullOrEmpty(info.BossName));
+        Assert.True(info.LifeBossLeft == info.LifeBossTotal);
+        Assert.True(info.CostForShoot > 0 && info.CostForBreakShield > 0 && info.TimeBossLeft > 0);
+        Assert.True(info.MaxDelayTarget >= info.MinDelayTarget && info.MinDelayTarget > 0);
+    }
+
     // SanBossController needs scene objects (Cam_HunterBoss_Island), so its GameService calls and the model.
     [Fact]
-    public void HunterBossJoinShootShieldLifeRewardsAndLeaderBoard()
+    public void HunterBossShootShieldLifeRewardsAndLeaderBoard()
     {
         using var game = new TestGame();
         game.LoginGuest();
@@ -146,13 +174,8 @@ public class WorldTests
         int shield = 0;
         GameModel.Api.OnUpdateBossLife += v => life = v;
         GameModel.Api.OnEnableShield += t => shield = t;
-
         game.Request(cb => GameService.Api.RequestJohnHunterBoss(cb));
         var info = GameModel.Api.hunterBossEventInfo;
-        Assert.False(string.IsNullOrEmpty(info.BossName));
-        Assert.True(info.LifeBossTotal > 0 && info.LifeBossLeft == info.LifeBossTotal);
-        Assert.True(info.CostForShoot > 0 && info.CostForBreakShield > 0 && info.TimeBossLeft > 0);
-        Assert.True(info.MaxDelayTarget >= info.MinDelayTarget && info.MinDelayTarget > 0);
 
         // Each target allows one shot.
         lock (game.Server.World.Lock)
@@ -233,7 +256,8 @@ public class WorldTests
         Assert.Equal(70, game.Me.Gem);
     }
 
-    // EventHappyWeekend's calls: open, claim (reached goals once), the top list.
+    // SpinUiView's weekend button opens EventHappyWeekend from its prefab (the scene's, so here it stops there) and hands
+    // it the event; the view built as the prefab holds it (its reward row too) claims the reached goals once.
     [Fact]
     public void WeekendEventOpenClaimAndTopList()
     {
@@ -243,22 +267,28 @@ public class WorldTests
         {
             game.Me.Star = 15;
         }
-        var open = Data(game.Request(cb => GameService.Api.OpenEvenHappyWeekend(cb)));
-        Assert.Equal(15, Utils.Get<int>(open, "value"));
-        int eventType = Utils.Get<int>(open, "eventType");
-        var items = Utils.Get<List<object>>(open, "items").Cast<Dictionary<string, object>>().ToList();
-        Assert.Equal(4, items.Count);
-        Assert.NotNull(Utils.Get<string>(items[0], "title_loc_param"));
-        Assert.All(items, x => Assert.Equal(0, Utils.Get<int>(x, "status")));
+        var ui = game.View<SpinUiView>();
+        game.Settle();
+        Assert.Throws<System.ArgumentException>(() => ui.OpenHappyButton.onClick.Invoke());
+
+        var view = game.View<EventHappyWeekend>();
+        view.PrefabItem = game.View<ItemRewardInEventHappyWeekend>().gameObject;
+        game.Request(cb => GameService.Api.OpenEvenHappyWeekend(data => { view.OpenHappyWeekendView(data); cb(data); }));
+        Assert.Equal("15", view.LabelValue.text);
+        var rows = Enumerable.Range(0, view.ContentRewardItem.childCount)
+            .Select(i => view.ContentRewardItem.GetChild(i).GetComponent<ItemRewardInEventHappyWeekend>()).ToArray();
+        Assert.Equal(4, rows.Length);
+        Assert.All(rows, row => Assert.False(row.IconCheck.enabled));
 
         long gold = game.Me.Gold;
         int spin = game.Me.Spin;
-        game.Request(cb => GameService.Api.CliamRewardHappyWeekend(eventType, cb));
+        view.ButtonGetReward.onClick.Invoke();
+        game.RunUntil(() => game.Box.gameObject.activeSelf);
         game.Settle();
         Assert.True(GameModel.Api.Me.Gold.Data > gold);
-        Assert.True(game.Me.Spin > spin);
-        open = Data(game.Request(cb => GameService.Api.OpenEvenHappyWeekend(cb)));
-        Assert.Equal(new[] { 1, 1, 0, 0 }, Utils.Get<List<object>>(open, "items").Select(x => Utils.Get<int>((Dictionary<string, object>)x, "status")));
+        Assert.True(GameModel.Api.Me.CurrentSpin.Data > spin);
+        // the claim reloads the event: the two goals reached are checked
+        Assert.Equal(new[] { true, true, false, false }, rows.Select(row => row.IconCheck.enabled));
 
         var top = (Dictionary<string, object>)List(game.Request(cb => GameService.Api.OpenTopHappyWeekend(cb)), "leaderboard")[0];
         Assert.Equal(1, Utils.Get<int>(top, "rank"));
