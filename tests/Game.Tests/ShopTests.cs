@@ -194,10 +194,11 @@ public class ShopTests
         using var game = new TestGame();
         game.LoginGuest();
 
-        // DailyRewardIconView.OpenDailyReward: OPEN_DAILY_REWARD reaches GameModel.OnOpenDailyReward
+        // the Home scene's board asks for the days once (OPEN_DAILY_REWARD); its day buttons are prefabs, so the days are
+        // taken here where the board would build them
+        game.View<DailyRewardControler>();
         Dictionary<string, object> days = null;
         GameModel.Api.OnDailyRewardOpen = data => days = data;
-        GameService.Api.RequestListDailyReward();
         game.RunUntil(() => days != null);
         Assert.Equal(1, Utils.Get<int>((Dictionary<string, object>)Utils.Get<List<object>>(days, "items")[0], "isactive"));
 
@@ -206,10 +207,20 @@ public class ShopTests
         game.Settle();
         Assert.Equal(7000, GameModel.Api.Me.Gold.Data);
         Assert.Equal(7000, game.Me.Gold);
+    }
 
-        // the board takes the model's data
-        var board = game.View<DailyRewardControler>();
-        Assert.Equal((Action<Dictionary<string, object>>)board.OpenDailyReward, GameModel.Api.OnDailyRewardOpen);
+    // The server's next pick among n rewards (World.Random.Next(n)) is index.
+    private static void NextPick(TestGame game, int n, int index)
+    {
+        int seed = 0;
+        while (new System.Random(seed).Next(n) != index)
+        {
+            seed++;
+        }
+        lock (game.Server.World.Lock)
+        {
+            game.Server.World.Random = new System.Random(seed);
+        }
     }
 
     [Fact]
@@ -221,18 +232,24 @@ public class ShopTests
         {
             game.Me.Gem = 100;
         }
+        // the spin screen's wheel (its "SpinAnimation" child is the scene's)
+        var wheel = game.View<SpinView>();
+        new GameObject("SpinAnimation").transform.SetParent(wheel.transform);
+        game.Settle();
 
-        // GachaControler.GetRewardGacha: OPEN_GACHA costs 10 gems, OPEN_GACHA_VIP 50, each reply gives the next cost
+        // GachaControler.GetRewardGacha: OPEN_GACHA costs 10 gems and gives a ticket, the first: the wheel turns to the
+        // ticket wheel; OPEN_GACHA_VIP costs 50 and gives 50000 gold; each reply gives the next cost
+        NextPick(game, 6, 5);
         Assert.Equal(10, Utils.Get<int>(Reply(game, cb => GameService.Api.RequestOpenGacha(cb)), "cog"));
+        game.RunUntil(() => wheel.ObjSpinHaveTicket.activeSelf);
+        Assert.False(wheel.ObjSpin.activeSelf);
+        NextPick(game, 6, 0);
         Assert.Equal(50, Utils.Get<int>(Reply(game, cb => GameService.Api.RequestOpenGachaVip(cb)), "cogv"));
         game.Settle();
-        Assert.True(game.Me.Gem <= 75);
-        Assert.Equal(game.Me.Gem, GameModel.Api.Me.Gem.Data);
+        Assert.Equal(40, GameModel.Api.Me.Gem.Data);
+        Assert.Equal(55000, GameModel.Api.Me.Gold.Data);
+        Assert.Equal(1, GameModel.Api.Me.Ticket);
 
-        lock (game.Server.World.Lock)
-        {
-            game.Me.Ticket = 1;
-        }
         game.View<SoundFxController>();
         var gacha = game.View<GachaControler>();
         gacha.SpinRewardGacha();
@@ -255,19 +272,24 @@ public class ShopTests
 
         var ad = game.View<OpenAdControler>();
         game.RunUntil(() => ad.ButtonOpenAd.interactable);
-        long before = game.Me.Gold + game.Me.Gem + game.Me.Spin;
-        int items = game.Me.SpecialItems.Values.Sum();
+        // the server's first pick of its ad rewards: 5000 gold
+        NextPick(game, 4, 0);
         ad.ShowAd();
         game.RunUntil(() => GameConfig.InfoTimeAd.TimeAdsShow == 1);
         game.Settle();
         Assert.False(ad.ButtonOpenAd.interactable);
         Assert.InRange(GameConfig.InfoTimeAd.CurTime, 290, 300);
-        Assert.True(game.Me.Gold + game.Me.Gem + game.Me.Spin > before || game.Me.SpecialItems.Values.Sum() > items);
-        Assert.Equal(game.Me.Gold, GameModel.Api.Me.Gold.Data);
-        Assert.Equal(game.Me.Spin, GameModel.Api.Me.CurrentSpin.Data);
+        Assert.Equal(10000, GameModel.Api.Me.Gold.Data);
+        Assert.Equal(10000, game.Me.Gold);
+
+        // during the countdown a new button (the next Home scene's) stays off when its ad loads
+        Assert.False(GameConfig.InfoTimeAd.IsOpenAd);
+        var next = game.View<OpenAdControler>();
+        game.Advance(1);
+        Assert.False(next.ButtonOpenAd.interactable);
 
         // the countdown ends and another ad loads
         game.Advance(301);
-        game.RunUntil(() => ad.ButtonOpenAd.interactable);
+        game.RunUntil(() => next.ButtonOpenAd.interactable);
     }
 }

@@ -253,11 +253,14 @@ public class SocialTests
         gift.GoShopOnclick();
         Assert.Equal(UiActionName.ShowCashShopGem, GameController.Api.GetUiAction());
 
-        // after a first purchase the gift can be claimed
-        lock (game.Server.World.Lock)
-        {
-            game.Me.ReceiveFirstCharge = 1;
-        }
+        // a first payment (GemContainerView's card, web bg): the server confirms the first charge, the spin screen's
+        // first-pay mark goes, and the gift can be claimed
+        var spinUi = game.View<SpinUiView>();
+        game.Settle();
+        WebService.Api.PaymentByCard("CARD-1000-0001", data => { });
+        game.RunUntil(() => GameModel.Api.Me.IsFirstPay);
+        Assert.False(spinUi.FirstPayObj.activeSelf);
+        Assert.Equal(UiActionName.ShowFirstGift, GameController.Api.GetUiAction());
         gift = game.View<FirstGiftView>();
         gift.Init();
         game.RunUntil(() => gift.gameObject.activeSelf);

@@ -55,6 +55,7 @@ public sealed class TestGame : IDisposable
     private static void ResetGame()
     {
         typeof(GameController).GetMethod("Reset", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(GameController.Api, null);
+        GameConfig.IsHaveTicket = false;
         // The engine reset destroys BehaviourX's runner: its listeners and Async's queue (TimeCounter) start again too.
         ((List<Action>)typeof(com.torlabex.BehaviourX).GetField("_listeners", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         foreach (string field in new[] { "_queue", "_idMap", "_dirty" })

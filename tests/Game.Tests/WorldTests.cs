@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -39,57 +40,80 @@ public class WorldTests
         game.RunUntil(done);
     }
 
-    // FarmManager's and FarmShopManager's calls, parsed as their handlers parse them.
+    // The farm screen (FarmManager.LoadMe makes it and its block and field rows from prefabs; the plant box's and the
+    // seed shop's rows are prefabs too: built here as the scene holds them) loads the seeds and the fields.
     [Fact]
     public void FarmSeedsFieldsBuyPlantSpeedUpWaterAndHarvest()
     {
         using var game = new TestGame();
         game.LoginGuest();
-        var seed = new UserSeedData();
-        seed.ParseData((Dictionary<string, object>)List(game.Request(cb => GameService.Api.RequestGetUserSeed(cb)), "items")[0]);
-        Assert.Equal(1, seed.seedId);
-        Assert.Equal(3, seed.currentQuantity);
-        var fields = List(game.Request(cb => GameService.Api.RequestGetUserField(cb)), "items").Select(x =>
-        {
-            var f = new FieldData();
-            f.ParseData((Dictionary<string, object>)x);
-            return f;
-        }).ToList();
-        Assert.Equal(new[] { 1, 2, 3, 0 }, fields.Select(f => f.fieldId));
-        Assert.True(fields[0].seedId < 1);
+        game.View<SoundFxController>();
+        var farm = game.View<Farm.FarmManager>();
+        Farm.FarmManager.prefFieldBlock = game.View<Farm.FieldBlock>().gameObject;
+        Farm.FarmManager.prefField = game.View<Farm.Field>().gameObject;
+        typeof(Farm.FarmManager).GetMethod("LoadDataFromServer", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(farm, null);
+        game.RunUntil(() => farm.lstFieldBlock != null);
+        var plots = farm.lstFieldBlock.SelectMany(block => block.fields).ToList();
+        Assert.Equal(new[] { 1, 2, 3, 0 }, plots.Select(f => f.fieldData.fieldId));
+        var plot = plots[0];
+        Assert.True(plot.fieldData.seedId < 1);
 
-        // GameService.RequestBuySeed(1, 2)
-        Send(game, () => GameModel.Api.Me.Gem.Data == 48, "BUY_SEED", "id", 1, "quantity", 2);
+        // the seed shop's row: two seeds of the first kind, confirmed in the box (BUY_SEED)
+        var seeds = (Dictionary<string, object>)List(game.Request(cb => GameService.Api.RequestLoadShopSeed(cb)), "shop")[0];
+        var row = game.View<Farm.ShopSeedItem>();
+        var data = new ShopSeedItemData();
+        data.ParseData(seeds);
+        row.InitMe(data);
+        row.txtBuyQuantity.text = "2";
+        row.UpdateGold(null);
+        var shop = game.View<Farm.FarmShopManager>();
+        shop.InitMe(farm);
+        shop.UserBuySeed(row);
+        game.Box.ProcessOnclick();
+        Assert.True(game.LoadingBox.activeSelf);
+        game.RunUntil(() => !game.LoadingBox.activeSelf);
+        Assert.Equal(48, GameModel.Api.Me.Gem.Data);
         Assert.Equal(5, game.Me.FarmSeeds[1]);
 
-        var planted = Field(game.Request(cb => GameService.Api.RequestPlantSeed(1, seed.seedId, cb)));
-        Assert.Equal(1, planted.seedId);
-        Assert.True(planted.remainTime > 0);
+        // the plant box's seed on the empty field
+        var seed = game.View<Farm.ChooseSeed>();
+        seed.userSeedData = new UserSeedData { seedId = 1 };
+        farm.UserChooseSeed(farm.lstFieldBlock[0], plot, seed);
+        game.RunUntil(() => plot.fieldData.seedId == 1);
+        Assert.True(plot.fieldData.remainTime > 0);
         Assert.Equal(4, game.Me.FarmSeeds[1]);
 
-        // Each phase: speed up (a gem a minute, GameService.RequestSpeedUpField), then water; the last is harvested for gold.
+        // Each phase: a tap offers the speed-up (a gem a minute), the box's confirm sends it and the field is ready; a tap
+        // waters it. The last is harvested for gold (its reward effect is a Resources prefab, the scene's).
         long gold = game.Me.Gold;
-        FieldData field = planted;
-        for (int phase = 0; phase < field.maxPhase; phase++)
+        for (int phase = 0; phase < plot.fieldData.maxPhase; phase++)
         {
-            Send(game, () => GameModel.Api.Me.Gem.Data == 47 - phase, "SPEED_UP_FIELD", "fieldId", 1);
-            var reply = game.Request(cb => GameService.Api.RequestActionOnField(1, cb));
-            field = Field(reply);
-            Assert.Equal(phase < field.maxPhase - 1 ? "" : "item_gold", Utils.Get<string>(Data(reply), "icon"));
+            plot.btnCommand.onClick.Invoke();
+            game.Box.ProcessOnclick();
+            Assert.True(game.LoadingBox.activeSelf);
+            game.RunUntil(() => plot.fieldData.remainTime < 1);
+            Assert.Equal(47 - phase, GameModel.Api.Me.Gem.Data);
+            plot.btnCommand.onClick.Invoke();
+            game.RunUntil(() => plot.fieldData.phase == phase + 1 || plot.fieldData.seedId < 1);
         }
-        Assert.True(field.seedId < 1);
+        Assert.True(plot.fieldData.seedId < 1);
         Assert.Equal(45, game.Me.Gem);
-        Assert.Equal(gold + 1000, GameModel.Api.Me.Gold.Data);
+        game.RunUntil(() => GameModel.Api.Me.Gold.Data == gold + 1000);
 
-        // GameService.RequestBuyField: the purchasable slot (fieldId < 1) for its stars and gold.
+        // the purchasable slot (fieldId < 1) for its stars and gold (BUY_FIELD)
+        var slot = plots[3];
+        int price = slot.fieldData.goldRequireUpgrade;
         lock (game.Server.World.Lock)
         {
-            game.Me.Star = fields[3].starRequireUpgrade;
+            game.Me.Star = slot.fieldData.starRequireUpgrade;
             game.Me.Gold = 20000;
             Pushes.Gold(game.Me);
         }
         game.RunUntil(() => GameModel.Api.Me.Gold.Data == 20000);
-        Send(game, () => GameModel.Api.Me.Gold.Data == 20000 - fields[3].goldRequireUpgrade, "BUY_FIELD");
+        slot.btnCommand.onClick.Invoke();
+        Assert.True(game.LoadingBox.activeSelf);
+        game.RunUntil(() => slot.fieldData.fieldId > 0);
+        Assert.Equal(20000 - price, GameModel.Api.Me.Gold.Data);
         Assert.Equal(4, game.Me.FarmFields.Count);
     }
 
