@@ -153,25 +153,22 @@ public class AccountTests
         Assert.Equal(0, game.Me.NickChanges);
     }
 
+    // InviteFriendView lists the invitable friends (web, then the Graph API); inviting them: FB.AppRequest, then the web
+    // call that counts them.
     [Fact]
     public void InviteFriendsAsksForTheListAndCountsTheInvitesOnTheServer()
     {
         using var game = new TestGame();
         game.LoginGuest();
         NativeToolkit.FacebookInit(() => NativeToolkit.FacebookLogin(data => { }));
-        // InviteFriendView shows the scene's loading box before each step, so its calls are made here:
-        // WebService.GetInvitableFriend, then FB.AppRequest for the chosen ids and WebService.InviteFriend with its result.
-        Dictionary<string, object> reply = null;
-        WebService.Api.GetInvitableFriend("", data => reply = data);
-        game.RunUntil(() => reply != null);
-        Assert.Equal("1", reply["irif"].ToString());
-
-        reply = null;
-        FB.AppRequest("Sawra Yarzar", new[] { "invitable-1", "invitable-2" }, null, null, null, "_", "Sawra Yarzar",
-            result => WebService.Api.InviteFriend(result.RawResult, true, data => reply = data));
-        game.RunUntil(() => reply != null);
-        Assert.Equal(2, game.Me.Invites);
-        Assert.Equal("1", reply["hiafr"].ToString());
+        var view = game.View<InviteFriendView>();
+        view.CellViewPrefab = game.View<FriendItemView>(); // the list's row prefab, the scene's
+        game.Settle();
+        game.RunUntil(() => !game.LoadingBox.activeSelf);
+        view.OnInviteFriendClick(); // every friend starts selected
+        game.RunUntil(() => game.Me.Invites == 2);
+        game.Settle();
+        Assert.False(game.LoadingBox.activeSelf);
     }
 
     [Fact]

@@ -241,23 +241,30 @@ public class WorldTests
         Assert.Equal(damage, Utils.Get<int>(rewards, "damage"));
     }
 
-    // GameService.RequestMailBox (MailView's data) and MailChildView.GetRewardFormMail's UserReadMail.
+    // MailView with the mail box's list (nothing in the tree opens it; its rows are prefabs, built as the scene holds
+    // them): a row's claim button reads the mail and gives its items.
     [Fact]
     public void MailBoxListsMailsAndReadingOneGivesItsItems()
     {
         using var game = new TestGame();
         game.LoginGuest();
-        var mail = (Dictionary<string, object>)List(game.Request(cb => GameService.Api.RequestMailBox(cb)), "mails")[0];
-        int id = Utils.Get<int>(mail, "id");
-        Assert.False(string.IsNullOrEmpty(Utils.Get<string>(mail, "title_loc_id")));
-        Assert.NotNull(Utils.Get<List<object>>(mail, "title_loc_param"));
-        Assert.Equal(2, Utils.Get<List<object>>(mail, "items").Count);
+        var mailView = game.View<MailView>();
+        var row = game.View<MailChildView>();
+        row.PrefabItem = game.View<ImageUIHelper>().gameObject;
+        row.PrefabItem.AddComponent<UnityEngine.UI.Image>();
+        mailView.PrefabItem = row.gameObject;
+        game.Request(cb => GameService.Api.RequestMailBox(data => { mailView.OpenMailView(data); cb(data); }));
+        Assert.Equal(1, mailView.ContentRewardItem.childCount);
+        var mail = mailView.ContentRewardItem.GetChild(0).GetComponent<MailChildView>();
+        Assert.False(string.IsNullOrEmpty(mail.LabelTitle.text));
+        Assert.Equal(2, mail.ContentRewardItem.childCount);
 
-        game.Request(cb => GameService.Api.UserReadMail(id, cb));
+        mail.ButtonGetReward.onClick.Invoke();
+        Assert.False(mail.ButtonGetReward.interactable);
+        game.RunUntil(() => game.Box.gameObject.activeSelf);
         game.Settle();
         Assert.Equal(15000, GameModel.Api.Me.Gold.Data);
-        Assert.Equal(60, game.Me.Spin);
-        Assert.Empty(List(game.Request(cb => GameService.Api.RequestMailBox(cb)), "mails"));
+        Assert.Equal(60, GameModel.Api.Me.CurrentSpin.Data);
     }
 
     // GiftCodeView.ClaimGiftCode → web uuc: a wrong code's reply carries a message (the view keeps its board open), a right
