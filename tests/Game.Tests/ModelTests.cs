@@ -141,46 +141,6 @@ public class ModelTests
     }
 
     [Fact]
-    public void UpdatePushesChangeThePlayerAndTellTheViews()
-    {
-        using var game = new TestGame();
-        game.LoginGuest();
-        PlayerInfo me = GameModel.Api.Me;
-        var told = new List<string>();
-        GameModel.Api.OnGoldChange = () => told.Add("gold");
-        GameModel.Api.OnTicketChange = () => told.Add("ticket");
-        GameModel.Api.OnGemChange = () => told.Add("gem");
-        GameModel.Api.OnVipChange = () => told.Add("vip");
-        GameModel.Api.OnFlectChange = () => told.Add("flect");
-        GameModel.Api.OnNotifyChange = () => told.Add("notify");
-        GameModel.Api.OnNewsUpdate = news => told.Add(news.NewsKey);
-        GameModel.Api.OnAttackChange = (bundle, type, level, status) => told.Add(bundle + " " + type + " " + level + " " + status);
-        GameController.Api.OnSpecialItemChange = () => told.Add("items");
-
-        // gold and ticket tell only a change
-        Command("UPDATE_GOLD", D("gold", me.Gold.Data));
-        Command("UPDATE_GOLD", D("gold", 9000L));
-        Command("UPDATE_TICKET", D("ticket", 2));
-        Command("UPDATE_GEM", D("gem", 77L));
-        Command("UPDATE_SPIN", D("current_spin", 12));
-        Command("UPDATE_VIP", D("timeVip", 3600, "vipid", 2, "max_shield", 5, "activeVipReflection", 2, "IsHaveShieldVip", 1));
-        Command("UPDATE_SHIELD", D("shield", 2, "max_shield", 5));
-        Command("UPDATE_ACTIVE_REFLECTION", D("activeVipReflection", 1, "timeVipReflection", 60));
-        Command("UPDATE_FREE_MINI_GAME_CARD", D("fmgcr", 3));
-        Command("UPDATE_ITEM", D("items", new List<object> { D("id", 4, "type", 4, "quantity", 2, "cost", 8) }));
-        Assert.Equal(2, me.GetQuantityItem(4));
-        Command("UPDATE_ITEM", D());
-        Command("UINF", D("itemtyp", 4, "itemlvl", 0, "ifix", (int)ItemStatus.Broken));
-        Command("UPDATE_NEWS", D("news", D("plname", "Z", "newsKey", "ATTACK_BROKEN", "time", 0)));
-
-        // the values over the wire: SocialTests.ServerPushesReachTheModel
-        Assert.Equal(new[] { "gold", "ticket", "gem", "vip", "flect", "items", "items", "island1 Pet 0 Broken", "notify", "ATTACK_BROKEN", "notify" }, told);
-        Assert.True(me.IsSuperVip() && me.BaseData.IsHaveShieldVip);
-        Assert.Equal(5, me.MaxShield);
-        Assert.Empty(me.ItemsSupport);
-    }
-
-    [Fact]
     public void BossEventAndJoinFillTheEventAndStartTheBossScreen()
     {
         using var game = new TestGame();

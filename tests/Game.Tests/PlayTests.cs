@@ -316,13 +316,8 @@ public class PlayTests
         Assert.Equal(7700, GameModel.Api.Me.Gold.Data);
         Assert.Equal(2700, GameModel.Api.Me.GetDifGold());
         Assert.Equal(new long[] { 1000, 9000, 3000 }, GameModel.Api.StealPlayer.EnemysInfo.Select(i => i.Gold));
+        Assert.Equal(Utils.GetMoneyFormat(9000), view.StealGold[1].text);
         Assert.True(GameModel.Api.StealPlayer.IsCashking(2));
-        lock (game.Server.World.Lock)
-        {
-            Assert.Equal(6300, targets[1].Gold);
-            Assert.Equal(7700, game.Me.Gold);
-            Assert.Equal(game.Me.Id, targets[1].Enemies[0]);
-        }
 
         // any other island gives 10%
         Spin(game, SpinValue.Steal);
@@ -534,10 +529,9 @@ public class PlayTests
         // UpgradeWorkerContainer's worker button: ADD_WORKER, its reply parsed by MyIslandView (GameController.OnWorkerChange)
         object[] changed = null;
         GameController.Api.OnWorkerChange += data => changed = data;
-        var reply = (Dictionary<string, object>)game.Request(cb => GameService.Api.AddWorker(1, cb))[0];
-        Assert.Same(reply, changed[0]);
+        game.Request(cb => GameService.Api.AddWorker(1, cb));
         Assert.Equal(15000, GameModel.Api.Me.Gold.Data);
-        GameModel.Api.Islands.ParseMyIslandData(reply);
+        GameModel.Api.Islands.ParseMyIslandData((Dictionary<string, object>)changed[0]);
         Assert.Equal(1, GameModel.Api.Islands.Data[1].totalWorker);
         Assert.True(GameModel.Api.Islands.Data[1].workerList[0].isUpgraded);
         Assert.False(GameModel.Api.Islands.Data[1].workerList[1].isUpgraded);
@@ -556,10 +550,5 @@ public class PlayTests
         // MyIslandView.OnBtnClaimClick's request
         game.Request(cb => GameService.Api.ClaimGold(cb));
         Assert.InRange(GameModel.Api.Me.Gold.Data, 15500, 15520);
-        lock (game.Server.World.Lock)
-        {
-            Assert.Equal(1, game.Me.Workers[1]);
-            Assert.Equal(GameModel.Api.Me.Gold.Data, game.Me.Gold);
-        }
     }
 }

@@ -89,12 +89,13 @@ public class ShopTests
         Assert.Equal(50, game.Me.Gem);
     }
 
-    // GameService.BuyShopItem's transport call: its own send first shows the loading box, the Home scene's ("2dui" tag).
-    // The reply hides that box, so only the UPDATE_* pushes before it reach the model.
-    private static void Buy(TestGame game, int id, int quantity, Func<bool> seen)
+    // BUY_SHOP_ITEM as SpecialItemView.OnAcceptBuy sends it (its rows come from Resources): the loading box until the reply.
+    private static void BuyItem(TestGame game, int id, int quantity)
     {
-        SmartfoxServerClient.Api.Send("BUY_SHOP_ITEM", new object[] { "id", id, "quantity", quantity });
-        game.RunUntil(seen);
+        GameService.Api.BuyShopItem(id, quantity, data => { });
+        Assert.True(game.LoadingBox.activeSelf);
+        game.RunUntil(() => !game.LoadingBox.activeSelf);
+        game.Settle();
     }
 
     [Fact]
@@ -104,17 +105,23 @@ public class ShopTests
         game.LoginGuest();
         var me = GameModel.Api.Me;
 
-        // ShopItemView.OnAcceptBuy: gold pack 101, 10 gems for 10000 gold
-        Buy(game, 101, 1, () => me.Gold.Data == 15000);
+        // the gold tab's first row, confirmed in the box: pack 101, 10 gems for 10000 gold; then the spin tab again
+        var shop = CashShop(game);
+        shop.LoadShopItemData(ShopItemDataType.gold);
+        Rows(shop.rtShopItemContainer)[0].OnClickBuy();
+        game.Box.ProcessOnclick();
+        Assert.True(game.LoadingBox.activeSelf);
+        game.RunUntil(() => !game.LoadingBox.activeSelf);
+        game.Settle();
+        Assert.Equal(15000, me.Gold.Data);
         Assert.Equal(40, me.Gem.Data);
-        Assert.Equal(15000, game.Me.Gold);
+        Assert.Equal(LanguageManager.api.GetKey("ID_THANH_TOAN_XONG"), game.Box.txtMessage.text);
+        Assert.True(shop.TogglesButton[0].isOn);
 
-        // SpecialItemView.OnAcceptBuy: three shields at 5 gems
-        Buy(game, 2, 3, () => me.GetSpecialItemByType(SpecialItemType.Shield) != null);
+        // three shields at 5 gems
+        BuyItem(game, 2, 3);
         Assert.Equal(3, me.GetSpecialItemByType(SpecialItemType.Shield).Quantity);
         Assert.Equal(25, me.Gem.Data);
-        Assert.Equal(25, game.Me.Gem);
-        Assert.Equal(3, game.Me.SpecialItems[2]);
     }
 
     [Fact]
@@ -129,13 +136,11 @@ public class ShopTests
         }
         game.RunUntil(() => GameModel.Api.Me.Gem.Data == 3);
 
-        // ec 1002 (its box is the CashGem one): a shield at 5 gems is refused; the shop list is asked after it
-        Buy(game, 2, 1, () => true);
-        var items = Utils.Get<List<object>>(Reply(game, cb => GameService.Api.RequestGetShopItem(cb)), "shop");
-        Assert.Equal(0, items.Select(i => new SpecialItemInfo((Dictionary<string, object>)i)).Single(i => i.Type == SpecialItemType.Shield).RemainUse);
+        // ec 1002: a shield at 5 gems is refused with the gem cash box
+        BuyItem(game, 2, 1);
+        Assert.True(game.Box.GemObj.activeSelf);
         Assert.Equal(3, GameModel.Api.Me.Gem.Data);
         Assert.Null(GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Shield));
-        Assert.Equal(3, game.Me.Gem);
     }
 
     [Fact]

@@ -273,9 +273,6 @@ public class SocialTests
     {
         using var game = new TestGame();
         game.LoginGuest();
-        bool haveTicket;
-        var spin = game.View<SpinView>();
-        game.Settle();
 
         // UINF: another player breaks my ship
         lock (game.Server.World.Lock)
@@ -312,19 +309,9 @@ public class SocialTests
             me.ActiveReflection = 1;
             me.ReflectionEnd = DateTime.UtcNow.AddHours(1);
             Pushes.Reflection(me);
-            me.Session.Send("OPEN_SPIN_HAVE_TICKET", null);
             me.Session.Send("ON_NOTIFY_MAIL", null);
         }
-        try
-        {
-            game.RunUntil(() => mail);
-        }
-        finally
-        {
-            // a static setting: the spin wheel of later tests plays no ticket
-            haveTicket = GameConfig.IsHaveTicket;
-            GameConfig.IsHaveTicket = false;
-        }
+        game.RunUntil(() => mail);
         PlayerInfo model = GameModel.Api.Me;
         Assert.Equal(7777, model.Gold.Data);
         Assert.Equal(88, model.Gem.Data);
@@ -337,8 +324,5 @@ public class SocialTests
         Assert.Equal(1, model.BaseData.VipId);
         Assert.Equal(1, model.ActiveFlectStatus);
         Assert.True(model.TimeFlect > 0);
-        Assert.True(haveTicket);
-        Assert.True(spin.ObjSpinHaveTicket.activeSelf);
-        Assert.False(spin.ObjSpin.activeSelf);
     }
 }

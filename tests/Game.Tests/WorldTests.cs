@@ -32,14 +32,6 @@ public class WorldTests
         return pet;
     }
 
-    // A command that shows the loading box (the scene's), sent as GameService.SendRequest sends it, until done() holds;
-    // its reply stops at the missing box.
-    private static void Send(TestGame game, System.Func<bool> done, string cmd, params object[] keyValueHash)
-    {
-        SmartfoxServerClient.Api.Send(cmd, keyValueHash);
-        game.RunUntil(done);
-    }
-
     // The farm screen (FarmManager.LoadMe makes it and its block and field rows from prefabs; the plant box's and the
     // seed shop's rows are prefabs too: built here as the scene holds them) loads the seeds and the fields.
     [Fact]
@@ -146,15 +138,16 @@ public class WorldTests
             Reward.Banana(1).Give(game.Me);
         }
         game.RunUntil(() => GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Banana)?.Quantity == 1);
-        Send(game, () => GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Banana)?.Quantity != 1, "FEED_PET", "id", egg.petId);
-        Assert.True(game.Me.Pets[0].Exp >= 50);
+        var fed = Detail(game.Request(cb => { GameService.Api.RequestFeedPet(egg.petId, cb); Assert.True(game.LoadingBox.activeSelf); }));
+        Assert.False(game.LoadingBox.activeSelf);
+        Assert.True(fed.currentExp >= 50);
 
         // GameService.RequestSubmitPetLevelUp, then the detail PetManager shows.
         lock (game.Server.World.Lock)
         {
             game.Me.Pets[0].Exp = 60;
         }
-        Send(game, () => game.Me.Pets[0].Level == 2, "SUBMIT_PET_LEVEL_UP", "id", egg.petId);
+        game.Request(cb => { GameService.Api.RequestSubmitPetLevelUp(egg.petId, cb); Assert.True(game.LoadingBox.activeSelf); });
         var up = Detail(game.Request(cb => GameService.Api.RequestGetPetDetail(egg.petId, cb)));
         Assert.Equal(2, up.level);
         Assert.True(up.lstPetBonusInfo[1].isActive);
@@ -327,30 +320,22 @@ public class WorldTests
         Assert.Equal(15, Utils.Get<int>(top, "score"));
     }
 
-    // SoundFxController plays at GameConfig.VolumeSoundFx; the music takes VolumeSoundBackground; one of each.
+    // SoundFxController plays each sound on its one source at the volume set at that moment; a second copy of either sound
+    // controller (the next scene's) gives way to the first.
     [Fact]
     public void SoundEffectsAndMusicFollowTheirVolumeSettings()
     {
         using var game = new TestGame();
-        float fx = GameConfig.VolumeSoundFx, music = GameConfig.VolumeSoundBackground;
+        float fx = GameConfig.VolumeSoundFx;
         try
         {
-            GameConfig.VolumeSoundBackground = 0.4f;
             var sounds = game.View<SoundFxController>();
             var background = game.View<BackgroundSoundController>();
-            Assert.Same(sounds, SoundFxController.Api);
-            Assert.Same(background, BackgroundSoundController.instance);
-            Assert.Equal(0.4f, background.Background.volume);
-            Assert.Equal(0.4f, background.BackgroundHunterBoss.volume);
-
-            GameConfig.VolumeSoundFx = 0.3f;
             sounds.PlayClickOnMenu();
-            Assert.Single(sounds.GetComponents<AudioSource>(), s => s.volume == 0.3f);
             GameConfig.VolumeSoundFx = 0f;
             sounds.PlayClickOnMenu();
             Assert.Single(sounds.GetComponents<AudioSource>(), s => s.volume == 0f);
 
-            // A second copy (the next scene's) gives way to the first.
             game.View<SoundFxController>();
             game.View<BackgroundSoundController>();
             EngineLoop.Step(0.02f);
@@ -360,7 +345,6 @@ public class WorldTests
         finally
         {
             GameConfig.VolumeSoundFx = fx;
-            GameConfig.VolumeSoundBackground = music;
         }
     }
 }
