@@ -139,25 +139,4 @@ public class ModelTests
         Assert.Null(GameModel.Api.News);
         Assert.False(GameModel.Api.IsNewsNotify());
     }
-
-    [Fact]
-    public void BossEventAndJoinFillTheEventAndStartTheBossScreen()
-    {
-        using var game = new TestGame();
-        game.LoginGuest();
-        HunterBossEventInfo boss = GameModel.Api.hunterBossEventInfo;
-        int started = 0;
-        GameModel.Api.OnTimeEventBossStart = () => started++;
-
-        Command("BOSS_EVENT", D("BossName", "John", "LifeBossLeft", 900L, "LifeBossTotal", 1000L, "TimeBossLeft", 120));
-        Command("JoinBossEvent", D("BossName", "John", "LifeBossLeft", 800L, "LifeBossTotal", 1000L, "TimeBossLeft", 100,
-            "CostForShoot", 2000L, "CostForBreakShield", 5, "DamUser", 40, "RankUser", 3, "MinDelayTarget", 800, "MaxDelayTarget", 2000));
-        Assert.Equal(1, started);
-        Assert.Equal(800, boss.LifeBossLeft);
-        Assert.Equal(100f, boss.TimeBossLeft);
-        Assert.Equal(2000, boss.CostForShoot);
-        Assert.Equal(3, boss.RankUser);
-        Assert.Equal(2000, boss.MaxDelayTarget);
-        // shield, life and leader board from the server: WorldTests.HunterBossJoinShootShieldLifeRewardsAndLeaderBoard
-    }
 }

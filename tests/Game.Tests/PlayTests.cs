@@ -7,22 +7,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Spin, attack, steal, build and My Space on the stand-in server. The wheel slot is the server's pick: a test sets
-/// World.Random to a seed whose first Next(10) is the slot it wants.
+/// Spin, attack, steal, build and My Space on the stand-in server. The wheel slot is the server's pick.
 /// </summary>
 public class PlayTests
 {
     private static object[] Spin(TestGame game, SpinValue slot)
     {
-        int seed = 0;
-        while (new System.Random(seed).Next(10) != (int)slot)
-        {
-            seed++;
-        }
-        lock (game.Server.World.Lock)
-        {
-            game.Server.World.Random = new System.Random(seed);
-        }
+        game.NextPick(10, (int)slot);
         // what SpinView.OnMouseDown sends a second after the press (its Start needs the wheel's "SpinAnimation" child)
         return game.Request(cb => GameService.Api.RequestSpin(cb));
     }

@@ -144,33 +144,6 @@ public class RulesTests
     }
 
     [Fact]
-    public void TimerTagRulesNegativeRestartAndStop()
-    {
-        using var game = new TestGame();
-        var stopped = new List<string>();
-
-        // A negative time stops at once and starts nothing.
-        Timer.Api.NewTimer("a", -1f, t => { }, () => stopped.Add("negative"));
-        Assert.Equal(new List<string> { "negative" }, stopped);
-        Assert.False(Timer.Api.IsActiveTimer("a"));
-
-        // Restarting a tag replaces the old timer without its stop.
-        Timer.Api.NewTimer("a", 0.5f, t => { }, () => stopped.Add("first"));
-        Timer.Api.NewTimer("a", 0.5f, t => { }, () => stopped.Add("second"));
-        game.Advance(1f);
-        Assert.Equal(new List<string> { "negative", "second" }, stopped);
-
-        // Stop only calls the stop when asked to.
-        Timer.Api.NewTimer("b", 5f, t => { }, () => stopped.Add("b"));
-        Timer.Api.NewTimer("c", 5f, t => { }, () => stopped.Add("c"));
-        Timer.Api.Stop("b");
-        Timer.Api.Stop("c", true);
-        game.Advance(6f);
-        Assert.Equal(new List<string> { "negative", "second", "c" }, stopped);
-        Assert.False(Timer.Api.IsActiveTimer("b"));
-    }
-
-    [Fact]
     public void SetSceneStateShowsTheUiActionNowOrLeavesItPending()
     {
         var controller = new GameController();

@@ -214,20 +214,6 @@ public class ShopTests
         Assert.Equal(7000, game.Me.Gold);
     }
 
-    // The server's next pick among n rewards (World.Random.Next(n)) is index.
-    private static void NextPick(TestGame game, int n, int index)
-    {
-        int seed = 0;
-        while (new System.Random(seed).Next(n) != index)
-        {
-            seed++;
-        }
-        lock (game.Server.World.Lock)
-        {
-            game.Server.World.Random = new System.Random(seed);
-        }
-    }
-
     [Fact]
     public void GachaOpensNormalAndVipSpinsTheWheelOnATicketAndKeepsHistory()
     {
@@ -244,11 +230,11 @@ public class ShopTests
 
         // GachaControler.GetRewardGacha: OPEN_GACHA costs 10 gems and gives a ticket, the first: the wheel turns to the
         // ticket wheel; OPEN_GACHA_VIP costs 50 and gives 50000 gold; each reply gives the next cost
-        NextPick(game, 6, 5);
+        game.NextPick(6, 5);
         Assert.Equal(10, Utils.Get<int>(Reply(game, cb => GameService.Api.RequestOpenGacha(cb)), "cog"));
         game.RunUntil(() => wheel.ObjSpinHaveTicket.activeSelf);
         Assert.False(wheel.ObjSpin.activeSelf);
-        NextPick(game, 6, 0);
+        game.NextPick(6, 0);
         Assert.Equal(50, Utils.Get<int>(Reply(game, cb => GameService.Api.RequestOpenGachaVip(cb)), "cogv"));
         game.Settle();
         Assert.Equal(40, GameModel.Api.Me.Gem.Data);
@@ -278,7 +264,7 @@ public class ShopTests
         var ad = game.View<OpenAdControler>();
         game.RunUntil(() => ad.ButtonOpenAd.interactable);
         // the server's first pick of its ad rewards: 5000 gold
-        NextPick(game, 4, 0);
+        game.NextPick(4, 0);
         ad.ShowAd();
         game.RunUntil(() => GameConfig.InfoTimeAd.TimeAdsShow == 1);
         game.Settle();

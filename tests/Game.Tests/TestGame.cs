@@ -148,6 +148,20 @@ public sealed class TestGame : IDisposable
         return loading;
     }
 
+    /// <summary>The stand-in server's next pick among n (World.Random.Next(n)) is index.</summary>
+    public void NextPick(int n, int index)
+    {
+        int seed = 0;
+        while (new System.Random(seed).Next(n) != index)
+        {
+            seed++;
+        }
+        lock (Server.World.Lock)
+        {
+            Server.World.Random = new System.Random(seed);
+        }
+    }
+
     /// <summary>Sends a request through GameService and waits for its callback's data.</summary>
     public object[] Request(Action<Action<object[]>> send)
     {
