@@ -171,11 +171,6 @@ namespace GameServer
             return result;
         }
 
-        public int CountSpecial(int type)
-        {
-            return this.Specials().Cast<Dictionary<string, object>>().Where(i => i.Int("type") == type).Sum(i => i.Int("quantity"));
-        }
-
         // Uses one special item of this type (any pack of it); false when none is left.
         public bool UseSpecial(int type)
         {
