@@ -94,8 +94,9 @@ namespace GameServer
             }
             catch (Exception e)
             {
+                // The answer is cut off: the server may have stopped while the response was being written.
                 Console.Error.WriteLine("GameServer: " + context.Request.Url + " failed: " + e);
-                response.StatusCode = 500;
+                response.Abort();
             }
             finally
             {

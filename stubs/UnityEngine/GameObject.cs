@@ -11,6 +11,9 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
         internal bool keep;
+        // Placeholder art (missing art from Resources or an asset bundle, its copies and its parts): Transform.Find
+        // makes the named part it is asked for.
+        internal bool placeholder;
 
         public GameObject() : this("New Game Object")
         {
@@ -24,6 +27,11 @@ namespace UnityEngine
             this.transform.owner = this;
             this.components.Add(this.transform);
             EngineLoop.objects.Add(this);
+        }
+
+        internal static GameObject Placeholder(string name)
+        {
+            return new GameObject(name) { placeholder = true };
         }
 
         public Transform transform { get; }
@@ -485,7 +493,14 @@ namespace UnityEngine
             Transform t = this;
             foreach (string part in name.Split('/'))
             {
-                t = t?.children.Find(c => c.name == part);
+                Transform child = t?.children.Find(c => c.name == part);
+                if (child == null && t != null && t.owner.placeholder)
+                {
+                    // The art's named parts are not known here: a blank part of that name is made on the first ask and kept.
+                    child = GameObject.Placeholder(part).transform;
+                    child.SetParent(t, false);
+                }
+                t = child;
             }
             return t;
         }

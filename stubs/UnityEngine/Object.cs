@@ -134,6 +134,7 @@ namespace UnityEngine
             var go = new GameObject(src.name);
             go.tag = src.tag;
             go.active = src.active;
+            go.placeholder = src.placeholder;
             map[src] = go;
             map[src.transform] = go.transform;
             if (parent != null)

@@ -145,7 +145,7 @@ namespace UnityEngine
         {
             if (typeof(T) == typeof(GameObject))
             {
-                return (T)(Object)new GameObject(name);
+                return (T)(Object)GameObject.Placeholder(name);
             }
             var asset = (T)Activator.CreateInstance(typeof(T), true);
             asset.name = name;
@@ -170,7 +170,7 @@ namespace UnityEngine
         }
     }
 
-    // The project ships no Unity assets: every path is missing, and Unity gives null for a missing asset.
+    // The project ships no Unity assets: every path is missing; Load(path) gives null, as Unity does for a missing asset.
     public static class Resources
     {
         public static Object Load(string path)
@@ -179,12 +179,22 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Missing art (materials, sprites, textures) is a blank placeholder named by its path; prefabs are part of the
-        /// engine's scenes, which are not written here, so a GameObject or component gives null as for a missing asset.
+        /// Missing art is a blank placeholder named by its path: materials, sprites and textures, and a prefab asked for
+        /// as a GameObject or Transform (placeholder art, whose named parts are made when asked for). The game's own
+        /// components on a prefab are the engine's scene content, which is not written here: other component types
+        /// give null as for a missing asset.
         /// </summary>
         public static T Load<T>(string path) where T : Object
         {
-            if (typeof(GameObject).IsAssignableFrom(typeof(T)) || typeof(Component).IsAssignableFrom(typeof(T)))
+            if (typeof(T) == typeof(GameObject))
+            {
+                return (T)(Object)GameObject.Placeholder(path);
+            }
+            if (typeof(T) == typeof(Transform))
+            {
+                return (T)(Object)GameObject.Placeholder(path).transform;
+            }
+            if (typeof(Component).IsAssignableFrom(typeof(T)))
             {
                 return null;
             }

@@ -49,8 +49,19 @@ public class PlayTests
     {
         using var game = new TestGame();
         game.LoginGuest();
-
-        Assert.Equal((int)SpinValue.Money5K, Spin(game, SpinValue.Money5K)[0]);
+        // the wheel (its animated "SpinAnimation" child is the scene's): a press and release spins once, and the gold
+        // slot's effect plays and makes the wheel ready again
+        game.View<SoundFxController>();
+        var wheel = game.View<SpinView>();
+        new GameObject("SpinAnimation").AddComponent<Animator>().transform.SetParent(wheel.transform);
+        game.Settle();
+        GameController.Api.SetSceneState(SceneName.Spin);
+        GameController.Api.IsReady = true;
+        game.NextPick(10, (int)SpinValue.Money5K);
+        wheel.OnMouseDown();
+        wheel.OnMouseUp();
+        Assert.False(GameController.Api.IsReady);
+        game.RunUntil(() => GameController.Api.IsReady);
         Assert.Equal(10000, GameModel.Api.Me.Gold.Data);
         Assert.Equal(49, GameModel.Api.Me.CurrentSpin.Data);
         Assert.Equal(10000, game.Me.Gold);
@@ -166,21 +177,27 @@ public class PlayTests
         game.LoginGuest();
         var home = game.View<HomeView>();
         game.Settle();
-        Spin(game, SpinValue.Attack);
-        Player target = Server(game, game.Me.AttackTarget);
         lock (game.Server.World.Lock)
         {
-            target.Levels[(int)ItemType.House] = 2;
+            game.Server.World.Players.Where(p => p.IsBot).ToList().ForEach(bot => bot.Levels[(int)ItemType.House] = 2);
         }
+        Spin(game, SpinValue.Attack);
+        Player target = Server(game, game.Me.AttackTarget);
 
         // SpinView.RotateFinish on the attack slot: HomeView opens the attack screen
         GameController.Api.SetSceneState(SceneName.Attack, UiActionName.HideAllUi);
         var view = home.AttackIslandUi;
         Assert.True(view.gameObject.activeSelf);
         Assert.Equal(UiActionName.HideAllUi, GameController.Api.GetUiAction());
-        game.Settle();
+        // the rival's island loads; the shot's animation event (AttackAnim.AnimGunAttackInitEffect) hits the house, which
+        // the rival's data from before the shot (ifixho 0) shows as destroyed
+        game.RunUntil(() => !view.LoadingIsland.enabled);
+        Assert.Equal("p_build_2(Clone)", view.AttackIsland.HolderItem.GetChild(0).name);
         view.HouseOnclick();
         game.Settle();
+        view.AnimGunAttackInitEffect();
+        game.Advance(0.1f);
+        Assert.Equal(0, view.AttackIsland.HolderItem.childCount);
 
         Assert.Equal(AttackStatus.Normal, GameModel.Api.AttackPlayer.Status);
         Assert.Equal(55000, GameModel.Api.Me.Gold.Data);
@@ -381,11 +398,12 @@ public class PlayTests
 
     // MenuView's shop button opens the shop through HomeView; a row's click (ShopView.ItemOnclick, which the board hands
     // each row: the rows are prefabs) checks the price, shows the loading box and sends BUILD; HomeView has the island
-    // build the new item. (Its build effect is a prefab of the scene's, so the build stops before it hides the box.)
+    // build the new item, which hides the box and grows the item; the growth's end runs GameController.ProcessNewIsland.
     private static HomeView BuildFromTheShop(TestGame game, ItemType type)
     {
-        var home = game.View<HomeView>();
+        game.View<SoundFxController>();
         var shop = game.View<ShopView>();
+        var home = shop.homeView;
         game.Settle();
         GameController.Api.SetSceneState(SceneName.Spin);
         GameController.Api.IsReady = true;
@@ -397,7 +415,7 @@ public class PlayTests
 
         typeof(ShopView).GetMethod("ItemOnclick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(shop, new object[] { type, 0 });
         Assert.True(game.LoadingBox.activeSelf);
-        game.RunUntil(() => home.MyIsland.HolderItem.childCount > 0);
+        game.RunUntil(() => !game.LoadingBox.activeSelf);
         return home;
     }
 
@@ -487,11 +505,9 @@ public class PlayTests
         Assert.True(GameModel.Api.Me.IsNextIsland());
         Assert.Equal(1, GameModel.Api.Me.BaseData.CurrentIsland.Id);
 
-        // IslandView's build animation ends in GameController.ProcessNewIsland; HomeView plays the next-island animation
-        GameController.Api.IsReady = true;
-        GameController.Api.ProcessNewIsland();
+        // the build's growth ends in GameController.ProcessNewIsland; HomeView plays the next-island animation
+        game.RunUntil(() => GameModel.Api.Me.BaseData.CurrentIsland.Id == 2);
         Assert.False(GameController.Api.IsReady);
-        Assert.Equal(2, GameModel.Api.Me.BaseData.CurrentIsland.Id);
         Assert.Equal(0, GameModel.Api.Me.BaseData.LevelHouse);
         Assert.Equal(1600, GameModel.Api.GetPriceItem(ItemType.Ship, 0));
         // the animation's first stage ends (MyIslandAnim): the islands are asked for

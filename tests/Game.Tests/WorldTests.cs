@@ -280,8 +280,8 @@ public class WorldTests
         Assert.Equal(70, game.Me.Gem);
     }
 
-    // SpinUiView's weekend button opens EventHappyWeekend from its prefab (the scene's, so here it stops there) and hands
-    // it the event; the view built as the prefab holds it (its reward row too) claims the reached goals once.
+    // SpinUiView's weekend button opens EventHappyWeekend from its prefab (the engine's scene content, not written here)
+    // and hands it the event; the view built as the prefab holds it (its reward row too) claims the reached goals once.
     [Fact]
     public void WeekendEventOpenClaimAndTopList()
     {
@@ -291,10 +291,6 @@ public class WorldTests
         {
             game.Me.Star = 15;
         }
-        var ui = game.View<SpinUiView>();
-        game.Settle();
-        Assert.Throws<System.ArgumentException>(() => ui.OpenHappyButton.onClick.Invoke());
-
         var view = game.View<EventHappyWeekend>();
         view.PrefabItem = game.View<ItemRewardInEventHappyWeekend>().gameObject;
         game.Request(cb => GameService.Api.OpenEvenHappyWeekend(data => { view.OpenHappyWeekendView(data); cb(data); }));
