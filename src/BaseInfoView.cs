@@ -87,6 +87,14 @@ public class BaseInfoView : MonoBehaviour {
 			float currCountDown = _timeShieldVipCurrent - (UnityEngine.Time.realtimeSinceStartup - _startTime);
 			float percent = currCountDown / _timeShieldVipTotal;
 			ImgSuperVipShield.fillAmount = percent;
+			// Run out: the click opens again, the stored time is spent, and the disabled icon shows as
+			// InitVip would show it.
+			if (currCountDown <= 0)
+			{
+				_timeShieldVipCurrent = 0;
+				GameModel.Api.Me.BaseData.TimeShieldVipCurrent = 0;
+				ObjShieldSuperVipDisable.SetActive(!ObjShieldSuperVipEnable.interactable);
+			}
 		}
 	}
 	
@@ -141,6 +149,7 @@ public class BaseInfoView : MonoBehaviour {
 				{
 					_timeShieldVipCurrent = GameModel.Api.Me.BaseData.TimeShieldVipCurrent;
 					_timeShieldVipTotal = GameModel.Api.Me.BaseData.TimeShieldVipTotal;
+					_startTime = Time.realtimeSinceStartup;
 				}
 
 				
@@ -252,7 +261,7 @@ public class BaseInfoView : MonoBehaviour {
 		while (delTime < maxTime)
 		{
 			delTime = Time.time - startTime;
-			GoldText.text = Utils.GetMoneyFormat(Mathf.RoundToInt(startGold + (target - startGold)*delTime/maxTime ));
+			GoldText.text = Utils.GetMoneyFormat((long)System.Math.Round(startGold + (target - startGold)*delTime/maxTime ));
 			yield return null;
 		}
 		GoldText.text = Utils.GetMoneyFormat(target);
@@ -271,7 +280,7 @@ public class BaseInfoView : MonoBehaviour {
 			return;
 		}
 		
-		if(GameModel.Api.IsPlusShield)
+		if(GameModel.Api.IsPlusShield && val <= lstShieldItem.Count)
 		{
 			LeanTween.scale(lstShieldItem[val-1].gameObject, new Vector3(1.5f ,1.5f ,1) ,0.5f).setLoopPingPong(1);
 		}

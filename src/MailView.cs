@@ -17,12 +17,17 @@ public class MailView : MonoBehaviour
 
 
     /// <summary>
-    /// data[0] must hold a "mails" list. One MailChildView is appended per mail.
+    /// data[0] must hold a "mails" list. One MailChildView is built per mail, in place of the rows of
+    /// an earlier opening.
     /// </summary>
     public void OpenMailView(object[] data)
     {
         var dataObject = data[0] as Dictionary<string, object>;
         var mails = Utils.Get<List<object>>(dataObject, "mails", true);
+        foreach (Transform child in ContentRewardItem)
+        {
+            if (child.gameObject != PrefabItem) Destroy(child.gameObject);
+        }
         foreach (var item in mails)
         {
             var element = item as Dictionary<string,object>;

@@ -50,6 +50,8 @@ public class MissionView : MonoBehaviour
 
         LikeObj.SetActive(isLike);
 
+        ShareObj.SetActive(isShare);
+
         InviteObj.SetActive(isInvite);
 
         SubmitButton.interactable = isFinishQuest;

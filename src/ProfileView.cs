@@ -31,6 +31,13 @@ public class ProfileView : MonoBehaviour
 		ResourceUtils.SetTextureFromUrl (AvatarImage, String.Format (GameModel.Api.Config.UrlAvatarFacebook, GameModel.Api.Me.BaseData.FacebookId));
 	}
 
+	void OnDestroy ()
+	{
+		GameModel.Api.Me.BaseData.Star.RemoveLsn (OnStarChange);
+		GameModel.Api.Me.Gold.RemoveLsn (OnGoldChange);
+		GameModel.Api.Me.Gem.RemoveLsn (OnGemChange);
+	}
+
 	private void OnGemChange (long val)
 	{
 		GemText.text = val.ToString ();

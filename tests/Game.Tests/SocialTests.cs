@@ -126,6 +126,13 @@ public class SocialTests
         Assert.Equal(GameUtils.GetFlagImage(flag.id), nameTag.FlagImage.NameTexUi);
         Assert.Equal(flag.id, game.Me.Flag);
 
+        // a destroyed profile no longer follows the gold
+        var profile = game.View<ProfileView>();
+        UnityEngine.Object.Destroy(profile.gameObject);
+        game.Advance(0.1f);
+        GameModel.Api.Me.Gold.Data = 777;
+        Assert.NotEqual("777", profile.GoldText.text);
+
         // MenuView.AvatarOnclick lists the sky boxes; pressing one's icon (a Button with an ImageUIHelper) picks it
         var list = (List<object>)Data(game.Request(cb => GameService.Api.RequestGetSkyboxBackground(cb)))["lnsk"];
         Assert.Equal(3, list.Count);
@@ -202,6 +209,25 @@ public class SocialTests
         header.ShieldVipOnClick();
         Assert.Equal(0, TestGame.PendingCommands);
         Assert.Equal(end, game.Me.ShieldVipEnd);
+
+        // once the countdown has run out the disabled icon shows and a click asks again
+        game.Advance(28800, 60);
+        Assert.True(header.ObjShieldSuperVipDisable.activeSelf);
+        lock (game.Server.World.Lock)
+        {
+            game.Me.ShieldVipEnd = DateTime.UtcNow;
+        }
+        header.ShieldVipOnClick();
+        Assert.Equal(1, TestGame.PendingCommands);
+        game.Settle();
+
+        // a header made after a GPI that carries a running countdown counts from the GPI's time
+        GameController.Api.HandleGetInfoComplete = () => { };
+        SmartfoxServerClient.Api.Send("GPI", new object[0]);
+        game.RunUntil(() => GameModel.Api.Me.BaseData.TimeShieldVipCurrent > 0);
+        header = game.View<BaseInfoView>();
+        game.Advance(0.5f);
+        Assert.InRange(header.ImgSuperVipShield.fillAmount, 0.9f, 1f);
     }
 
     [Fact]
@@ -221,6 +247,9 @@ public class SocialTests
         var quest = Data(game.Request(cb => GameService.Api.RequestGetMission(cb)));
         Assert.Equal(0L, quest["finishQuest"]);
         Assert.True(header.TrialVipObj.activeSelf);
+        mission.Init();
+        game.RunUntil(() => mission.gameObject.activeSelf);
+        Assert.False(mission.ShareObj.activeSelf);
 
         // Facebook like and share: MissionView.LikeOnclick -> GameController.LikeFacebook, and GameController.ShareFacebook
         mission.LikeOnclick();
@@ -230,6 +259,9 @@ public class SocialTests
         Assert.Equal(1L, quest["totalLike"]);
         Assert.Equal(1L, quest["totalShare"]);
         Assert.Equal(1L, quest["finishQuest"]);
+        mission.Init();
+        game.RunUntil(() => mission.gameObject.activeSelf);
+        Assert.True(mission.ShareObj.activeSelf && mission.LikeObj.activeSelf);
 
         mission.SubmitMission();
         game.RunUntil(() => GameController.Api.GetUiAction() == UiActionName.CloseMission);

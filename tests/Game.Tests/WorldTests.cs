@@ -258,6 +258,11 @@ public class WorldTests
         game.Settle();
         Assert.Equal(15000, GameModel.Api.Me.Gold.Data);
         Assert.Equal(60, GameModel.Api.Me.CurrentSpin.Data);
+
+        // opened again: the read mail is gone, and so is its row
+        game.Request(cb => GameService.Api.RequestMailBox(data => { mailView.OpenMailView(data); cb(data); }));
+        game.Advance(0.1f);
+        Assert.Equal(0, mailView.ContentRewardItem.childCount);
     }
 
     // GiftCodeView.ClaimGiftCode → web uuc: a wrong code's reply carries a message (the view keeps its board open), a right
