@@ -76,7 +76,7 @@ public class ItemShopView : MonoBehaviour
 
     public void InitView()
     {
-        if (gameObject.activeSelf)
+        if (!gameObject.activeSelf)
         {
             gameObject.SetActive(true);
         }

@@ -228,10 +228,11 @@ public class MessageBoxView :MonoBehaviour
     }
 
     /// <summary>
-    /// Runs only the close callback and leaves the box open.
+    /// Closes the box, then runs the close callback if the box was given one.
     /// </summary>
     public void OnClickNo()
     {
+        OnCloseClicked();
         if (_onClose != null) _onClose();
     }
 

@@ -214,8 +214,8 @@ public class ShopView : MonoBehaviour
 
     void Show()
     {
-        // Ignored once the shop has finished opening. The flag is set only when the show tween
-        // completes.
+        // Ignored once the shop has finished opening, until it hides or closes. The flag is set only
+        // when the show tween completes.
         if (_isOpenShop) return;
         ContainGroup.SetActive(true);
         LeanTween.value(gameObject, OnUpdatePos, MySelfTransform.anchoredPosition.y, 1400, TimeTween)
@@ -232,6 +232,7 @@ public class ShopView : MonoBehaviour
 
     void Close()
     {
+        _isOpenShop = false;
         LeanTween.value(gameObject, OnUpdatePos, MySelfTransform.anchoredPosition.y, ClosePos, TimeTween)
             .setEase(LeanTweenType.easeOutBack);
     }

@@ -98,6 +98,7 @@ public class SpecialItemView : MonoBehaviour
                 {
                     PriceText.text = com.torlabex.LanguageManager.api.GetKey("ID_DANG_DUNG");
                     DesText.text = _data.Description;
+                    Timer.Api.NewTimer("timeshop" + _data.Id, _data.CurrentTime, OnTimeUpdate, OnTimeStop);
                     return;
                 }
 

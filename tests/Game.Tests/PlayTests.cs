@@ -438,6 +438,38 @@ public class PlayTests
         }
     }
 
+    // The build shop closed by another panel opens again; a hidden slot (a prefab row, built here) comes back with its
+    // icon when an attack changes its item.
+    [Fact]
+    public void BuildShopOpensAgainAfterAPanelClosesItAndAHiddenSlotReloads()
+    {
+        using var game = new TestGame();
+        game.LoginGuest();
+        var shop = game.View<ShopView>();
+        game.Settle();
+        GameController.Api.SetUiAction(UiActionName.ShowShop);
+        game.Advance(1);
+        GameController.Api.SetUiAction(UiActionName.ShowLeaderBoard);
+        game.Advance(1);
+        Assert.Equal(-200, shop.MySelfTransform.anchoredPosition.y);
+        GameController.Api.IsReady = true;
+        shop.TitleOnclick();
+        game.Advance(1);
+        Assert.Equal(1400, shop.MySelfTransform.anchoredPosition.y);
+
+        var slot = game.View<ItemShopView>();
+        slot.gameObject.AddComponent<UnityEngine.UI.Button>();
+        slot.Price.gameObject.AddComponent<UnityEngine.UI.Outline>();
+        slot.Init(ItemType.House, 0, shop.GroupHouse, 25, (type, level) => { });
+        slot.gameObject.SetActive(false);
+        lock (game.Server.World.Lock)
+        {
+            Pushes.Attacked(game.Me, (int)ItemType.House, 0);
+        }
+        game.RunUntil(() => slot.IconImage.sprite != null);
+        Assert.True(slot.gameObject.activeSelf);
+    }
+
     private static MyIslandUiView BrokenHouse(TestGame game, long gold)
     {
         lock (game.Server.World.Lock)

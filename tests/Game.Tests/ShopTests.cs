@@ -66,6 +66,14 @@ public class ShopTests
         Assert.Equal(5, shield.Price);
         Assert.Equal(4, shield.RemainUse);
         Assert.True(shield.IsActive);
+
+        // an offer in use (SpecialItemView of a UuDai item) counts down, then can be bought again
+        var offer = game.View<SpecialItemView>();
+        offer.Init(new SpecialItemInfo(new Dictionary<string, object> { { "id", 5 }, { "type", 5 }, { "remaintime", 2 } }), shop);
+        game.Advance(1);
+        Assert.StartsWith("<color", offer.DesText.text);
+        game.Advance(2);
+        Assert.Equal(Color.white, offer.BuyButton.image.color);
     }
 
     // The gem tab (a guest declines the Facebook login it offers) lists the store packs; buying one goes to Unibill, which
@@ -75,10 +83,16 @@ public class ShopTests
     {
         using var game = new TestGame();
         game.LoginGuest();
+        NativeToolkit.FacebookLogout();
         var shop = CashShop(game);
         shop.LoadShopItemData(ShopItemDataType.gem);
         Assert.True(game.Box.ConfirmObj.activeSelf);
-        game.Box.OnClickNo();
+        game.Box.ButtonNo.onClick.Invoke();
+        Assert.False(game.Box.gameObject.activeSelf);
+        // a later confirm box without a close callback: its No closes it too
+        GameController.Api.ShowConfirmMessageBox("ID_CONFIRM_LOGIN_FACEBOOK", () => { });
+        game.Box.ButtonNo.onClick.Invoke();
+        Assert.False(game.Box.gameObject.activeSelf);
         var row = Rows(shop.rtGemContainerContent)[0];
 
         row.OnClickBuy();
