@@ -80,6 +80,11 @@ public class DailyBonusView : MonoBehaviour
         Text.text = LanguageManager.api.GetKey("ID_LAT_BAI");
     }
 
+    void OnDestroy()
+    {
+        GameModel.Api.Me.FreeDailyBonus.RemoveLsn(OnFreeDailyChange);
+    }
+
     /// <summary>
     /// Call back when free daily change
     /// </summary>
@@ -94,7 +99,8 @@ public class DailyBonusView : MonoBehaviour
     /// </summary>
     private void OnTimeStop()
     {
-        GameUtils.SetTextReady(TimeCoundown);
+        // As in OnTimeUpdate, a destroyed view's text is left alone.
+        if (this != null) GameUtils.SetTextReady(TimeCoundown);
         GameModel.Api.NotifyNotifyChange();
     }
 

@@ -142,11 +142,12 @@ public class DailyRewardControler : MonoBehaviour
 			dailyRewardButtonChooseView.SetupInfo(item, this, i);
 
 			_listActiveOfButton.Add(dailyRewardButtonChooseView.IsActive == 1 ? true : false);
+			_listObjectButtonChoose.Add(obj);
 
 			if (i == 0)
 			{
-				// Entry 0 of _listActiveOfButton is added just above, and the claim button's
-				// interactable state reads it by IdButton.
+				// Entry 0 of _listActiveOfButton and its button are added just above: the claim
+				// button's interactable state reads the entry by IdButton, the highlight the button.
 				dailyRewardButtonChooseView.OpenDailyRewardItem();
             }
 
@@ -155,8 +156,6 @@ public class DailyRewardControler : MonoBehaviour
             {
                 IsOpenFirst = true;
             }
-            
-            _listObjectButtonChoose.Add(obj);
 		}
 
         // delay time so it show a little time and do not see board very quick - like bug 

@@ -114,6 +114,7 @@ public class MenuView : MonoBehaviour
     private void OnFlagChange()
     {
         FlagImage.SetSprite(GameUtils.GetFlagImage(GameModel.Api.Me.BaseData.CurrentFlag));
+        FlagImageProfile.SetSprite(FlagImage.NameTexUi);
     }
 
     private void OnVipChange()

@@ -26,6 +26,7 @@ public class NewsView : MonoBehaviour
         {
             _listData = new List<ItemNewsView>();
             GameService.Api.RequestGetNews(OnGetNewsComplete);
+            GameModel.Api.OnNewsUpdate -= OnNewsUpdate;
             GameModel.Api.OnNewsUpdate += OnNewsUpdate;
         }
         else if (_listData == null)

@@ -366,6 +366,7 @@ public class ShopContainerView : MonoBehaviour {
 
     private void OnReadyClose()
     {
+        GameModel.Api.OnGemChange -= DisplayGem;
         Destroy(gameObject);
         if (GameController.Api.GetSceneState() == SceneName.PetManager)
         {
