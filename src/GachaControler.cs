@@ -399,7 +399,7 @@ public class GachaControler : MonoBehaviour
         }
 
         string assetNamePrefix = Utils.Get<string>(data, "assetNamePrefix", true);
-        if(assetNamePrefix != string.Empty)
+        if(!string.IsNullOrEmpty(assetNamePrefix))
         {
             _rewardId = assetNamePrefix;
         }

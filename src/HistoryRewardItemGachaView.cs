@@ -29,7 +29,7 @@ public class HistoryRewardItemGachaView : MonoBehaviour
 
         LabelNameItem.text = stringBuilder.ToString();
 
-        ImageIconuiUiHelper.SetSprite(_rewardBundleName, false);
+        ImageIconuiUiHelper.SetSprite(assetName, false);
         
         // The icon stays hidden until a bundle is loaded; a null bundle leaves it hidden.
         ImageIcon.enabled = false;

@@ -243,13 +243,24 @@ public class ShopTests
 
         game.View<SoundFxController>();
         var gacha = game.View<GachaControler>();
+        // GachaControler.OnSpinResponse: a reply without assetNamePrefix keeps its gold; the reward shown is the
+        // scene's prefab, built here as the scene holds it
+        typeof(GachaControler).GetField("_objPrefabItemRewardFlyIntoRewardList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .SetValue(gacha, game.View<ItemRewardGachaView>().gameObject);
+        gacha.OnSpinResponse(new object[] { new Dictionary<string, object> { { "id", 0 }, { "gold", 5000 } } });
+        game.RunUntil(() => gacha.gameObject.GetComponentInChildren<ItemRewardGachaView>() != null);
+        Assert.Equal("item_gold", gacha.gameObject.GetComponentInChildren<ItemRewardGachaView>().ImageUiHelperIcon.NameTexUi);
         gacha.SpinRewardGacha();
         game.RunUntil(() => !gacha.ButtonSpinGacha.interactable);
         game.RunUntil(() => gacha.ButtonSpinGacha.interactable);
         Assert.Equal(0, GameModel.Api.Me.Ticket);
 
-        // GachaControler.OpenHistoryReward: SPIN_GACHA_HISTORY_REWARD
-        Assert.Single(Utils.Get<List<object>>(Reply(game, cb => GameService.Api.RequestGachaHistoryReward(cb)), "gshr"));
+        // GachaControler.OpenHistoryReward: SPIN_GACHA_HISTORY_REWARD; a row (a prefab, built as the scene holds it) shows
+        // its entry's icon
+        var entry = (Dictionary<string, object>)Assert.Single(Utils.Get<List<object>>(Reply(game, cb => GameService.Api.RequestGachaHistoryReward(cb)), "gshr"));
+        var row = game.View<HistoryRewardItemGachaView>();
+        row.SetData(1, (string)entry["name"], (string)entry["desc"], (string)entry["assetNamePrefix"]);
+        Assert.Equal((string)entry["assetNamePrefix"], row.ImageIconuiUiHelper.NameTexUi);
     }
 
     [Fact]
