@@ -381,9 +381,9 @@ public class SpinView : MonoBehaviour
                 GameModel.Api.NotifyGoldChange();
                 break;
             case SpinValue.Money50K:
-                // With tickets on, this slot plays the ticket effect instead of coins. Input comes
-                // back in OnEffectConplete.
-                if (!GameConfig.IsHaveTicket)
+                // With tickets on and the ticket wheel shown, this slot plays the ticket effect
+                // instead of coins. Input comes back in OnEffectConplete.
+                if (!GameConfig.IsHaveTicket || !ObjSpinHaveTicket.activeSelf)
                 {
                     GameObject go5 = Resources.Load<GameObject>("Effect/Money50K");
                     GameObject effectNeo5 = (GameObject)GameObject.Instantiate(go5);

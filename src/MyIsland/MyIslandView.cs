@@ -75,6 +75,11 @@ namespace MyIsland
             txtCanNotEnter.gameObject.SetActive(false);
         }
 
+        private void OnDestroy()
+        {
+            GameController.Api.OnWorkerChange -= OnWorkerChange;
+        }
+
         /// <summary>
         /// Maps gold to a fill height from 0 to 220; 500 of 2000 gives y = 55. It returns early
         /// when the maximum is 0, so there is no division by zero.

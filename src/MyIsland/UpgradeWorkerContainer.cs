@@ -25,6 +25,7 @@ namespace MyIsland
                 if (!list[i].isUpgraded && !check)
                 {
                     check = true;
+                    wl.btnWorker.onClick.RemoveAllListeners();
                     wl.btnWorker.onClick.AddListener(() => BuyWorker(wl));
                 }
             }

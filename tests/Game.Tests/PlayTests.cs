@@ -75,6 +75,16 @@ public class PlayTests
         Assert.True(GameModel.Api.IsPlusShield);
         Assert.Equal(52, GameModel.Api.Me.CurrentSpin.Data);
         Assert.Equal(1, game.Me.Shield);
+
+        // with tickets on but the plain wheel shown (its ticket wheel not opened), the 50K slot pays coins and frees
+        // the wheel
+        GameConfig.IsHaveTicket = true;
+        GameController.Api.IsReady = true;
+        game.NextPick(10, (int)SpinValue.Money50K);
+        wheel.OnMouseDown();
+        wheel.OnMouseUp();
+        game.RunUntil(() => GameController.Api.IsReady);
+        Assert.Equal(60000, GameModel.Api.Me.Gold.Data);
     }
 
     [Fact]
@@ -536,6 +546,9 @@ public class PlayTests
         // UpgradeWorkerContainer's worker button: ADD_WORKER, its reply parsed by MyIslandView (GameController.OnWorkerChange)
         object[] changed = null;
         GameController.Api.OnWorkerChange += data => changed = data;
+        // the island screen of a Home scene left before is gone and no longer takes the worker change
+        UnityEngine.Object.Destroy(game.View<MyIsland.MyIslandView>().gameObject);
+        game.Settle();
         game.Request(cb => GameService.Api.AddWorker(1, cb));
         Assert.Equal(15000, GameModel.Api.Me.Gold.Data);
         GameModel.Api.Islands.ParseMyIslandData((Dictionary<string, object>)changed[0]);
