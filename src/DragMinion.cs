@@ -22,7 +22,7 @@ public class DragMinion : MonoBehaviour
 		// unit with the defaults.
 		xDeg -= Input.GetAxis ("Mouse X")*speed*friction;
 		fromRotation = transform.rotation;
-		toRotation = Quaternion.Euler (transform.rotation.x, xDeg, transform.rotation.z);
+		toRotation = Quaternion.Euler (transform.rotation.eulerAngles.x, xDeg, transform.rotation.eulerAngles.z);
 		transform.rotation = Quaternion.Lerp (fromRotation, toRotation, 1);
 	}
 }

@@ -20,6 +20,12 @@ public class IslandNameTagView : MonoBehaviour {
         GameModel.Api.OnFlagChange += OnFlagChange;
     }
 
+    private void OnDestroy()
+    {
+        GameModel.Api.OnVipChange -= OnVipChange;
+        GameModel.Api.OnFlagChange -= OnFlagChange;
+    }
+
     void OnFlagChange()
     {
         FlagImage.SetSprite(GameUtils.GetFlagImage(GameModel.Api.Me.BaseData.CurrentFlag), false);

@@ -477,11 +477,12 @@ public class IslandView : MonoBehaviour
 			return;
 		}
 
-		// On a null prefab the pet model flag stays false, so LoadingIslandComplete does not fire
-		// for this load.
+		// A null prefab still reports the pet model as loaded, so the island's load finishes.
 		if (prefTree == null)
 		{
 			Debug.LogError("prefTree = null => prefabName: " + CurrentPetInfo.petAsset);
+			_isPetModelLoadingComplete = true;
+			CheckLoadIslandComplete();
 		}
 		else
 		{

@@ -125,6 +125,11 @@ public class SocialTests
         Assert.Equal(flag.id, GameModel.Api.Me.BaseData.CurrentFlag);
         Assert.Equal(GameUtils.GetFlagImage(flag.id), nameTag.FlagImage.NameTexUi);
         Assert.Equal(flag.id, game.Me.Flag);
+        // the tag leaves with its scene: a later flag change no longer reaches it
+        UnityEngine.Object.Destroy(nameTag.gameObject);
+        game.Settle();
+        game.Request(cb => GameService.Api.ChangeFlag(GameModel.Api.Config.lstFlagInfo[1].id, cb));
+        Assert.Equal(GameUtils.GetFlagImage(flag.id), nameTag.FlagImage.NameTexUi);
 
         // MenuView.AvatarOnclick lists the sky boxes; pressing one's icon (a Button with an ImageUIHelper) picks it
         var list = (List<object>)Data(game.Request(cb => GameService.Api.RequestGetSkyboxBackground(cb)))["lnsk"];
