@@ -152,6 +152,7 @@ namespace InviteFriend
                 ClearFriendList();
                 _lstFriendItemView = new List<FriendItemView>();
                 _lstFacebookFriendData = new List<FacebookFriendData>();
+                _lstFriendData.Clear();
 
                 var top = 0f;
                 _totalInvitableFriends = facebookData.Count;
@@ -356,9 +357,13 @@ namespace InviteFriend
         }
         private void OnGetInvitableFriendsCompleted(IGraphResult result)
         {
-            // A fresh fetch resets the invited counter to 0 and replaces the cached list.
-            StoreTotalInvitedFriend(0);
-            StoreInvitableFriendData(result.RawResult);
+            // A fresh fetch resets the invited counter to 0 and replaces the cached list. A failed
+            // one keeps both.
+            if (string.IsNullOrEmpty(result.Error))
+            {
+                StoreTotalInvitedFriend(0);
+                StoreInvitableFriendData(result.RawResult);
+            }
             ProcessInvitableFriend(result.RawResult);
         }
         /// <summary>
@@ -599,6 +604,10 @@ namespace InviteFriend
                     // SendInviteFriendViaFacebook.
                     _isSelectAll = (lstFriendUserNameSelected.Count == _lstFacebookFriendData.Count);
                     StartProcessSendInviteFriendViaFacebook(lstFriendUserNameSelected);
+                }
+                else
+                {
+                    _isProcessing = false;
                 }
             }
             catch 

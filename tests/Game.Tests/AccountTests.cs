@@ -165,7 +165,14 @@ public class AccountTests
         view.CellViewPrefab = game.View<FriendItemView>(); // the list's row prefab, the scene's
         game.Settle();
         game.RunUntil(() => !game.LoadingBox.activeSelf);
-        view.OnInviteFriendClick(); // every friend starts selected
+        view.Start(); // the list loaded again, as a cancelled invite does: each friend once
+        game.Settle();
+        Assert.Equal(2, view.GetNumberOfCells(view.Scroller));
+        // an invite with no one selected sends nothing and frees the buttons
+        view.OnSelectAllClick();
+        view.OnInviteFriendClick();
+        view.OnSelectAllClick();
+        view.OnInviteFriendClick(); // every friend selected
         game.RunUntil(() => game.Me.Invites == 2);
         game.Settle();
         Assert.False(game.LoadingBox.activeSelf);
