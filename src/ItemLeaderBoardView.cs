@@ -88,7 +88,7 @@ public class ItemLeaderBoardView : EnhancedScrollerCellView
             case 2:
             case 3:
                 if (MedalImage == null)
-                    return;
+                    break;
                 MedalImage.SetSprite("rank_" + data.Star.Data);
                 MedalImage.gameObject.SetActive(true);
                 break;
@@ -96,7 +96,7 @@ public class ItemLeaderBoardView : EnhancedScrollerCellView
                 if (MedalImage != null)
                 {
                     MedalImage.gameObject.SetActive(false);
-                    return;
+                    break;
                 }
                 break;
         }

@@ -42,14 +42,15 @@ public class TimeShieldHunterBossView : MonoBehaviour
 	{
 		_sanBossController = sanBossController;
 
-		// starTime is a saved realtimeSinceStartup value, so this is the time left since it was
-		// stored.
-		float coundown = curTime - (Time.realtimeSinceStartup - starTime);
+		// starTime is a saved wall-clock second, taken back to this session's realtimeSinceStartup,
+		// so this is the time left since it was stored, even across an app restart.
+		float start = Time.realtimeSinceStartup - (com.torlabex.DateTimeUtils.EpochDateTimeToMilliseconds(System.DateTime.UtcNow) / 1000 - starTime);
+		float coundown = curTime - (Time.realtimeSinceStartup - start);
 
 		if (coundown > 0) {
 			SetTimeShield (totalTime, curTime, sanBossController);
 			// Restores the saved start after SetTimeShield set it to now.
-			_startTime = starTime;
+			_startTime = start;
 		} else {
 			FinishShield ();
 		}
@@ -103,9 +104,10 @@ public class TimeShieldHunterBossView : MonoBehaviour
 
 	private void SavaInformation(bool isSave)
 	{
-		// Saved as ints, so fractional seconds are dropped.
+		// Saved as ints, so fractional seconds are dropped. The start is kept as a wall-clock
+		// second, since realtimeSinceStartup starts again with the app.
 		PlayerPrefs.SetInt ("PrefsKeyTimeShieldTotal", isSave ? (int)_totalTime :0);
 		PlayerPrefs.SetInt ("PrefsKeyTimeShieldCoundDown", isSave ? (int)_curTime : 0);
-		PlayerPrefs.SetInt ("PrefsKeyTimeShieldStart", isSave ? (int)_startTime : 0);
+		PlayerPrefs.SetInt ("PrefsKeyTimeShieldStart", isSave ? (int)(com.torlabex.DateTimeUtils.EpochDateTimeToMilliseconds(System.DateTime.UtcNow) / 1000 - (long)(Time.realtimeSinceStartup - _startTime)) : 0);
 	}
 }

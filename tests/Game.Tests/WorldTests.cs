@@ -226,6 +226,12 @@ public class WorldTests
         game.RunUntil(() => board != null);
         Assert.Equal(damage, GameModel.Api.HunterLeaderBoard[1].DamegeHunterBoss);
         Assert.Equal(game.Me.Name, GameModel.Api.HunterLeaderBoard[1].PlayerName);
+        // a board row below the medals takes its click too
+        var row = game.View<ItemLeaderBoardView>();
+        ItemLeaderBoardView clicked = null;
+        row.InitForHunterBoss(new BasePlayerData().ParsePlayerHunterBoss(new Dictionary<string, object> { { "rank", 4 } }), r => clicked = r);
+        row.MeOnclick();
+        Assert.Same(row, clicked);
 
         Dictionary<string, object> rewards = null;
         GameModel.Api.OnRewardHunterList += data => rewards = data;
