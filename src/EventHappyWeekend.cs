@@ -73,7 +73,7 @@ public class EventHappyWeekend : MonoBehaviour
 
             GameObject obj = null;
             // Item views are pooled by index. Existing ones are reused and new ones are created
-            // only when the list grows.
+            // only when the list grows; the ones past the list are hidden below.
             if (i >= listMailChild.Count)
             {
                 obj = Instantiate(PrefabItem);
@@ -102,6 +102,10 @@ public class EventHappyWeekend : MonoBehaviour
                 Value = Utils.Get<int>(tempItem, "quantity")
 
             });
+        }
+        for (int i = items.Count; i < listMailChild.Count; i++)
+        {
+            listMailChild[i].SetActive(false);
         }
         // Kept for the claim request in OnClickGetReward.
         _eventType = Utils.Get<int>(temp, "eventType");

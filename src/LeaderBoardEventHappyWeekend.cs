@@ -25,7 +25,7 @@ public class LeaderBoardEventHappyWeekend : MonoBehaviour {
     /// <summary>
     /// data[0] must be a dictionary holding a "leaderboard" list with one dictionary per player.
     /// Row i reuses pooled object i, and a new row is instantiated only when the list is longer
-    /// than the pool.
+    /// than the pool. Pooled rows past the list are hidden.
     /// </summary>
     public void Init(object[] data) {
         var response = data[0] as Dictionary<string, object>;
@@ -46,6 +46,9 @@ public class LeaderBoardEventHappyWeekend : MonoBehaviour {
             newPosUserInLeaderboard.transform.SetParent(ContentUserInLeaderboard, false);
             var script = newPosUserInLeaderboard.GetComponent<UserLeaderBoardInEventHappyWeekend>();
             script.Init(_userInfo);
+        }
+        for (int i = leaderboard.Count; i < _listUserInLeaderboard.Count; i++) {
+            _listUserInLeaderboard[i].SetActive(false);
         }
     }
 

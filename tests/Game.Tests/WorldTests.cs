@@ -315,11 +315,24 @@ public class WorldTests
         Assert.True(GameModel.Api.Me.CurrentSpin.Data > spin);
         // the claim reloads the event: the two goals reached are checked
         Assert.Equal(new[] { true, true, false, false }, rows.Select(row => row.IconCheck.enabled));
+        // a reload with fewer goals hides the rows past them
+        var reply = game.Request(cb => GameService.Api.OpenEvenHappyWeekend(cb));
+        List(reply, "items").RemoveRange(1, 3);
+        view.InitData(reply);
+        Assert.Equal(new[] { true, false, false, false }, rows.Select(row => row.gameObject.activeSelf));
 
-        var top = (Dictionary<string, object>)List(game.Request(cb => GameService.Api.OpenTopHappyWeekend(cb)), "leaderboard")[0];
+        var board = view.LeaderBoardEventHappyWeekend;
+        board.PrefabUserLeaderBoard = game.View<UserLeaderBoardInEventHappyWeekend>().gameObject;
+        reply = game.Request(cb => GameService.Api.OpenTopHappyWeekend(data => { view.HandleOpenTopComplete(data); cb(data); }));
+        var top = (Dictionary<string, object>)List(reply, "leaderboard")[0];
         Assert.Equal(1, Utils.Get<int>(top, "rank"));
         Assert.Equal(game.Me.Name, Utils.Get<string>(top, "plname"));
         Assert.Equal(15, Utils.Get<int>(top, "score"));
+        // a shorter top list in the same board shows only its rows
+        List(reply, "leaderboard").RemoveRange(1, 5);
+        board.Init(reply);
+        var content = board.ContentUserInLeaderboard;
+        Assert.Single(Enumerable.Range(0, content.childCount), i => content.GetChild(i).gameObject.activeSelf);
     }
 
     // SoundFxController plays each sound on its one source at the volume set at that moment; a second copy of either sound

@@ -162,12 +162,20 @@ namespace SOLNEVO.Pet
 
 		void InitEvent ()
 		{
+			// Runs on each pet list load, so the earlier listeners go first and a click runs its
+			// handler once.
+			btnBreakEgg.onClick.RemoveAllListeners ();
 			btnBreakEgg.onClick.AddListener (OnBreakEggClick);
+			btnChoosePet.onClick.RemoveAllListeners ();
 			btnChoosePet.onClick.AddListener (OnActivePetClick);
+			btnEatBanana.onClick.RemoveAllListeners ();
 			btnEatBanana.onClick.AddListener (OnFeedPetClick);
+			btnPetBonusDetail.onClick.RemoveAllListeners ();
 			btnPetBonusDetail.onClick.AddListener (OnPetBonusDetailClick);
+			btnLevelUp.onClick.RemoveAllListeners ();
 			btnLevelUp.onClick.AddListener (OnLevelUpClick);
 
+			GameController.Api.OnSpecialItemChange -= OnSpecialItemChange;
 			GameController.Api.OnSpecialItemChange += OnSpecialItemChange;
 		}
 
