@@ -10,13 +10,13 @@ public class FriendListView : MonoBehaviour
 	public void Init(Action onChangeAttack)
 	{
 		gameObject.SetActive(true);
-		// The request and the callback registration happen only while the friend list is unloaded.
-		// The -= before += keeps the same delegate from being subscribed twice.
+		// The request happens only while the friend list is unloaded; the callback is registered on
+		// every call. The -= before += keeps the same delegate from being subscribed twice.
+		_onChangeAttack-= onChangeAttack;
+		_onChangeAttack+=onChangeAttack;
 		if (GameModel.Api.Me.FriendList == null)
 		{
 			GameService.Api.RequestGetFriend(OnGetFriendComplete);
-			_onChangeAttack-= onChangeAttack;
-			_onChangeAttack+=onChangeAttack;
 		}
 		Show();
 	}
@@ -65,11 +65,14 @@ public class FriendListView : MonoBehaviour
 
 	private void Show()
 	{
-		// Slides the panel to y = -1600 over 1s; Hide slides it back to 0.
+		// Slides the panel to y = -1600 over 1s; Hide slides it back to 0. Each cancels the other's
+		// slide first.
+		LeanTween.cancel(gameObject);
 		LeanTween.value(gameObject, OnUpdatePos, MySelfTransform.anchoredPosition.y, -1600, 1).setEase(LeanTweenType.easeOutExpo);
 	}
 	private void Hide()
 	{
+		LeanTween.cancel(gameObject);
 		LeanTween.value(gameObject, OnUpdatePos,  MySelfTransform.anchoredPosition.y,0, 1).setEase(LeanTweenType.easeOutExpo);
 	}
 

@@ -92,17 +92,20 @@ public class NeighborListView : MonoBehaviour
 
     /// <summary>
     /// Show slides to y -1600 and Hide slides back to 0, each over 1 s. Both start from the current
-    /// position, so reversing mid-slide continues from where the panel is.
+    /// position, so reversing mid-slide continues from where the panel is; each cancels the other's
+    /// slide first.
     /// </summary>
     private void Show()
     {
         Loading.gameObject.SetActive(true);
+        LeanTween.cancel(gameObject);
         LeanTween.value(gameObject, OnUpdatePos, MySelfTransform.anchoredPosition.y, -1600f, 1.0f).setEase(LeanTweenType.easeOutExpo);
     }
 
     private void Hide()
     {
         Loading.gameObject.SetActive(false);
+        LeanTween.cancel(gameObject);
         LeanTween.value(gameObject, OnUpdatePos, MySelfTransform.anchoredPosition.y, 0f, 1.0f).setEase(LeanTweenType.easeOutExpo);
     }
 

@@ -156,8 +156,11 @@ namespace Farm
 
         IEnumerator WaitAndDestroyTree(float time)
         {
+            var tree = _rtTree;
             yield return new WaitForSeconds(time);
-            DestroyTree();
+            // A tree loaded meanwhile has already destroyed this one in RemoveTree, and stays.
+            if (tree == _rtTree)
+                DestroyTree();
         }
 
         void  DestroyTree()
