@@ -146,6 +146,7 @@ public class GameResource : MonoBehaviour {
 			// on attempts. Its callbacks are not called.
 			ResourceBundleData head = _queueBundle.Dequeue();
 			_queueBundle.Enqueue(head);
+			WwwBundle.Dispose();
 		} else {
 			if (data.Oncomplete != null) {
 				AssetBundle ab = WwwBundle.assetBundle;
@@ -187,6 +188,7 @@ public class GameResource : MonoBehaviour {
 			}
 			_queueText.Dequeue();
 		}
+		WwwText.Dispose();
 		
 		_isTextReady = true;
 	}
@@ -201,7 +203,8 @@ public class GameResource : MonoBehaviour {
 		
 		bool isAvaiable = File.Exists(path);
 		if (isAvaiable) {			
-			url = "file:///" + path;
+			// The file URL of the path as the platform writes it (file:///C:/... or file:///data/...).
+			url = new Uri(path).AbsoluteUri;
 		} else {
 			url = data.ResourceUrl;
 		}
@@ -218,19 +221,21 @@ public class GameResource : MonoBehaviour {
 				_queueTexture.Enqueue(head);					
 			}
 		} else {
+			// Each read of WWW.texture makes a new texture, so it is read once.
+			Texture2D texture = WwwTexture.texture;
 			if (!isAvaiable) {
 				// Only fresh downloads are written, and every texture is stored as JPG, which
 				// keeps no alpha channel.
-				byte[] bytes = WwwTexture.texture.EncodeToJPG();
+				byte[] bytes = texture.EncodeToJPG();
 				File.WriteAllBytes(path, bytes);
 			}
 
 			if (data.Oncomplete != null) {
-				data.Oncomplete(WwwTexture.texture);				
+				data.Oncomplete(texture);				
 			}
 			
 			if (data.OnCompleteWithUrl != null) {
-				data.OnCompleteWithUrl(WwwTexture.texture, data.ResourceUrl);
+				data.OnCompleteWithUrl(texture, data.ResourceUrl);
 			}
 			_queueTexture.Dequeue();
 		}

@@ -18,12 +18,12 @@ public static class ResourceUtils {
 		//add to queue
 		RawImageData data = new RawImageData(url, source);
 		
-		// An older pending entry for the same url and GameObject is dropped, so each object keeps
-		// only one entry.
+		// An older pending entry for the same target is dropped, whatever its url, so each object
+		// keeps only one entry and shows the url it was given last.
 		for (int i = 0; i < _queue.Count; i++) {
 			if (_queue[i] is RawImageData) {
 				RawImageData rawData = (RawImageData)_queue[i];
-				if (rawData.GetName() == data.GetName()) {
+				if (rawData.SourceTarget == data.SourceTarget) {
 					_queue.RemoveAt(i);
 					i--;
 				}
@@ -41,7 +41,8 @@ public static class ResourceUtils {
 		//add to queue
 		SpriteData data = new SpriteData(url, source);
 		
-		// Sprite targets are not deduplicated, so each call adds another entry.
+		// As for RawImage, an older pending entry for the same target is dropped.
+		_queue.RemoveAll(o => o is SpriteData && ((SpriteData)o).SourceTarget == source);
 		_queue.Add(data);
 		
 		GameResource.Api.LoadTextureFile(url, OnLoadTextureComplete);	
@@ -53,6 +54,7 @@ public static class ResourceUtils {
 		//add to queue
 		SpriteData data = new SpriteData(url, source, pixelInUnit);
 		
+		_queue.RemoveAll(o => o is SpriteData && ((SpriteData)o).SourceTarget == source);
 		_queue.Add(data);
 		
 		GameResource.Api.LoadTextureFile(url, OnLoadTextureComplete);	
@@ -63,14 +65,17 @@ public static class ResourceUtils {
 			if (_queue[i] is RawImageData) {
 				RawImageData data = (RawImageData)_queue[i];
 				if (data.ResourceUrl.Equals(url)) {
-					data.SourceTarget.texture = val;
+					// A target destroyed while its download was pending (a scene change) is only dropped.
+					if (data.SourceTarget != null) {
+						data.SourceTarget.texture = val;
+					}
 					_queue.RemoveAt(i);
 					// Step back so the entry moved into slot i is not skipped.
 					i--;
 				}
 				// This check sits outside the url match, so on every completion any pending entry
 				// with this url gets the local avatar.
-				if (data.ResourceUrl == "https://graph.facebook.com//picture?type=square") {
+				if (data.ResourceUrl == "https://graph.facebook.com//picture?type=square" && data.SourceTarget != null) {
 					Texture ava = Resources.Load<Texture>("MyIsland/ava_sm");					
 					data.SourceTarget.texture = ava;
 				}
@@ -79,12 +84,14 @@ public static class ResourceUtils {
 				if (data.ResourceUrl.Equals(url)) {					
 					// The loaded texture must be a Texture2D for this cast. The pivot is the
 					// sprite centre.
-					data.SourceTarget.sprite = Sprite.Create((Texture2D)val, new Rect(0.0f, 0.0f, val.width, val.height), new Vector2(0.5f, 0.5f), data.PixelPerUnit);
+					if (data.SourceTarget != null) {
+						data.SourceTarget.sprite = Sprite.Create((Texture2D)val, new Rect(0.0f, 0.0f, val.width, val.height), new Vector2(0.5f, 0.5f), data.PixelPerUnit);
+					}
 					
 					_queue.RemoveAt(i);
 					i--;
 					
-					if (data.ResourceUrl == "https://graph.facebook.com//picture?type=square") {
+					if (data.ResourceUrl == "https://graph.facebook.com//picture?type=square" && data.SourceTarget != null) {
 						Sprite ava = Resources.Load<Sprite>("MyIsland/ava_sm");					
 						data.SourceTarget.sprite = ava;
 					}

@@ -81,6 +81,32 @@ public class SocialTests
         Assert.Equal(new[] { "p_fly_3(Clone)" }, built); // the ship of level 3
     }
 
+    // ResourceUtils: an avatar re-pointed (a reused row: player A, then B, whose picture another row asked for first)
+    // keeps the picture it was given last; GameResource: a picture asked for again loads from its cached copy.
+    [Fact]
+    public void AvatarKeepsThePictureItWasGivenLastAndLoadsAgainFromTheCache()
+    {
+        using var game = new TestGame();
+        string url = game.Server.BaseUrl + "/bundles/", b = url + "boss";
+        var other = new GameObject("row").AddComponent<RawImage>();
+        var image = new GameObject("avatar").AddComponent<RawImage>();
+        var sprite = new GameObject("steal avatar").AddComponent<SpriteRenderer>();
+        other.SetTextureFromUrl(b);
+        image.SetTextureFromUrl(url + "farm");
+        sprite.SetTextureFromUrl(url + "gacha", 0.2f);
+        bool done = false, again = false;
+        GameResource.Api.LoadTextureFile(url + "island1", (texture, u) => done = true);
+        image.SetTextureFromUrl(b);
+        sprite.SetTextureFromUrl(b, 0.2f);
+        game.RunUntil(() => other.texture != null); // b's download
+        Sprite shown = sprite.sprite;
+        game.RunUntil(() => done); // after the older pictures' downloads
+        Assert.Same(other.texture, image.texture);
+        Assert.Same(shown, sprite.sprite);
+        GameResource.Api.LoadTextureFile(b, (texture, u) => again = true);
+        game.RunUntil(() => again);
+    }
+
     [Fact]
     public void NewsListAPushedNewsItemAndItsAlert()
     {
