@@ -99,6 +99,9 @@ public class LoadingView : MonoBehaviour
 
     public void LoginFail()
     {
+        // The kept account choice is dropped, so the restarted chain shows the login box instead
+        // of trying the same login again.
+        GameModel.Api.Config.HasChooseAccountType = false;
         GameResource.Api.LoadTextFile(GameModel.Api.Config.UrlBundleResouceConfig, this.OnloadBundleConfigComplete);
     }
 
@@ -556,6 +559,7 @@ public class LoadingView : MonoBehaviour
         {
             this.Disconect();
         }
+        www.Dispose();
     }
 
     IEnumerator PingTitmeOut()

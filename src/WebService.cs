@@ -116,9 +116,10 @@ public class WebService : MonoBehaviour
             Status.SetData("Web response success::" + www.text, true);
 
             // Dequeuing happens inside OnComplete, so a request leaves the queue only together
-            // with a response.
-            OnComplete(www.text);
+            // with a response. Ready is set first, so a reply or callback that throws does not
+            // stop the queue.
             _isReady = true;
+            OnComplete(www.text);
         }
 
         GameController.Api.IsReady = true;
@@ -220,15 +221,16 @@ public class WebService : MonoBehaviour
             maxWait--;
         }
 
-        // Also taken when the service came up during the last wait, since maxWait is already 0 by
-        // then.
-        if (maxWait < 1)
+        // Taken only while the service is still starting: one that came up during the last wait
+        // goes on.
+        if (maxWait < 1 && Input.location.status == LocationServiceStatus.Initializing)
         {
             if (onComplete != null)
             {
                 onComplete(false);
             }
             Status.SetData("Location timed out", true);
+            Input.location.Stop();
             yield break;
         }
 
@@ -240,6 +242,7 @@ public class WebService : MonoBehaviour
             }
 
             Status.SetData("Unable to determine device location", true);
+            Input.location.Stop();
             yield break;
         }
 

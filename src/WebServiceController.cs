@@ -26,7 +26,9 @@ public class WebServiceController : MonoBehaviour {
 	{
 		// Both completion handlers pass the raw text through DecodeResponseMessage before parsing.
 		JSONObject response = new JSONObject(this.DecodeResponseMessage(www.text));
-		string result = response.GetField("res").str;
+		// A failed request or a reply that is not JSON has no res field; the handlers still hear of it.
+		JSONObject res = response.GetField("res");
+		string result = res != null ? res.str : null;
 		if(result =="1")
 			webserviceToken = response["data"].GetField("wst").str;
 

@@ -22,6 +22,18 @@ public class AccountTests
         Assert.False(game.Me.IsGuest);
     }
 
+    // WebServiceController.Login: a failed request still raises OnLoginCompleted.
+    [Fact]
+    public void WebServiceControllerLoginReportsAFailedRequest()
+    {
+        using var game = new TestGame();
+        var controller = new GameObject("ws").AddComponent<WebServiceController>();
+        bool completed = false;
+        controller.OnLoginCompleted += response => completed = true;
+        controller.Login("token");
+        game.RunUntil(() => completed);
+    }
+
     // The Loading scene's chain up to the first-run login box.
     private static LoadingView OpenLoginBox(TestGame game)
     {
@@ -80,6 +92,20 @@ public class AccountTests
         game.RunUntil(() => game.RequestedLevel != null);
         game.Settle();
         Assert.Equal("cat", game.Me.UserName);
+    }
+
+    // A kept Facebook choice whose session the web login refuses: the chain shows the login box, not the same login.
+    [Fact]
+    public void RefusedLoginOfTheKeptChoiceShowsTheLoginBox()
+    {
+        using var game = new TestGame();
+        GameModel.Api.Config.HasChooseAccountType = true;
+        typeof(AccessToken).GetProperty("CurrentAccessToken").SetValue(null, new AccessToken("|stale", ""));
+        var loading = game.View<LoadingView>();
+        game.RunUntil(() => !loading.ObjLaodingStatus.activeSelf);
+        NativeToolkit.FacebookLogout();
+        Assert.True(loading.ObjBoxLogin.activeSelf);
+        Assert.Null(game.RequestedLevel);
     }
 
     [Fact]
