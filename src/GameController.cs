@@ -1473,7 +1473,7 @@ public class GameController
     {
         // A 14-character timestamp string that changes every second. Appended to bundle URLs so
         // the browser fetches a new copy.
-        return DateTime.Now.ToString("yyyyMMddhhmmss");
+        return DateTime.Now.ToString("yyyyMMddHHmmss");
     }
 
     /// <summary>

@@ -30,6 +30,9 @@ public class OpenAdControler : MonoBehaviour
 
 	public void LoadInterstitial()
 	{
+		if (interstitialAd != null) {
+			interstitialAd.Dispose();
+		}
 		interstitialAd = new AudienceNetwork.InterstitialAd("YOUR_PLACEMENT_ID");
         // Register OnLoad and OnClick to perform custom actions
         interstitialAd.Register(this.gameObject);
