@@ -31,8 +31,9 @@ public class Timer : MonoBehaviour {
 
     public void Reset()
     {
-        // Only the static reference is dropped; the next Api access builds a new object with no
+        // The object and its timers are destroyed; the next Api access builds a new object with no
         // timers.
+        Destroy(gameObject);
         _api = null;
     }
 
@@ -119,12 +120,13 @@ public class Timer : MonoBehaviour {
         }
 
 		TimerInfo info = _data[timerTag];
+		// Removed before Stop, so an onStop that starts a timer with the same tag keeps its new
+		// timer.
+		_data.Remove(timerTag);
         if (isStopDispatch)
         {
             info.Stop();
         }
-
-		_data.Remove(timerTag);
     }
 }
 

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using com.torlabex;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -141,6 +143,23 @@ public class RulesTests
         Assert.False(Timer.Api.IsActiveTimer("t"));
         game.Advance(1f);
         Assert.Equal(1, stops);
+
+        // An onStop run by Stop that starts the same tag again keeps its new timer.
+        Timer.Api.NewTimer("t", 5f, null, () => Timer.Api.NewTimer("t", 5f, null));
+        Timer.Api.Stop("t", true);
+        Assert.True(Timer.Api.IsActiveTimer("t"));
+
+        // Reset ends the running timers: none fires afterwards.
+        Timer.Api.NewTimer("r", 0.5f, null, () => stops++);
+        Timer.Api.Reset();
+        game.Advance(1f);
+        Assert.Equal(1, stops);
+
+        // A call stopped and made again under its id before the loop drops it still runs.
+        Async.Call(() => stops++, 0, "c").Stop();
+        Async.Call(() => stops++, 0, "c");
+        game.Advance(0.3f);
+        Assert.Equal(2, stops);
     }
 
     [Fact]

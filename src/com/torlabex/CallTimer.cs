@@ -138,8 +138,9 @@ namespace com.torlabex
         }
 
         /// <summary>
-        /// A non-empty id that is already registered reuses that callback and restarts it with the
-        /// new action and delay instead of adding a second entry. Null or empty means no id.
+        /// A non-empty id that is already registered reuses that callback, even a stopped one, and
+        /// restarts it with the new action and delay instead of adding a second entry. Null or empty
+        /// means no id.
         /// </summary>
         public static Callback Call(Action p_action, float p_delay = 0, string p_id = null, object p_tempData = null)
         {
@@ -157,6 +158,8 @@ namespace com.torlabex
             var isExisting = hasId && _idMap.ContainsKey(p_id);
 
             var item = isExisting ? _idMap[p_id] : new Callback { _id = p_id };
+            // One stopped but not yet dropped by Update is revived, so the new action still runs.
+            item._die = false;
 
             if (!isExisting)
             {
@@ -195,6 +198,8 @@ namespace com.torlabex
             var isExisting = hasId && _idMap.ContainsKey(p_id);
 
             var item = isExisting ? (WaitCB)_idMap[p_id] : new WaitCB { _id = p_id };
+            // One stopped but not yet dropped by Update is revived, so the new action still runs.
+            item._die = false;
             item.Wait = p_wait;
             if (!isExisting)
             {
