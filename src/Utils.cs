@@ -222,14 +222,15 @@ public static class Utils
     public static string GetMoneyFormatWithString(this long value)
     {
         string result = value.ToString();
-        if (result.Length < 4)
+        // A minus sign is not a digit: -999 stays "-999" and -123000 gives "-123K".
+        if (result.Length < (value < 0 ? 5 : 4))
         {
             return result;
         }
 
         result = result.Substring(0, result.Length - 3);
         int i = result.Length;
-        while (i > 3)
+        while (i > (value < 0 ? 4 : 3))
         {
             i -= 3;
             result = result.Insert(i, ".");

@@ -47,6 +47,37 @@ public class RulesTests
     }
 
     [Fact]
+    public void ToolkitHelpersReadConvertAndCacheTheGivenValues()
+    {
+        // Hashtable reads convert between primitive types; a stored null gives the default.
+        var table = new System.Collections.Hashtable { { "int", 3 }, { "null", null } };
+        Assert.Equal(3f, table.Get<float>("int"));
+        Assert.Null(table.Get<string>("null"));
+
+        Assert.Null(new List<int>().GetField("missing"));
+        Assert.Equal(86400000L, new DateTime(1970, 1, 2).EpochDateTimeToMilliseconds());
+        Assert.StartsWith("u?a=1&.rad=", "u?a=1".AppendTimeStamp());
+
+        // The cache gives the newest object for an id: cached over the latest, or evicted again.
+        var cache = new Cacher<GameObject>("c", 1);
+        GameObject a1 = new GameObject("a1"), a2 = new GameObject("a2"), b = new GameObject("b"), b2 = new GameObject("b2");
+        cache.Cache("b", b);
+        cache.Cache("b", b2);
+        Assert.Same(b2, cache.Get("b"));
+        cache.Cache("a", a1);
+        cache.Cache("b", b);
+        cache.Cache("a", a2);
+        cache.Cache("b", b);
+        Assert.Same(a2, cache.Get("a"));
+    }
+        foreach (Bounds bounds in new[] { welralia.gcTransform.GetBound(root, true), UnityX.GetBound(root, true) })
+        {
+            Assert.Equal(new Vector3(2f, 0f, 0f), bounds.center);
+            Assert.Equal(new Vector3(6f, 4f, 4f), bounds.size);
+        }
+    }
+
+    [Fact]
     public void GDataNotifiesOnlyOnChangeAndKeepsTheLastValue()
     {
         var gold = new GLong(100);
@@ -122,6 +153,10 @@ public class RulesTests
         Assert.Equal("01:01:01", 3661.GetShortTimeFormat());
         Assert.Equal("1 ngày", 90061.GetShortTimeFormat());
         Assert.Equal("2 ngày", (2 * 86400f).GetShortTimeFormat());
+
+        // A style starting with "?" skips only the leading units that are zero.
+        Assert.Equal("?01:05", 65.TimeFormat("?mm:ss"));
+        Assert.Equal("?mm:45", 45.TimeFormat("?mm:ss"));
     }
 
     [Fact]

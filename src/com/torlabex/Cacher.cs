@@ -64,9 +64,10 @@ namespace com.torlabex
                 var idx = listId.IndexOf(id);
                 if (idx != -1)
                 {
-                    // An id that is already the most recent leaves the list unchanged.
+                    // The most recent id keeps its place and takes the new object.
                     if (idx == listId.Count - 1)
                     {
+                        listObj[idx] = obj;
                         return;
                     }
                     if (listId.Count == 1)
@@ -84,7 +85,7 @@ namespace com.torlabex
         void Prioritize(int idx, string id, T obj)
         {
             // If the entry at idx has this id it is moved to the end. Otherwise a full list evicts
-            // index 0 into the weak map, keeping any weak entry already there. Size 2, [a,b],
+            // index 0 into the weak map, replacing any weak entry already there. Size 2, [a,b],
             // cache c gives [b,c], with a held weakly.
             var isReplace = idx >= 0 && idx < listId.Count && listId[idx] == id;
             if (isReplace)
@@ -96,10 +97,7 @@ namespace com.torlabex
             {
                 var itemName = listId[0];
                 var item = listObj[0];
-                if (!_cacheDict.ContainsKey(itemName))
-                {
-                    _cacheDict.Add(itemName, new WeakReference(item));
-                }
+                _cacheDict[itemName] = new WeakReference(item);
                 listObj.RemoveAt(0);
                 listId.RemoveAt(0);
             }

@@ -18,7 +18,7 @@ namespace com.torlabex
 
         public static long EpochDateTimeToMilliseconds(this DateTime currentTime)
         {
-            return (long)(DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1))).TotalMilliseconds;
+            return (long)(currentTime.Subtract(new DateTime(1970, 1, 1))).TotalMilliseconds;
         }
     }
 }

@@ -47,11 +47,24 @@ namespace com.torlabex
             }
 
             object v = p_h[p_key];
+            // A stored null reads back as default(T), without a warning.
+            if (v == null)
+            {
+                return default(T);
+            }
             Type t = v.GetType();
 
             if (t.CanCast(typeof(T)))
             {
-                return (T)v;
+                // Unboxing needs the exact type, so another primitive or enum type is converted; a
+                // failed conversion falls through to the warning below.
+                try
+                {
+                    return typeof(T).IsAssignableFrom(t) ? (T)v : (T)Convert.ChangeType(v, Type.GetTypeCode(typeof(T)));
+                }
+                catch (Exception)
+                {
+                }
             }
 
             Debug.LogWarning(string.Format("Hashtable.Get<{0}> ErrorString - Can not cast from a value of type {1}", typeof(T), v.GetType()));

@@ -22,7 +22,7 @@ namespace com.torlabex
         {
             get
             {
-                return _queue.Count + _pending.Count;
+                return (null == _queue ? 0 : _queue.Count) + (null == _pending ? 0 : _pending.Count);
             }
         }
 

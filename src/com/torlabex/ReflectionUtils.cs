@@ -139,7 +139,7 @@ namespace com.torlabex
         /// </summary>
         public static object GetField(this object p_obj, string p_name, BindingFlags? p_flags = null, Type p_type = null)
         {
-            if (p_obj == null || string.IsNullOrEmpty(p_name)) return false;
+            if (p_obj == null || string.IsNullOrEmpty(p_name)) return null;
 
             if (p_type == null)
             {
@@ -152,7 +152,7 @@ namespace com.torlabex
             {
                 string errorString = string.Format("GetField ErrorString : <{0}> does not contains a field with name <{1}>", p_type, p_name);
                 Debug.LogWarning(errorString);
-                return p_name;
+                return null;
             }
 
             return info.GetValue(p_obj);

@@ -16,9 +16,9 @@ namespace com.torlabex
 
         public static string AppendTimeStamp(this string p_str)
         {
-            // p_str must not be null, because IndexOf is called on it. A "?" is added only when
-            // none is present, and the UtcNow ticks make each call's result differ.
-            return p_str + ((p_str.IndexOf('?') == -1) ? "?" : string.Empty) + ".rad=" + DateTime.UtcNow.Ticks;
+            // p_str must not be null, because IndexOf is called on it. A "?" is added when none is
+            // present, else an "&", and the UtcNow ticks make each call's result differ.
+            return p_str + ((p_str.IndexOf('?') == -1) ? "?" : "&") + ".rad=" + DateTime.UtcNow.Ticks;
         }
 
         public static string Duplicate(this string p_str, int p_nTimes)
@@ -56,8 +56,8 @@ namespace com.torlabex
             int h1 = ((seconds - s1 - (m1 * 60)) / 3600) % 24;
             int d1 = (seconds - s1 - (m1 * 60) - (h1 * 3600)) / (24 * 3600);
 
-            // A style starting with "?" skips a leading day part of zero. The flag is cleared once
-            // any unit is written.
+            // A style starting with "?" skips each leading unit that is zero. The flag is cleared
+            // once any unit is written.
             bool zeroPresent = s.IndexOf("?") == 0;
 
             if (zeroPresent && (d1 == 0))
@@ -78,7 +78,7 @@ namespace com.torlabex
                 zeroPresent = false; s = s.Replace("hh", h1.Format09()).Replace("h", "" + h1);
             }
 
-            if (zeroPresent && (h1 == 0))
+            if (zeroPresent && (m1 == 0))
             {
             }
             else if (s.IndexOf("m") != -1)
@@ -86,7 +86,7 @@ namespace com.torlabex
                 zeroPresent = false; s = s.Replace("mm", m1.Format09()).Replace("m", "" + m1);
             }
 
-            if (zeroPresent && (h1 == 0))
+            if (zeroPresent && (s1 == 0))
             {
             }
             else if (s.IndexOf("s") != -1)
