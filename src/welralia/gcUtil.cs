@@ -199,14 +199,19 @@ public static class gcTransform {
 		// without a mesh are skipped.
 		MeshFilter[] l_mfs = p_go.GetChildren<MeshFilter> ( p_deep, true );
 		foreach ( MeshFilter mf in l_mfs.Where ( (p_mf) => p_mf.sharedMesh != null ) ) {
+			// Each mesh's local bounds are taken to world space by their eight corners through its
+			// transform. Example: size-2 boxes on children at (0,0,0) and (3,0,0), the second scaled
+			// 2, give centre (2,0,0), size (6,4,4).
+			Bounds l_bs = mf.sharedMesh.bounds;
+			Bounds w_bs = new Bounds ( mf.transform.TransformPoint ( l_bs.min ), Vector3.zero );
+			for ( int c = 1; c < 8; c++ )
+				w_bs.Encapsulate ( new Bounds ( mf.transform.TransformPoint ( new Vector3 ( ( c & 1 ) == 0 ? l_bs.min.x : l_bs.max.x,
+					( c & 2 ) == 0 ? l_bs.min.y : l_bs.max.y, ( c & 4 ) == 0 ? l_bs.min.z : l_bs.max.z ) ), Vector3.zero ) );
 			if ( full_bs == null ) {
-				// Mesh bounds are in each mesh's own local space and are merged untransformed.
-				// Example: size-2 boxes centred at (0,0,0) and (3,0,0) give centre (1.5,0,0), size
-				// (5,2,2).
-				full_bs = mf.sharedMesh.bounds;
+				full_bs = w_bs;
 			} else {
 				Bounds t_bs = full_bs.Value;
-				t_bs.Encapsulate ( mf.sharedMesh.bounds );
+				t_bs.Encapsulate ( w_bs );
 				full_bs = t_bs;
 			}
 		}

@@ -488,6 +488,13 @@ namespace UnityEngine
             return this.children[index];
         }
 
+        // A local point to world space: scaled, rotated and moved by this transform, then by each parent.
+        public Vector3 TransformPoint(Vector3 position)
+        {
+            Vector3 p = this.localRotation * new Vector3(position.x * this.localScale.x, position.y * this.localScale.y, position.z * this.localScale.z) + this.localPosition;
+            return this.parentTransform == null ? p : this.parentTransform.TransformPoint(p);
+        }
+
         public Transform Find(string name)
         {
             Transform t = this;

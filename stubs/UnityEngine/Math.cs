@@ -118,6 +118,13 @@ namespace UnityEngine
             return new Quaternion(ax * s, ay * s, az * s, (float)Math.Cos(h));
         }
 
+        // Rotates v: v + 2w(u x v) + 2u x (u x v), with u the vector part.
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            float tx = 2f * (q.y * v.z - q.z * v.y), ty = 2f * (q.z * v.x - q.x * v.z), tz = 2f * (q.x * v.y - q.y * v.x);
+            return new Vector3(v.x + q.w * tx + q.y * tz - q.z * ty, v.y + q.w * ty + q.z * tx - q.x * tz, v.z + q.w * tz + q.x * ty - q.y * tx);
+        }
+
         // Unity's order: z, then x, then y.
         public static Quaternion Euler(float x, float y, float z) => Axis(y, 0f, 1f, 0f) * Axis(x, 1f, 0f, 0f) * Axis(z, 0f, 0f, 1f);
 
@@ -207,6 +214,12 @@ namespace UnityEngine
 
     public struct Bounds
     {
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            this.center = center;
+            this.size = size;
+        }
+
         public Vector3 center { get; set; }
 
         public Vector3 size { get; set; }

@@ -69,7 +69,17 @@ public class RulesTests
         cache.Cache("a", a2);
         cache.Cache("b", b);
         Assert.Same(a2, cache.Get("a"));
-    }
+
+        // Bounds take each mesh through its transform: size-2 boxes at (0,0,0) and (3,0,0), the second scaled 2.
+        var root = new GameObject("root");
+        foreach (float x in new[] { 0f, 3f })
+        {
+            var child = new GameObject("mesh");
+            child.transform.SetParent(root.transform);
+            child.transform.localPosition = new Vector3(x, 0f, 0f);
+            child.transform.localScale = Vector3.one * (1f + x / 3f);
+            child.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, Vector3.one * 2f) };
+        }
         foreach (Bounds bounds in new[] { welralia.gcTransform.GetBound(root, true), UnityX.GetBound(root, true) })
         {
             Assert.Equal(new Vector3(2f, 0f, 0f), bounds.center);

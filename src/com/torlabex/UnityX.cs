@@ -205,8 +205,8 @@ namespace com.torlabex
         }
 
         /// <summary>
-        /// Merges sharedMesh bounds, each in its own mesh's local space. With no mesh, the result
-        /// is default(Bounds): origin and zero size.
+        /// Merges sharedMesh bounds, each taken to world space through its mesh's transform. With no
+        /// mesh, the result is default(Bounds): origin and zero size.
         /// </summary>
         public static Bounds GetBound(this UnityEngine.Object p_go, bool p_deep = false)
         {
@@ -220,14 +220,22 @@ namespace com.torlabex
             MeshFilter[] m = p_go.GetChildren<MeshFilter>(p_deep, true);
             foreach (MeshFilter i in m.Where(p_mf => p_mf.sharedMesh != null))
             {
+                // The eight corners of the mesh's local bounds, moved through its transform.
+                Bounds local = i.sharedMesh.bounds;
+                Bounds world = new Bounds(i.transform.TransformPoint(local.min), Vector3.zero);
+                for (int c = 1; c < 8; c++)
+                {
+                    world.Encapsulate(new Bounds(i.transform.TransformPoint(new Vector3((c & 1) == 0 ? local.min.x : local.max.x,
+                        (c & 2) == 0 ? local.min.y : local.max.y, (c & 4) == 0 ? local.min.z : local.max.z)), Vector3.zero));
+                }
                 if (!b.HasValue)
                 {
-                    b = i.sharedMesh.bounds;
+                    b = world;
                 }
                 else
                 {
                     Bounds bounds = b.Value;
-                    bounds.Encapsulate(i.sharedMesh.bounds);
+                    bounds.Encapsulate(world);
                     b = bounds;
                 }
             }
