@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using com.torlabex;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -42,6 +44,47 @@ public class RulesTests
         Assert.Same(dict, data.Get<Dictionary<string, object>>("dict"));
         Assert.Null(data.Get<List<object>>("dict"));
         Assert.Null(data.Get<Dictionary<string, Dictionary<string, object>>>("dict"));
+    }
+
+    [Fact]
+    public void ToolkitHelpersReadConvertAndCacheTheGivenValues()
+    {
+        // Hashtable reads convert between primitive types; a stored null gives the default.
+        var table = new System.Collections.Hashtable { { "int", 3 }, { "null", null } };
+        Assert.Equal(3f, table.Get<float>("int"));
+        Assert.Null(table.Get<string>("null"));
+
+        Assert.Null(new List<int>().GetField("missing"));
+        Assert.Equal(86400000L, new DateTime(1970, 1, 2).EpochDateTimeToMilliseconds());
+        Assert.StartsWith("u?a=1&.rad=", "u?a=1".AppendTimeStamp());
+
+        // The cache gives the newest object for an id: cached over the latest, or evicted again.
+        var cache = new Cacher<GameObject>("c", 1);
+        GameObject a1 = new GameObject("a1"), a2 = new GameObject("a2"), b = new GameObject("b"), b2 = new GameObject("b2");
+        cache.Cache("b", b);
+        cache.Cache("b", b2);
+        Assert.Same(b2, cache.Get("b"));
+        cache.Cache("a", a1);
+        cache.Cache("b", b);
+        cache.Cache("a", a2);
+        cache.Cache("b", b);
+        Assert.Same(a2, cache.Get("a"));
+
+        // Bounds take each mesh through its transform: size-2 boxes at (0,0,0) and (3,0,0), the second scaled 2.
+        var root = new GameObject("root");
+        foreach (float x in new[] { 0f, 3f })
+        {
+            var child = new GameObject("mesh");
+            child.transform.SetParent(root.transform);
+            child.transform.localPosition = new Vector3(x, 0f, 0f);
+            child.transform.localScale = Vector3.one * (1f + x / 3f);
+            child.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, Vector3.one * 2f) };
+        }
+        foreach (Bounds bounds in new[] { welralia.gcTransform.GetBound(root, true), UnityX.GetBound(root, true) })
+        {
+            Assert.Equal(new Vector3(2f, 0f, 0f), bounds.center);
+            Assert.Equal(new Vector3(6f, 4f, 4f), bounds.size);
+        }
     }
 
     [Fact]
@@ -120,6 +163,10 @@ public class RulesTests
         Assert.Equal("01:01:01", 3661.GetShortTimeFormat());
         Assert.Equal("1 ngày", 90061.GetShortTimeFormat());
         Assert.Equal("2 ngày", (2 * 86400f).GetShortTimeFormat());
+
+        // A style starting with "?" skips only the leading units that are zero.
+        Assert.Equal("?01:05", 65.TimeFormat("?mm:ss"));
+        Assert.Equal("?mm:45", 45.TimeFormat("?mm:ss"));
     }
 
     [Fact]
@@ -141,6 +188,23 @@ public class RulesTests
         Assert.False(Timer.Api.IsActiveTimer("t"));
         game.Advance(1f);
         Assert.Equal(1, stops);
+
+        // An onStop run by Stop that starts the same tag again keeps its new timer.
+        Timer.Api.NewTimer("t", 5f, null, () => Timer.Api.NewTimer("t", 5f, null));
+        Timer.Api.Stop("t", true);
+        Assert.True(Timer.Api.IsActiveTimer("t"));
+
+        // Reset ends the running timers: none fires afterwards.
+        Timer.Api.NewTimer("r", 0.5f, null, () => stops++);
+        Timer.Api.Reset();
+        game.Advance(1f);
+        Assert.Equal(1, stops);
+
+        // A call stopped and made again under its id before the loop drops it still runs.
+        Async.Call(() => stops++, 0, "c").Stop();
+        Async.Call(() => stops++, 0, "c");
+        game.Advance(0.3f);
+        Assert.Equal(2, stops);
     }
 
     [Fact]
