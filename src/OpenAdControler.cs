@@ -123,7 +123,7 @@ public class OpenAdControler : MonoBehaviour
 		}
 
 		string assetNamePrefix = Utils.Get<string> (data, "assetNamePrefix", true);
-		if (assetNamePrefix != string.Empty)
+		if (!string.IsNullOrEmpty(assetNamePrefix))
 		{
 			rewardId = assetNamePrefix;
 			quantity = Utils.Get<int> (data, "quantity", true).ToString ();

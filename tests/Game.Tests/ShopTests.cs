@@ -307,5 +307,13 @@ public class ShopTests
         // the countdown ends and another ad loads
         game.Advance(301);
         game.RunUntil(() => next.ButtonOpenAd.interactable);
+
+        // OnGetRewardGachaComplete: a reply without assetNamePrefix keeps its gold; the reward shown is the scene's
+        // prefab, built here as the scene holds it
+        typeof(OpenAdControler).GetField("_objPrefabItemRewardFlyIntoRewardList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .SetValue(next, game.View<ItemRewardGachaView>().gameObject);
+        next.OnGetRewardGachaComplete(new object[] { new Dictionary<string, object> { { "gold", 5000 } } });
+        game.RunUntil(() => next.transform.parent.gameObject.GetComponentInChildren<ItemRewardGachaView>() != null);
+        Assert.Equal("item_gold", next.transform.parent.gameObject.GetComponentInChildren<ItemRewardGachaView>().ImageUiHelperIcon.NameTexUi);
     }
 }
