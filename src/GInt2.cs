@@ -13,12 +13,12 @@ public struct int2{
 
 public class GInt2 : GData<int2>
 {
-    private float d20v;
+    private float divByZeroValue;
 
     private bool clamp;
 
-	public GInt2(int val1, int val2, float d20_value=0, bool clampValue1=false){
-        d20v = d20_value;
+	public GInt2(int val1, int val2, float valueIfDivByZero=0, bool clampValue1=false){
+        divByZeroValue = valueIfDivByZero;
         clamp = clampValue1;
 
 		Data = new int2{value1= val1, value2= val2};
@@ -62,6 +62,6 @@ public class GInt2 : GData<int2>
 
     public static implicit operator float(GInt2 v){
         // When value2 is 0, this returns the value given at construction instead of int2's 0.
-        return (v.Data.value2 == 0) ? v.d20v : v.Data;
+        return (v.Data.value2 == 0) ? v.divByZeroValue : v.Data;
     }
 }

@@ -184,7 +184,7 @@ public static class Utils
 
     public static string GetMoneyFormat(this long val)
     {
-        long newVal = (long)val;
+        long newVal = val;
 
         bool isMinus = false;
         // The sign is stripped before grouping and put back afterwards: -1234567 gives

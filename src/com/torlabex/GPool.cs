@@ -228,7 +228,7 @@ namespace com.torlabex
         /// </summary>
         internal GameObject CreateGO(bool isIn)
         {
-            GameObject go = UnityEngine.Object.Instantiate(sample) as GameObject;
+            GameObject go = UnityEngine.Object.Instantiate(sample);
             go.name = sample.name;
             var goTran = go.transform;
             var sampleTran = sample.transform;
