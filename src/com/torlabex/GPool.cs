@@ -35,8 +35,7 @@ namespace com.torlabex
                 return null;
             }
 
-            var result = pool.GetGO(parent);
-            return result;
+            return pool.GetGO(parent);
         }
 
         public static void ReturnToPool(GameObject go, string poolId = null)

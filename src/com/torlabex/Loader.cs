@@ -141,9 +141,7 @@ namespace com.torlabex
         public static LoaderItem<AssetBundle> LoadAssetBundle(string p_url, int p_version = 0, uint p_crc = 0)
         {
             // Version and crc travel to the item under the keys "version" and "crc".
-            var item = _enqueue<AssetBundle>(p_url, new Dictionary<string, object> { { "version", p_version }, { "crc", p_crc } }, LoaderType.AssetBundle);
-            
-            return item;
+            return _enqueue<AssetBundle>(p_url, new Dictionary<string, object> { { "version", p_version }, { "crc", p_crc } }, LoaderType.AssetBundle);
         }
 
         static LoaderItem<T> _enqueue<T>(string p_url, object p_data, LoaderType p_type, string p_debug = null)

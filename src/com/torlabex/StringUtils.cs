@@ -36,8 +36,8 @@ namespace com.torlabex
 
         public static bool IsInt(this string src)
         {
-            int a;
-            return int.TryParse(src, out a);
+            int value;
+            return int.TryParse(src, out value);
         }
 
         public static string[] Split(this string p_source, bool p_removeEmpty, params string[] p_spliters)

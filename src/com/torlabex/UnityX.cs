@@ -45,14 +45,12 @@ namespace com.torlabex
 
             if (p_obj is GameObject)
             {
-                Transform t = (p_obj as GameObject).transform;
-                return t;
+                return (p_obj as GameObject).transform;
             }
 
             if (p_obj is Component)
             {
-                Transform t = (p_obj as Component).transform;
-                return t;
+                return (p_obj as Component).transform;
             }
 
             return null;
@@ -217,15 +215,15 @@ namespace com.torlabex
 
             Bounds? b = null;
             // includeMe is true, so the root's own MeshFilter counts too.
-            MeshFilter[] m = p_go.GetChildren<MeshFilter>(p_deep, true);
-            foreach (MeshFilter i in m.Where(p_mf => p_mf.sharedMesh != null))
+            MeshFilter[] filters = p_go.GetChildren<MeshFilter>(p_deep, true);
+            foreach (MeshFilter filter in filters.Where(p_mf => p_mf.sharedMesh != null))
             {
                 // The eight corners of the mesh's local bounds, moved through its transform.
-                Bounds local = i.sharedMesh.bounds;
-                Bounds world = new Bounds(i.transform.TransformPoint(local.min), Vector3.zero);
+                Bounds local = filter.sharedMesh.bounds;
+                Bounds world = new Bounds(filter.transform.TransformPoint(local.min), Vector3.zero);
                 for (int c = 1; c < 8; c++)
                 {
-                    world.Encapsulate(new Bounds(i.transform.TransformPoint(new Vector3((c & 1) == 0 ? local.min.x : local.max.x,
+                    world.Encapsulate(new Bounds(filter.transform.TransformPoint(new Vector3((c & 1) == 0 ? local.min.x : local.max.x,
                         (c & 2) == 0 ? local.min.y : local.max.y, (c & 4) == 0 ? local.min.z : local.max.z)), Vector3.zero));
                 }
                 if (!b.HasValue)
