@@ -67,7 +67,7 @@ namespace com.torlabex
                 }
             }
 
-            Debug.LogWarning(string.Format("Hashtable.Get<{0}> ErrorString - Can not cast from a value of type {1}", typeof(T), v.GetType()));
+            Debug.LogWarning(string.Format("Hashtable.Get<{0}> Error - Can not cast from a value of type {1}", typeof(T), v.GetType()));
             return default(T);
         }
 

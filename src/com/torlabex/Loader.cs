@@ -165,7 +165,7 @@ namespace com.torlabex
                 _wwwData = p_data
             };
             AddPending(item);
-            Debug.LogWarning(string.Format("LoadRequest[Id={0} BossType={1} URL={2}]{3}", _requestCount, p_type, p_url, p_debug ?? string.Empty));
+            Debug.LogWarning(string.Format("LoadRequest[Id={0} Type={1} URL={2}]{3}", _requestCount, p_type, p_url, p_debug ?? string.Empty));
             return item;
         }
 
@@ -177,12 +177,12 @@ namespace com.torlabex
             if (string.IsNullOrEmpty(p_item.www.error))
             {
                 p_item.DispatchProgress(); // because done might be skipped last frame
-                Debug.LogWarning(string.Format("LoadComplete[Id={0} BossType={1} URL={2}]---> {3} bytes", p_item.index, p_item.type, p_item.www.url, p_item.www.bytesDownloaded));
+                Debug.LogWarning(string.Format("LoadComplete[Id={0} Type={1} URL={2}]---> {3} bytes", p_item.index, p_item.type, p_item.www.url, p_item.www.bytesDownloaded));
                 p_item.DispatchComplete();
             }
             else
             {
-                Debug.LogWarning(string.Format("LoadError[Id={0} BossType={1} URL={2}]--->{3}", p_item.index, p_item.type, p_item.www.url, p_item.www.error));
+                Debug.LogWarning(string.Format("LoadError[Id={0} Type={1} URL={2}]--->{3}", p_item.index, p_item.type, p_item.www.url, p_item.www.error));
                 p_item.DispatchError(p_item.www.error);
             }
         }
@@ -213,7 +213,7 @@ namespace com.torlabex
                     catch (Exception e)
                     {
                         item.DispatchError(e);
-                        Debug.LogWarning(string.Format("Exception[Id={0} BossType={1} URL={2}]--->{3}", item.index, item.type, item.www.url, "{" + e + "}"));
+                        Debug.LogWarning(string.Format("Exception[Id={0} Type={1} URL={2}]--->{3}", item.index, item.type, item.www.url, "{" + e + "}"));
                     }
                     // The slot is nulled rather than removed so the loop index stays valid. It is
                     // compacted after the loop.

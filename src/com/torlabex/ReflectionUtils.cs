@@ -79,7 +79,7 @@ namespace com.torlabex
             }
             else
             {
-                Debug.LogWarning(string.Format("BossType <{0}> not found in package <{1}>", p_className, p_pck));
+                Debug.LogWarning(string.Format("Type <{0}> not found in package <{1}>", p_className, p_pck));
             }
 
             return t;
@@ -117,7 +117,7 @@ namespace com.torlabex
                 return m.Invoke(p_obj, p_parameters);
             }
 
-            Debug.LogWarning(string.Format("Invoke ErrorString : <{0}> is not a method of type <{1}>", p_methodName, p_type));
+            Debug.LogWarning(string.Format("Invoke Error : <{0}> is not a method of type <{1}>", p_methodName, p_type));
 
             return null;
         }
@@ -150,7 +150,7 @@ namespace com.torlabex
 
             if (info == null)
             {
-                string errorString = string.Format("GetField ErrorString : <{0}> does not contains a field with name <{1}>", p_type, p_name);
+                string errorString = string.Format("GetField Error : <{0}> does not contains a field with name <{1}>", p_type, p_name);
                 Debug.LogWarning(errorString);
                 return null;
             }
@@ -168,7 +168,7 @@ namespace com.torlabex
 
             if (info == null)
             {
-                Debug.LogWarning(string.Format("SetField ErrorString : <{0}> does not contains a field with name <{1}>", p_type, p_name));
+                Debug.LogWarning(string.Format("SetField Error : <{0}> does not contains a field with name <{1}>", p_type, p_name));
                 return;
             }
 
@@ -196,7 +196,7 @@ namespace com.torlabex
 
             if (info == null)
             {
-                Debug.LogWarning(string.Format("SetProperty ErrorString : <{0}> does not contains a property with name <{1}>", p_obj, p_name));
+                Debug.LogWarning(string.Format("SetProperty Error : <{0}> does not contains a property with name <{1}>", p_obj, p_name));
                 return;
             }
 
@@ -217,7 +217,7 @@ namespace com.torlabex
             if (info != null)
                 return info.GetValue(p_obj, null);
 
-            Debug.LogWarning(string.Format("GetProperty ErrorString : <{0}> does not contains a property with name <{1}>", p_type, p_name));
+            Debug.LogWarning(string.Format("GetProperty Error : <{0}> does not contains a property with name <{1}>", p_type, p_name));
             return null;
         }
     }

@@ -81,13 +81,13 @@ namespace com.torlabex
         {
             if (p_child == null)
             {
-                Debug.LogWarning("UnityUtils._GetChildByName() ErrorString - child should not be null");
+                Debug.LogWarning("UnityUtils._GetChildByName() error - child should not be null");
                 return;
             }
 
             if (p_parent == null)
             {
-                Debug.LogWarning("UnityUtils._GetChildByName() ErrorString - parent should not be null");
+                Debug.LogWarning("UnityUtils._GetChildByName() error - parent should not be null");
                 return;
             }
 
@@ -116,7 +116,7 @@ namespace com.torlabex
         {
             if (string.IsNullOrEmpty(p_childName))
             {
-                Debug.LogWarning("UnityUtils._GetChildByName() ErrorString - childName should not be null");
+                Debug.LogWarning("UnityUtils._GetChildByName() error - childName should not be null");
                 return null;
             }
 
@@ -133,7 +133,7 @@ namespace com.torlabex
 
                 if (current == null)
                 {
-                    Debug.LogWarning("UnityUtils._GetChildByName() ErrorString - Can not find child <" + childName + ":::::" + p_childName + "> in transform<" + p_parent + ">");
+                    Debug.LogWarning("UnityUtils._GetChildByName() error - Can not find child <" + childName + ":::::" + p_childName + "> in transform<" + p_parent + ">");
                     return null;
                 }
             }
