@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using SmartFox2X.Entities.Data;
+using Sfs2X.Entities.Data;
 using UnityEngine;
 
 /// <summary>

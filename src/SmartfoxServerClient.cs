@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using SmartFox2X;
-using SmartFox2X.Core;
-using SmartFox2X.Entities.Data;
-using SmartFox2X.Requests;
+using Sfs2X;
+using Sfs2X.Core;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
 using UnityEngine;
 
 /// <summary>

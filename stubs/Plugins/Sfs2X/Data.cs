@@ -1,8 +1,8 @@
-// Stand-in for the SmartFoxServer 2X client API (Sfs2X, renamed SmartFox2X): plain typed containers, not the real client.
+// Stand-in for the SmartFoxServer 2X client API (Sfs2X): plain typed containers, not the real client.
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SmartFox2X.Entities.Data
+namespace Sfs2X.Entities.Data
 {
     public class SFSDataWrapper
     {

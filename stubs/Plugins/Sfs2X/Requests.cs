@@ -1,8 +1,8 @@
-// Stand-in for the SmartFoxServer 2X client API (Sfs2X, renamed SmartFox2X): requests become JSON-line messages to the local stand-in server.
+// Stand-in for the SmartFoxServer 2X client API (Sfs2X): requests become JSON-line messages to the local stand-in server.
 using System.Collections.Generic;
-using SmartFox2X.Entities.Data;
+using Sfs2X.Entities.Data;
 
-namespace SmartFox2X.Requests
+namespace Sfs2X.Requests
 {
     public interface IRequest
     {

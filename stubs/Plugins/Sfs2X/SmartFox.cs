@@ -1,4 +1,4 @@
-// Stand-in for the SmartFoxServer 2X client API (Sfs2X, renamed SmartFox2X): JSON lines over a loopback TCP connection to stubs/GameServer, not the real protocol.
+// Stand-in for the SmartFoxServer 2X client API (Sfs2X): JSON lines over a loopback TCP connection to stubs/GameServer, not the real protocol.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,11 +7,11 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Facebook.MiniJSON;
-using SmartFox2X.Core;
-using SmartFox2X.Entities.Data;
-using SmartFox2X.Requests;
+using Sfs2X.Core;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
 
-namespace SmartFox2X.Core
+namespace Sfs2X.Core
 {
     public delegate void EventListenerDelegate(BaseEvent evt);
 
@@ -44,7 +44,7 @@ namespace SmartFox2X.Core
     }
 }
 
-namespace SmartFox2X
+namespace Sfs2X
 {
     /// <summary>
     /// The socket is read on a background thread; its events wait in a queue until ProcessEvents
