@@ -70,7 +70,7 @@ public class AssetBundleLoader : MonoBehaviour
         StartCoroutine(this.LoadAsset(this._bundleConfig[bundleName], assetName, onComplete));
     }
 
-    public void LoadImageGachastring(string assetName, Action<Sprite> onComplete)
+    public void LoadImageGacha(string assetName, Action<Sprite> onComplete)
     {
         StartCoroutine(this.LoadAsset(this._bundleConfig["gacha"], assetName, onComplete));
     }

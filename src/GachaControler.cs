@@ -183,7 +183,7 @@ public class GachaControler : MonoBehaviour
         ObjButtonGachaSpinRewardCard.SetActive(true);
 
         // LoadImageComplete slides ObjGacha back to 0, undoing the offset left by CloseGacha.
-        AssetBundleLoader.Api.LoadImageGachastring("gacha_item", LoadImageComplete);
+        AssetBundleLoader.Api.LoadImageGacha("gacha_item", LoadImageComplete);
     }
     void LoadImageComplete(Sprite sprite)
     {
