@@ -97,9 +97,9 @@ public class GameService {
 		
 		// target is 1-based: target 1 picks the player at index 0, and that player's PlayerId is
 		// sent.
-		int _target = GameModel.Api.StealPlayer.GetPlayerByIndex(target - 1).PlayerId;
+		int playerId = GameModel.Api.StealPlayer.GetPlayerByIndex(target - 1).PlayerId;
 		
-		SendRequest("SBSTEAL", onComplete, "plid", _target);
+		SendRequest("SBSTEAL", onComplete, "plid", playerId);
 	}
 	
 	public void RequestMyIslandData(Action<object[]> onComplete) {
@@ -272,7 +272,7 @@ public class GameService {
 		SendRequest("BOSS_LEADER_BOARD", null);
 	}
 	
-	public void RequestJohnHunterBoss(Action<object[]> onComplete) {
+	public void RequestJoinHunterBoss(Action<object[]> onComplete) {
 		// These command names are sent exactly as written, in mixed case unlike the others.
 		SendRequest("JoinBossEvent", onComplete);
 	}

@@ -106,7 +106,7 @@ public class HomeView : MonoBehaviour
                 break;
             case SceneName.HunterBoss:
                 // SanBossController reads GameModel.hunterBossEventInfo, which the join's reply fills.
-                GameService.Api.RequestJohnHunterBoss(data => SanBossController.LoadMe());
+                GameService.Api.RequestJoinHunterBoss(data => SanBossController.LoadMe());
                 break;
         }
         if (scene == SceneName.Spin)

@@ -191,7 +191,7 @@ public class WorldTests
         int shield = 0;
         GameModel.Api.OnUpdateBossLife += v => life = v;
         GameModel.Api.OnEnableShield += t => shield = t;
-        game.Request(cb => GameService.Api.RequestJohnHunterBoss(cb));
+        game.Request(cb => GameService.Api.RequestJoinHunterBoss(cb));
         var info = GameModel.Api.hunterBossEventInfo;
 
         // Each target allows one shot.
