@@ -197,7 +197,7 @@ public class GameController
             }
             case "GSPIN":
             {
-                int proc = Utils.Get<int>(data, "spintyp"); //Loại spin
+                int spinType = Utils.Get<int>(data, "spintyp"); //Loại spin
                 int current_spin = Utils.Get<int>(data, "current_spin"); //Số spin hiện tại
 
                 // Any nonzero value counts as true. The same applies to firstSpinSteal below.
@@ -220,9 +220,9 @@ public class GameController
                 }
 
 
-                // Spin types not listed here change no model state, but proc is still passed to
+                // Spin types not listed here change no model state, but spinType is still passed to
                 // the callback.
-                switch ((SpinValue) proc)
+                switch ((SpinValue) spinType)
                 {
                     case SpinValue.Money100K:
                     case SpinValue.Money1K:
@@ -276,7 +276,7 @@ public class GameController
                 // reply dictionary.
                 callbackData = new object[]
                 {
-                    proc
+                    spinType
                 };
                 break;
             }
@@ -1498,15 +1498,15 @@ public class GameController
         List<PetRewardInfo> datas = new List<PetRewardInfo>();
         for (int i = 0; i < datasData.Count; i++)
         {
-            var dailyBonusSubData = datasData[i] as Dictionary<string, object>;
-            PetRewardInfo petDailyRewardInfo = new PetRewardInfo();
-            petDailyRewardInfo.ParseData(dailyBonusSubData);
-            datas.Add(petDailyRewardInfo);
+            var itemData = datasData[i] as Dictionary<string, object>;
+            PetRewardInfo rewardInfo = new PetRewardInfo();
+            rewardInfo.ParseData(itemData);
+            datas.Add(rewardInfo);
         }
 
         BundleData bundleData = new BundleData();
         GameObject prefabSystemMessageBox = bundleData.GetPrefabSystemMessageBox();
-        GameObject gameObjectSystemMessageBox = MonoBehaviour.Instantiate(prefabSystemMessageBox) as GameObject;
+        GameObject gameObjectSystemMessageBox = MonoBehaviour.Instantiate(prefabSystemMessageBox);
 
         SystemMessageBoxManager scriptSystemmessageManager =
             gameObjectSystemMessageBox.GetComponent<SystemMessageBoxManager>();
