@@ -143,7 +143,7 @@ public class LoadingView : MonoBehaviour
         }
     }
 
-    private void SetupLocalize(string obj)
+    private void SetupLocalize(string text)
     {
         // Uses the stored locale, or "my" when none is stored, or when the stored value is empty
         // or "vn".
@@ -152,7 +152,7 @@ public class LoadingView : MonoBehaviour
           : "my";
         if (defautl == string.Empty || defautl == "vn") defautl = "my";
         bool hasDefautl = _listKeyLocalize[0].Equals(defautl);
-        LanguageManager.api.AddLocale(_listKeyLocalize[0], obj);
+        LanguageManager.api.AddLocale(_listKeyLocalize[0], text);
         LanguageManager.api.AddFlagUrl(_listKeyLocalize[0], _listFlagLocalize[0]);
 
         if (hasDefautl)
@@ -218,9 +218,9 @@ public class LoadingView : MonoBehaviour
     }
 
 
-    private void OnLoadTutorialComplete(string obj)
+    private void OnLoadTutorialComplete(string text)
     {
-        GameModel.Api.Config.tutorialData = obj;
+        GameModel.Api.Config.tutorialData = text;
         // On first run on a device the login box is shown, and loading resumes from
         // LoadingContinue through OnLoginGuest or OnFacebookClick.
         if (GameModel.Api.Config.HasChooseAccountType)
@@ -245,7 +245,7 @@ public class LoadingView : MonoBehaviour
         }
         else
         {
-            GameResource.Api.LoadTextFile(GameModel.Api.Config.UrlFlagInfo, this.OnLoadMedalInfoComplete);
+            GameResource.Api.LoadTextFile(GameModel.Api.Config.UrlFlagInfo, this.OnLoadFlagInfoComplete);
         }
     }
 
@@ -273,7 +273,7 @@ public class LoadingView : MonoBehaviour
     }
 
 
-    private void OnLoadMedalInfoComplete(string text)
+    private void OnLoadFlagInfoComplete(string text)
     {
         this.OnProcess(0.02f, "ID_CAU_HINH_GAME");
         GameModel.Api.Config.ParseFlagInfo(text);
@@ -342,7 +342,7 @@ public class LoadingView : MonoBehaviour
         AssetBundleLoader.Api.LoadIsland(bundleName, "spin_top", StyleAssetIland.SPRITE, this.LoadBackgroundSpnComplete);
         AssetBundleLoader.Api.LoadIsland(bundleName, "spin_foot", StyleAssetIland.SPRITE, this.LoadBackgroundSpnComplete);
         AssetBundleLoader.Api.LoadIsland(bundleName, "spin_arrow", StyleAssetIland.SPRITE, this.LoadBackgroundSpnComplete);
-        AssetBundleLoader.Api.LoadImageGachastring("gacha_item", this.LoadBackgroundSpnComplete);
+        AssetBundleLoader.Api.LoadImageGacha("gacha_item", this.LoadBackgroundSpnComplete);
     }
 
     public void LoadBackgroundSpnComplete(Sprite sprite)
@@ -611,8 +611,7 @@ public class LoadingView : MonoBehaviour
         {
             sceneName = "Tutorial";
         }
-        AsyncOperation loadSceneProcess = null;
-        loadSceneProcess = Application.LoadLevelAsync(sceneName);
+        AsyncOperation loadSceneProcess = Application.LoadLevelAsync(sceneName);
         while (!loadSceneProcess.isDone)
         {
             // Maps the async load progress from 0..1 onto 0.65..1 of the bar.
@@ -668,7 +667,7 @@ public class LoadingView : MonoBehaviour
         }
         try
         {
-            WebService.Api.SendRequestParamWhenPlayOnFacebook(requestParamData, this.OnSendCardPaymentCompleted);
+            WebService.Api.SendRequestParamWhenPlayOnFacebook(requestParamData, this.OnSendRequestParamCompleted);
         }
         catch (System.Exception ex)
         {
@@ -677,7 +676,7 @@ public class LoadingView : MonoBehaviour
         }
     }
 
-    private void OnSendCardPaymentCompleted(Dictionary<string, object> data)
+    private void OnSendRequestParamCompleted(Dictionary<string, object> data)
     {
         StartCoroutine(LoadingScene());
     }
