@@ -241,16 +241,16 @@ public class ResourceConfig
 	}
 	public Dictionary<string, int> GetAllUrlFarmReward()
 	{
-		Dictionary<string, int> TreeDict = new Dictionary<string, int>();
+		Dictionary<string, int> rewardDict = new Dictionary<string, int>();
 		foreach (KeyValuePair<string, Dictionary<RuntimePlatform, BundleDetail>> pair in this.FarmReward)
 		{
 			// This uses the farm-tree selector, whose platform mapping matches
 			// GetFarmRewardBundleByDict, so the chosen package is the same.
 			BundleDetail detail = this.GetFarmBundleByDict(pair.Value);
-			TreeDict.Add(detail.BundleUrl, detail.BundleVersion);
+			rewardDict.Add(detail.BundleUrl, detail.BundleVersion);
 		}
 
-		return TreeDict;
+		return rewardDict;
 	}
 	// for minion
 	void ParseMinion(List<welralia.Json> lstMinion)
@@ -518,16 +518,16 @@ public class ResourceConfig
 	}
 	public Dictionary<string, int> GetAllUrlSkyBoxBackground()
 	{
-		Dictionary<string, int> bossDict = new Dictionary<string, int>();
+		Dictionary<string, int> skyBoxDict = new Dictionary<string, int>();
 		foreach (KeyValuePair<string, Dictionary<RuntimePlatform, BundleDetail>> pair in this.SkyBoxBackground)
 		{
 			// Uses the shared selector, so the mapping matches the other per-device groups. A URL
 			// shared by two skyboxes throws on Add.
 			BundleDetail detail = this.GetBundleByDict(pair.Value);
-			bossDict.Add(detail.BundleUrl, detail.BundleVersion);
+			skyBoxDict.Add(detail.BundleUrl, detail.BundleVersion);
 		}
 
-		return bossDict;
+		return skyBoxDict;
 	}
 	public BundleDetail GetSkyBoxBackgroundBundle(string name)
 	{
@@ -542,17 +542,17 @@ public class ResourceConfig
 		// Returns null after logging when the name is missing.
 		return GetBundleByDict(dictBundleDetail);
 	}
-	public void ParseSkyBoxIcon(Dictionary<string, object> lstSkyBoxBackground)
+	public void ParseSkyBoxIcon(Dictionary<string, object> data)
 	{
 		// Each key of the object is a name whose value is that name's package description. A key
 		// already present from an earlier call throws on Add.
-		foreach (string pair in lstSkyBoxBackground.Keys)
+		foreach (string name in data.Keys)
 		{
 			// Icons, like language packs and flags, keep one package per name for every device.
 			// The Android value is only what BundleDetail is given; no platform selection happens
 			// for these groups.
-			BundleDetail bundle = new BundleDetail(Utils.Get<Dictionary<string, object>>(lstSkyBoxBackground, pair), RuntimePlatform.Android);
-			this.SkyboxIcon.Add(pair, bundle);
+			BundleDetail bundle = new BundleDetail(Utils.Get<Dictionary<string, object>>(data, name), RuntimePlatform.Android);
+			this.SkyboxIcon.Add(name, bundle);
 		}
 	}
 	/// <summary>

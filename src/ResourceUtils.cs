@@ -60,14 +60,14 @@ public static class ResourceUtils {
 		GameResource.Api.LoadTextureFile(url, OnLoadTextureComplete);	
 	}
 	
-	private static void OnLoadTextureComplete(Texture val, string url) {
+	private static void OnLoadTextureComplete(Texture texture, string url) {
 		for (int i = 0; i < _queue.Count; i++) {
 			if (_queue[i] is RawImageData) {
 				RawImageData data = (RawImageData)_queue[i];
 				if (data.ResourceUrl.Equals(url)) {
 					// A target destroyed while its download was pending (a scene change) is only dropped.
 					if (data.SourceTarget != null) {
-						data.SourceTarget.texture = val;
+						data.SourceTarget.texture = texture;
 					}
 					_queue.RemoveAt(i);
 					// Step back so the entry moved into slot i is not skipped.
@@ -85,7 +85,7 @@ public static class ResourceUtils {
 					// The loaded texture must be a Texture2D for this cast. The pivot is the
 					// sprite centre.
 					if (data.SourceTarget != null) {
-						data.SourceTarget.sprite = Sprite.Create((Texture2D)val, new Rect(0.0f, 0.0f, val.width, val.height), new Vector2(0.5f, 0.5f), data.PixelPerUnit);
+						data.SourceTarget.sprite = Sprite.Create((Texture2D)texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), data.PixelPerUnit);
 					}
 					
 					_queue.RemoveAt(i);
