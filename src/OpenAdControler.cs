@@ -18,8 +18,8 @@ public class OpenAdControler : MonoBehaviour
 
 	public void Awake()
 	{
-		BundleData _bundleData = new BundleData();
-		_objPrefabItemRewardFlyIntoRewardList = _bundleData.GetPrefabItemRewardGacha();
+		BundleData bundleData = new BundleData();
+		_objPrefabItemRewardFlyIntoRewardList = bundleData.GetPrefabItemRewardGacha();
 
 		// The button stays disabled until an ad has loaded. GameConfig can call HandleOpenAd to
 		// request a fresh ad.
@@ -139,8 +139,8 @@ public class OpenAdControler : MonoBehaviour
 		// Passing false keeps the prefab's local layout under the new parent instead of its world
 		// position.
 		obj.transform.SetParent(this.transform.parent,false);
-		ItemRewardGachaView itemRewardHunterBoss = obj.GetComponent<ItemRewardGachaView>();
-		itemRewardHunterBoss.ChangeItem(rewardId,quantity);
+		ItemRewardGachaView itemRewardView = obj.GetComponent<ItemRewardGachaView>();
+		itemRewardView.ChangeItem(rewardId,quantity);
 		yield return new WaitForSeconds(3f);
 		GameController.Api.IsReady = true;
 	}

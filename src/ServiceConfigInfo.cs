@@ -85,7 +85,7 @@ public class ServiceConfigInfo
             {
                 // A function unlocks once the current island id reaches levelUnlock. With
                 // levelUnlock 5, island 5 returns null and island 4 returns the limit.
-                if ((int)GameModel.Api.Me.BaseData.CurrentIsland.Id >= data.levelUnlock)
+                if (GameModel.Api.Me.BaseData.CurrentIsland.Id >= data.levelUnlock)
                 {
                     return null;
                 }

@@ -60,11 +60,11 @@ public class WebServiceController : MonoBehaviour {
 		StartCoroutine(this.StartCallWebService(parms));
 	}
 
-	private void BuildURLVariable(WWWForm www, Dictionary<string, string> parms)
+	private void BuildURLVariable(WWWForm form, Dictionary<string, string> parms)
 	{
 		foreach(KeyValuePair<string, string> kvp in parms)
 		{
-			www.AddField(kvp.Key, kvp.Value);
+			form.AddField(kvp.Key, kvp.Value);
 		}
 	}
 		
