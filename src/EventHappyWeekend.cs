@@ -27,7 +27,7 @@ public class EventHappyWeekend : MonoBehaviour
 
     public LeaderBoardEventHappyWeekend LeaderBoardEventHappyWeekend;
 
-    private List<GameObject> listMailChild;
+    private List<GameObject> listRewardItem;
     private int _eventType;
 
     /// <summary>
@@ -38,7 +38,7 @@ public class EventHappyWeekend : MonoBehaviour
         ButtonClose.onClick.AddListener(HideRewardBoard);
         ButtonGetReward.onClick.AddListener(OnClickGetReward);
         ButtonTopUser.onClick.AddListener(OnClickOpenTop);
-        listMailChild = new List<GameObject>();
+        listRewardItem = new List<GameObject>();
     }
 
     public void OpenHappyWeekendView(object[] data)
@@ -74,14 +74,14 @@ public class EventHappyWeekend : MonoBehaviour
             GameObject obj = null;
             // Item views are pooled by index. Existing ones are reused and new ones are created
             // only when the list grows; the ones past the list are hidden below.
-            if (i >= listMailChild.Count)
+            if (i >= listRewardItem.Count)
             {
                 obj = Instantiate(PrefabItem);
-                listMailChild.Add(obj);
+                listRewardItem.Add(obj);
             }
             else
             {
-                obj = listMailChild[i];
+                obj = listRewardItem[i];
             }
             obj.SetActive(true);
             obj.transform.SetParent(ContentRewardItem, false);
@@ -103,9 +103,9 @@ public class EventHappyWeekend : MonoBehaviour
 
             });
         }
-        for (int i = items.Count; i < listMailChild.Count; i++)
+        for (int i = items.Count; i < listRewardItem.Count; i++)
         {
-            listMailChild[i].SetActive(false);
+            listRewardItem[i].SetActive(false);
         }
         // Kept for the claim request in OnClickGetReward.
         _eventType = Utils.Get<int>(temp, "eventType");

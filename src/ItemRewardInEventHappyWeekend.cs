@@ -43,8 +43,8 @@ public class ItemRewardInEventHappyWeekend : MonoBehaviour
     public void InitData(ItemRewardInEventHappyWeekendInfo info)
     {
         // "item_spin" maps to "spin_1", the same as in DailyRewardItemView.
-        string temp = info.Asset == "item_spin" ? "spin_1" : info.Asset;
-        ImageIcon.SetSprite(temp, false);
+        string spriteName = info.Asset == "item_spin" ? "spin_1" : info.Asset;
+        ImageIcon.SetSprite(spriteName, false);
 
         // The check mark shows only for status 1.
         IconCheck.enabled = info.Status == 1;

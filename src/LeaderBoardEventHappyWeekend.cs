@@ -31,8 +31,7 @@ public class LeaderBoardEventHappyWeekend : MonoBehaviour {
         var response = data[0] as Dictionary<string, object>;
         var leaderboard = Utils.Get<List<object>>(response, "leaderboard");
         for (int i = 0; i < leaderboard.Count; i++) {
-            var userInfo = leaderboard[i];
-            var _userInfo = userInfo as Dictionary<string, object>;
+            var userInfo = leaderboard[i] as Dictionary<string, object>;
             GameObject newPosUserInLeaderboard = null;
             if (i >= _listUserInLeaderboard.Count) {
                 newPosUserInLeaderboard = Instantiate(PrefabUserLeaderBoard);
@@ -45,7 +44,7 @@ public class LeaderBoardEventHappyWeekend : MonoBehaviour {
             // Passing false keeps the prefab's local layout under the content parent.
             newPosUserInLeaderboard.transform.SetParent(ContentUserInLeaderboard, false);
             var script = newPosUserInLeaderboard.GetComponent<UserLeaderBoardInEventHappyWeekend>();
-            script.Init(_userInfo);
+            script.Init(userInfo);
         }
         for (int i = leaderboard.Count; i < _listUserInLeaderboard.Count; i++) {
             _listUserInLeaderboard[i].SetActive(false);

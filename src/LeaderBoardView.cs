@@ -21,13 +21,13 @@ public class LeaderBoardView : MonoBehaviour, IEnhancedScrollerDelegate
     /// Rebuilt on every tab switch. GetNumberOfCells reads it, so it must be filled before
     /// ReloadData.
     /// </summary>
-    private List<ButtonTargetServerInfo> _lisButtonTargetCondition;
+    private List<ButtonTargetServerInfo> _listButtonTargetInfo;
 
     /// <summary>
     /// Every row gets this fixed height.
     /// </summary>
-    private float newsItemHeight = 150f;
-    private float newsItemStartY = 250f;
+    private float itemHeight = 150f;
+    private float itemStartY = 250f;
     private float itemDataSpaceY = 50f;
 
     #region public method
@@ -50,13 +50,13 @@ public class LeaderBoardView : MonoBehaviour, IEnhancedScrollerDelegate
 
     private void InitWorldView()
     {
-        _lisButtonTargetCondition = new List<ButtonTargetServerInfo>();
+        _listButtonTargetInfo = new List<ButtonTargetServerInfo>();
 
         foreach (KeyValuePair<int, BasePlayerData> pair in GameModel.Api.WorldLeaderBoard)
         {
             // Rows follow the collection's enumeration order, and the key is the rank number shown
             // on the row.
-            _lisButtonTargetCondition.Add(new ButtonTargetServerInfo { Index = pair.Key, Data = pair.Value, OnClick = ElementOnclick });
+            _listButtonTargetInfo.Add(new ButtonTargetServerInfo { Index = pair.Key, Data = pair.Value, OnClick = ElementOnclick });
         }
 
         Scroller.ReloadData();
@@ -64,11 +64,11 @@ public class LeaderBoardView : MonoBehaviour, IEnhancedScrollerDelegate
 
     private void InitFriendView()
     {
-        _lisButtonTargetCondition = new List<ButtonTargetServerInfo>();
+        _listButtonTargetInfo = new List<ButtonTargetServerInfo>();
 
         foreach (KeyValuePair<int, BasePlayerData> pair in GameModel.Api.FriendLeaderBoard)
         {
-            _lisButtonTargetCondition.Add(new ButtonTargetServerInfo { Index = pair.Key, Data = pair.Value, OnClick = ElementOnclick });
+            _listButtonTargetInfo.Add(new ButtonTargetServerInfo { Index = pair.Key, Data = pair.Value, OnClick = ElementOnclick });
         }
 
         Scroller.ReloadData();
@@ -218,7 +218,7 @@ public class LeaderBoardView : MonoBehaviour, IEnhancedScrollerDelegate
 
     public int GetNumberOfCells(EnhancedScroller scroller)
     {
-        return _lisButtonTargetCondition.Count;
+        return _listButtonTargetInfo.Count;
     }
 
     /// <summary>
@@ -231,7 +231,7 @@ public class LeaderBoardView : MonoBehaviour, IEnhancedScrollerDelegate
     /// <returns>The size of the cell</returns>
     public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)
     {
-        return newsItemHeight;
+        return itemHeight;
     }
 
     /// <summary>
@@ -250,7 +250,7 @@ public class LeaderBoardView : MonoBehaviour, IEnhancedScrollerDelegate
         cellView.name = "Cell " + dataIndex.ToString();
 
         // set the cell item's data
-        cellView.SetData(_lisButtonTargetCondition[dataIndex]);
+        cellView.SetData(_listButtonTargetInfo[dataIndex]);
 
         return cellView;
     }
