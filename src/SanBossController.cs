@@ -41,7 +41,6 @@ public class SanBossController : MonoBehaviour
 	private Transform _transform3D;
 	private List<NoteButtonView> _listObjNoteButton;
 	private SkeletonAnimation _bossSkeletonAnimation;
-	private static Dictionary<string, int> hd;
 
 	private Vector3 _posEffectResult;
 	private Vector3 _destinyPosForItemReward;
@@ -101,17 +100,16 @@ public class SanBossController : MonoBehaviour
 		_objPrefabItemRewardFlyIntoRewardList = bundleData.GetPrefabItemRewardFlyIntoRewardList();
 
 		// The boss loads asynchronously, so the boss object, 3D parent, skeleton and target list
-		// are only set once OnLoadBundelBossComplete runs.
-		AssetBundleLoader.Api.LoadBoss("boss", OnLoadBundelBossComplete);
+		// are only set once OnLoadBossBundleComplete runs.
+		AssetBundleLoader.Api.LoadBoss("boss", OnLoadBossBundleComplete);
         ShieldView = GameObject.Find("Cam_HunterBoss_Island").transform.FindChild("Shield").GetComponent<ShieldControler>();
 		_destinyPosForItemReward = GameObject.Find ("DestinyPosForItemReward").transform.position;
 	}
 
-	private void OnLoadBundelBossComplete(GameObject bundle)
+	private void OnLoadBossBundleComplete(GameObject bundle)
 	{
-		GameObject objBundle = bundle;
 		this._transform3D = GameObject.Find ("Cam_HunterBoss_Island").transform;
-		this._objBoss = Instantiate (objBundle);
+		this._objBoss = Instantiate (bundle);
 		this._objBoss.transform.SetParent (_transform3D);
 		this._objBoss.transform.localPosition = new Vector3 (0f, -0.3f, 6.41f);
 		this._bossSkeletonAnimation = _objBoss.GetComponent<SkeletonAnimation> ();
@@ -140,10 +138,10 @@ public class SanBossController : MonoBehaviour
 		if (PlayerPrefs.HasKey ("PrefsKeyTimeShieldCoundDown")) {
 			int totalTime = PlayerPrefs.GetInt ("PrefsKeyTimeShieldTotal");
 			int curTime = PlayerPrefs.GetInt ("PrefsKeyTimeShieldCoundDown");
-			int starTime = PlayerPrefs.GetInt ("PrefsKeyTimeShieldStart");
+			int startTime = PlayerPrefs.GetInt ("PrefsKeyTimeShieldStart");
 
 			if (totalTime > 0) {
-				OnContinueOpenShield (totalTime, curTime, starTime);
+				OnContinueOpenShield (totalTime, curTime, startTime);
 			}
 		}
 
@@ -408,7 +406,6 @@ public class SanBossController : MonoBehaviour
     /// </summary>
     private IEnumerator PlusDam(int start, int target, Text label)
     {
-		int startDam = start;
         float maxTime = 2f;
         float delTime = 0f;
         float startTime = Time.time;
@@ -416,7 +413,7 @@ public class SanBossController : MonoBehaviour
         while (delTime < maxTime)
         {
             delTime = Time.time - startTime;
-			label.text = Utils.GetMoneyFormat( Mathf.RoundToInt(startDam + (target - startDam) * delTime / maxTime)) + " " + com.torlabex.LanguageManager.api.GetKey ("ID_MAU");
+			label.text = Utils.GetMoneyFormat( Mathf.RoundToInt(start + (target - start) * delTime / maxTime)) + " " + com.torlabex.LanguageManager.api.GetKey ("ID_MAU");
             yield return null;
         }
 		_startDam = target;
@@ -482,10 +479,10 @@ public class SanBossController : MonoBehaviour
 		TimeShieldHunterBossView.SetTimeShield (totalTime, totalTime, this);
 	}
 
-	public void OnContinueOpenShield(int totalTime, int curTime, int StartTime)
+	public void OnContinueOpenShield(int totalTime, int curTime, int startTime)
 	{
 		_isShieldExit = true;
-		TimeShieldHunterBossView.ContinueShield (totalTime, curTime, StartTime, this);
+		TimeShieldHunterBossView.ContinueShield (totalTime, curTime, startTime, this);
 	}
 
 	public void OnClickOnShield ()

@@ -38,16 +38,16 @@ public class TimeShieldHunterBossView : MonoBehaviour
 		}
 	}
 
-	public void ContinueShield(int totalTime, int curTime, int starTime, SanBossController sanBossController)
+	public void ContinueShield(int totalTime, int curTime, int startTime, SanBossController sanBossController)
 	{
 		_sanBossController = sanBossController;
 
-		// starTime is a saved wall-clock second, taken back to this session's realtimeSinceStartup,
+		// startTime is a saved wall-clock second, taken back to this session's realtimeSinceStartup,
 		// so this is the time left since it was stored, even across an app restart.
-		float start = Time.realtimeSinceStartup - (com.torlabex.DateTimeUtils.EpochDateTimeToMilliseconds(System.DateTime.UtcNow) / 1000 - starTime);
-		float coundown = curTime - (Time.realtimeSinceStartup - start);
+		float start = Time.realtimeSinceStartup - (com.torlabex.DateTimeUtils.EpochDateTimeToMilliseconds(System.DateTime.UtcNow) / 1000 - startTime);
+		float timeLeft = curTime - (Time.realtimeSinceStartup - start);
 
-		if (coundown > 0) {
+		if (timeLeft > 0) {
 			SetTimeShield (totalTime, curTime, sanBossController);
 			// Restores the saved start after SetTimeShield set it to now.
 			_startTime = start;
@@ -83,7 +83,7 @@ public class TimeShieldHunterBossView : MonoBehaviour
 			LeanTween.scale(this.gameObject, Vector3.zero, 1f).setEase (LeanTweenType.easeInOutCirc);
 			// Unlike FinishShield, this saves the live values so the shield resumes on the next
 			// visit.
-			SavaInformation (true);
+			SaveInformation (true);
 		}
 	}
 
@@ -93,7 +93,7 @@ public class TimeShieldHunterBossView : MonoBehaviour
 			this._sanBossController.FinishShield();
 		this._curTime = 0f;
 		LeanTween.scale(this.gameObject, Vector3.zero, 1f).setEase (LeanTweenType.easeInOutCirc);
-		SavaInformation (false);
+		SaveInformation (false);
 	}
 
 	public void ShieldExit () {
@@ -102,7 +102,7 @@ public class TimeShieldHunterBossView : MonoBehaviour
 		LeanTween.scale(this.gameObject, Vector3.one, 1f).setEase (LeanTweenType.easeInOutBack);
 	}
 
-	private void SavaInformation(bool isSave)
+	private void SaveInformation(bool isSave)
 	{
 		// Saved as ints, so fractional seconds are dropped. The start is kept as a wall-clock
 		// second, since realtimeSinceStartup starts again with the app.

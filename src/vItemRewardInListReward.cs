@@ -17,9 +17,9 @@ public class vItemRewardInListReward : MonoBehaviour
         this._rewardBundleName = assetNamePrefix;
 
 
-        BundleDetail bundldeDetail = GameModel.Api.Bundle.GetFarmRewardBundle(this._rewardBundleName);
-        if (bundldeDetail != null) {
-			GameResource.Api.LoadBundleFile (bundldeDetail.BundleUrl, bundldeDetail.BundleVersion, null, this.OnLoadFarmRewardComplete, true);
+        BundleDetail bundleDetail = GameModel.Api.Bundle.GetFarmRewardBundle(this._rewardBundleName);
+        if (bundleDetail != null) {
+			GameResource.Api.LoadBundleFile (bundleDetail.BundleUrl, bundleDetail.BundleVersion, null, this.OnLoadFarmRewardComplete, true);
         } else {
 			// Unknown keys only show a message; the quantity is still set.
 			GameController.Api.ShowMessageBox ("Error key " + assetNamePrefix);
