@@ -24,8 +24,8 @@ public class CoundDownPlantCanHarvert : MonoBehaviour {
             _startTimeCoundDown += Time.deltaTime;
             // Iterating backwards keeps RemoveAt from skipping the next entry.
             for(int i = _lstFieldInfo.Count - 1; i >= 0; i--) {
-                var fie = _lstFieldInfo[i];
-                if (fie.seedId != 0 && _startTimeCoundDown >= fie.remainTime) {
+                var field = _lstFieldInfo[i];
+                if (field.seedId != 0 && _startTimeCoundDown >= field.remainTime) {
                     _lstFieldInfo.RemoveAt(i);
                     _isHaveNotify = true;
                     // Raised once per field that becomes ready.

@@ -23,8 +23,7 @@ namespace Farm {
         }
 
         private void LoadSeed() {
-            string keyicon = userSeedData.icon;
-            ImgSeed.SetSprite(keyicon);
+            ImgSeed.SetSprite(userSeedData.icon);
         }
     }
 }

@@ -133,8 +133,7 @@ namespace Farm {
                 prefFieldBlock = bd.GetPrefabFieldBlock();
             }
             var goFieldBlock = Instantiate(prefFieldBlock);
-            var fieldBlock = goFieldBlock.GetComponent<FieldBlock>();
-            return fieldBlock;
+            return goFieldBlock.GetComponent<FieldBlock>();
         }
 
         /// <summary>
@@ -150,7 +149,7 @@ namespace Farm {
                 blockInit = CreateFieldBlock();
                 blockInit.InitMe(this);
                 for (; j < TotalField && i < totalField; i++, j++) {
-                    blockInit.AddFied(_lstFieldInfo[i]);
+                    blockInit.AddField(_lstFieldInfo[i]);
                 }
                 lstFieldBlock.Add(blockInit);
                 blockInit.rectTransform.SetParent(scrollRectContentFarm, false);
@@ -271,11 +270,11 @@ namespace Farm {
                 _lstFieldInfo.Add(fi1);
                 var fb = lstFieldBlock[lstFieldBlock.Count - 1];
                 if (fb.fields.Count < TotalField) {
-                    fb.AddFied(fi1);
+                    fb.AddField(fi1);
                 } else {
                     fb = CreateFieldBlock();
                     fb.InitMe(this);
-                    fb.AddFied(fi1);
+                    fb.AddField(fi1);
                     fb.rectTransform.SetParent(scrollRectContentFarm, false);
                     lstFieldBlock.Add(fb);
                 }
@@ -353,7 +352,7 @@ namespace Farm {
                 if (_lstFieldInfo[i].fieldId == fi.fieldId) {
                     _lstFieldInfo[i] = fi;
                     for (int j = 0; j < lstFieldBlock.Count; j++) {
-                        if (lstFieldBlock[j].ContaintField(fi)) {
+                        if (lstFieldBlock[j].ContainsField(fi)) {
                             field = lstFieldBlock[j].UpdateField(fi);
                             break;
                         }

@@ -76,10 +76,9 @@ namespace Farm {
             if(bd == null) {
                 bd = new BundleData();
             }
-            var go = bd.GetPrefabShopSeedItem();
-            var goBundle = Instantiate(go);
-            var bundle = goBundle.GetComponent<ShopSeedItem>();
-            return bundle;
+            var prefab = bd.GetPrefabShopSeedItem();
+            var goShopSeedItem = Instantiate(prefab);
+            return goShopSeedItem.GetComponent<ShopSeedItem>();
         }
 
         public void InitShopItem(List<ShopSeedItemData> lstData) {

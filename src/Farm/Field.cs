@@ -120,11 +120,10 @@ namespace Farm
 
         private void OnLoadSeedComplete(GameObject bundle)
         {
-            var gameObject = bundle;
             // The old tree goes first, so a phase change replaces the model instead of stacking a
             // second one.
             RemoveTree();
-            _rtTree = Instantiate(gameObject).GetComponent<RectTransform>();
+            _rtTree = Instantiate(bundle).GetComponent<RectTransform>();
             _rtTree.SetParent(seedPos, false);
         }
 

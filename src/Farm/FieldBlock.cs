@@ -28,7 +28,7 @@ namespace Farm
         }
 
         /// <summary>
-        /// Must run before AddFied or UpdateField, since it creates the fields list they use.
+        /// Must run before AddField or UpdateField, since it creates the fields list they use.
         /// </summary>
         public void InitMe(FarmManager farmManager)
         {
@@ -37,7 +37,7 @@ namespace Farm
             planSeedManager.InitMe(farmManager);
         }
 
-        public void AddFied(FieldData fi)
+        public void AddField(FieldData fi)
         {
             var field = CreateField();
             field.InitMe(fi);
@@ -61,10 +61,9 @@ namespace Farm
             {
                 FarmManager.prefField = _bd.GetPrefabField();
             }
-            var gameObject = Instantiate(FarmManager.prefField);
+            var goField = Instantiate(FarmManager.prefField);
 
-            Field field = gameObject.GetComponent<Field>();
-            return field;
+            return goField.GetComponent<Field>();
         }
 
         /// <summary>
@@ -96,7 +95,7 @@ namespace Farm
             fields[fields.Count - 1].InitMe(fi);
         }
 
-        public bool ContaintField(FieldData fi)
+        public bool ContainsField(FieldData fi)
         {
             for (int i = 0; i < fields.Count; ++i)
             {

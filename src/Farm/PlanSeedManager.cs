@@ -13,7 +13,7 @@ namespace Farm
 
         private FarmManager farmManager;
         public bool isShow;
-        private GameObject _prefTree;
+        private GameObject _prefChooseSeed;
 
         private float blockWidth = 180;
 
@@ -25,11 +25,11 @@ namespace Farm
 
         private ChooseSeed CreateChooseSeed()
         {
-            if (_prefTree == null)
+            if (_prefChooseSeed == null)
             {
-                _prefTree = bd.GetPrefabFieldChooseSeed();
+                _prefChooseSeed = bd.GetPrefabFieldChooseSeed();
             }
-            return Instantiate(_prefTree).GetComponent<ChooseSeed>();
+            return Instantiate(_prefChooseSeed).GetComponent<ChooseSeed>();
         }
 
         /// <summary>
