@@ -65,9 +65,8 @@ public class PetBonusManager : MonoBehaviour
         if (prefPetBonusItem == null) { prefPetBonusItem = bd.GetPrefabPetBonusItem(); }
 
         var go = Instantiate(prefPetBonusItem);
-        PetBonusItem petBonusItem = go.GetComponent<PetBonusItem>();
 
-        return petBonusItem;
+        return go.GetComponent<PetBonusItem>();
     }
 
     public void InitBonusItem(List<PetRewardInfo> lstData)

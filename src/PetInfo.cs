@@ -83,13 +83,13 @@ public class PetInfo
 		lstPetBonusInfo = new List<PetRewardInfo>();
 		level = Utils.Get<int>(data, "level");
 
-		List<object> itemsIn = Utils.Get<List<object>>(data, "items");
-		for(int i = 0; i < itemsIn.Count; i++)
+		List<object> items = Utils.Get<List<object>>(data, "items");
+		for(int i = 0; i < items.Count; i++)
 		{
-			Dictionary<string, object> item_i = itemsIn[i] as Dictionary<string, object>;
-			PetRewardInfo tempItem = new PetRewardInfo();
-			tempItem.ParseData(item_i);
-			lstPetBonusInfo.Add(tempItem);
+			Dictionary<string, object> item = items[i] as Dictionary<string, object>;
+			PetRewardInfo bonusInfo = new PetRewardInfo();
+			bonusInfo.ParseData(item);
+			lstPetBonusInfo.Add(bonusInfo);
 		}
 	}
 

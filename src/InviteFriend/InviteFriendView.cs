@@ -290,13 +290,13 @@ namespace InviteFriend
             var parsedResult = FBWrapper.Instance.DeserializeFBResult(result);
             var friends = (List<object>)parsedResult["data"];
 
-            string[] arr = strInviteTokenSending.Split(',');
-            for (int i = 0; i < arr.Length; i++)
+            string[] invitedIds = strInviteTokenSending.Split(',');
+            for (int i = 0; i < invitedIds.Length; i++)
             {
                 for (int j = 0; j < friends.Count; j++)
                 {
                     var fr = (Dictionary<string, object>)friends[j];
-                    if (fr["id"].ToString() == arr[i])
+                    if (fr["id"].ToString() == invitedIds[i])
                     {
                         friends.RemoveAt(j);
                         break;
@@ -505,8 +505,8 @@ namespace InviteFriend
                 {
                     _isShowInviteSuccessMessage = true;
                     // Parsing falls back to -1. Only 1 shows the server's "msg" text.
-                    int hiafr_ = welralia.gcString.ToInt(val["hiafr"].ToString(), -1);
-                    if (hiafr_ == 1)
+                    int hadAlreadyInvitedAllFriend = welralia.gcString.ToInt(val["hiafr"].ToString(), -1);
+                    if (hadAlreadyInvitedAllFriend == 1)
                     { // hadAlreadyInvitedAllFriend
                         _isSelectAll = true;
                         _strMessWebReturnAllFacebookFriendWasSend = Utils.Get<string>(val, "msg", true);
@@ -549,9 +549,9 @@ namespace InviteFriend
         /// </summary>
         private void DisplaySelectedFriendInfo()
         {
-            var totalSelected = GetInvitedFriendCount();
+            var totalInvited = GetInvitedFriendCount();
             txtTotalSelected.SetTokens(new string[] { _totalSelected.ToString() });
-            var totalFriend = _totalInvitableFriends + totalSelected;
+            var totalFriend = _totalInvitableFriends + totalInvited;
             // With no friends at all the bar is shown full, which also avoids dividing by zero.
             if (totalFriend == 0)
             {
@@ -560,8 +560,8 @@ namespace InviteFriend
             }
             else
             {
-                txtTotalFriend.SetTokens(new string[] { totalSelected.ToString(), totalFriend.ToString() });
-                imgTotalSelected.fillAmount = totalSelected*1.0f/totalFriend;
+                txtTotalFriend.SetTokens(new string[] { totalInvited.ToString(), totalFriend.ToString() });
+                imgTotalSelected.fillAmount = totalInvited*1.0f/totalFriend;
             }
         }
 
@@ -712,8 +712,7 @@ namespace InviteFriend
         #region Local Storing
         private string GetInvitableFriendData()
         {
-            string result = PlayerPrefs.GetString(GetPlayerPrefKey("_InvitableFriend__"), string.Empty);
-            return result;
+            return PlayerPrefs.GetString(GetPlayerPrefKey("_InvitableFriend__"), string.Empty);
         }
         private void StoreInvitableFriendData(string jsonData)
         {

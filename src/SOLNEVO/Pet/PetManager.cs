@@ -216,10 +216,9 @@ namespace SOLNEVO.Pet
 				prefPetAvatar = bd.GetPrefabPetAvatar ();
 			}
 
-			var go = GameObject.Instantiate (prefPetAvatar) as GameObject;
-			var petAva = go.GetComponent<PetAvatar> ();
+			var go = GameObject.Instantiate (prefPetAvatar);
 
-			return petAva;
+			return go.GetComponent<PetAvatar> ();
 		}
 
 		void DisplayDataToUI ()
@@ -465,7 +464,7 @@ namespace SOLNEVO.Pet
 				prefFxExpPlusPet = bd.GetPrefabPlusExpPet ();
 			}
 
-			var go = GameObject.Instantiate (prefFxExpPlusPet) as GameObject;
+			var go = GameObject.Instantiate (prefFxExpPlusPet);
 			go.transform.SetParent (transform);
 
 			// The effect is parented to the UI, so the minion's world position is converted to
@@ -483,7 +482,7 @@ namespace SOLNEVO.Pet
 			if (prefFxFeedPet == null) {
 				prefFxFeedPet = bd.GetPrefabFxFeedPet ();
 			}
-			var go = GameObject.Instantiate (prefFxFeedPet) as GameObject;
+			var go = GameObject.Instantiate (prefFxFeedPet);
 
 
 			go.transform.SetParent (islandView.goMinionContainer.transform, false);
@@ -495,7 +494,7 @@ namespace SOLNEVO.Pet
 			if (prefFxBreakEgg == null) {
 				prefFxBreakEgg = bd.GetPrefabFxBreakEgg ();
 			}
-			var go = GameObject.Instantiate (prefFxBreakEgg) as GameObject;
+			var go = GameObject.Instantiate (prefFxBreakEgg);
 			go.transform.SetParent (islandView.goLandMinion.transform, false);
 			Destroy (go, 3);
 		}
@@ -508,7 +507,7 @@ namespace SOLNEVO.Pet
 			// Runs before ParsePetDetail, so level is still the old value. Level 2 plays icon
 			// index 2, the icon that the new level 3 lights.
 			listIconLevelPet [currentPetAvatar.petInfo.level].GetComponent<Animation> ().Play ();
-			var go = GameObject.Instantiate (prefFxPetLevelUp) as GameObject;
+			var go = GameObject.Instantiate (prefFxPetLevelUp);
 			go.transform.SetParent (islandView.goLandMinion.transform, false);
 		}
 
@@ -525,7 +524,7 @@ namespace SOLNEVO.Pet
 			}
 
 
-			goPetBonusManager = GameObject.Instantiate (prefPetBonusManager) as GameObject;
+			goPetBonusManager = GameObject.Instantiate (prefPetBonusManager);
 			var pbm = goPetBonusManager.GetComponent<PetBonusManager> ();
 
 			pbm.InitBonusItem (currentPetAvatar.petInfo.lstPetBonusInfo);
