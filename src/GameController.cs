@@ -714,7 +714,7 @@ public class GameController
             }
             case "JoinBossEvent":
             {
-                GameModel.Api.hunterBossEventInfo.ParseDataJohnBoss(data);
+                GameModel.Api.hunterBossEventInfo.ParseDataJoinBoss(data);
                 break;
             }
             case "ShootBoss":

@@ -33,7 +33,7 @@ public class HunterBossEventInfo
     /// <summary>
     /// JoinBossEvent reply: the boss, plus the costs, my damage and rank and the target delays.
     /// </summary>
-    public void ParseDataJohnBoss(Dictionary<string, object> data)
+    public void ParseDataJoinBoss(Dictionary<string, object> data)
     {
         ParseData(data);
         CostForShoot = Utils.Get<long>(data, "CostForShoot");
