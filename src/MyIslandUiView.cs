@@ -56,14 +56,14 @@ public class MyIslandUiView : MonoBehaviour
         {
             return;
         }
-        int p = GameModel.Api.Me.BaseData.LevelTree - 1; 
-        if (!GameModel.Api.Me.IsEnoughGold(GameModel.Api.GetPriceItem(ItemType.Tree, p)))
+        int level = GameModel.Api.Me.BaseData.LevelTree - 1; 
+        if (!GameModel.Api.Me.IsEnoughGold(GameModel.Api.GetPriceItem(ItemType.Tree, level)))
         {
-            GameModel.Api.GoldTemp = GameModel.Api.Me.GetGoldEnoughBuyItem(GameModel.Api.GetPriceItem(ItemType.Tree, p));
+            GameModel.Api.GoldTemp = GameModel.Api.Me.GetGoldEnoughBuyItem(GameModel.Api.GetPriceItem(ItemType.Tree, level));
             GameController.Api.ShowMessageBox(MessageBoxType.CashGold);
             return;
         }
-        GameService.Api.RequestBuildIsland(3, OnFixComplete);
+        GameService.Api.RequestBuildIsland((int)ItemType.Tree, OnFixComplete);
     }
     /// <summary>
     /// Same flow as the tree repair. Each item sends its own code to RequestBuildIsland.
@@ -74,14 +74,14 @@ public class MyIslandUiView : MonoBehaviour
         {
             return;
         }
-        int p = GameModel.Api.Me.BaseData.LevelHouse - 1; 
-        if (!GameModel.Api.Me.IsEnoughGold(GameModel.Api.GetPriceItem(ItemType.House, p)))
+        int level = GameModel.Api.Me.BaseData.LevelHouse - 1; 
+        if (!GameModel.Api.Me.IsEnoughGold(GameModel.Api.GetPriceItem(ItemType.House, level)))
         {
-            GameModel.Api.GoldTemp = GameModel.Api.Me.GetGoldEnoughBuyItem(GameModel.Api.GetPriceItem(ItemType.House, p));
+            GameModel.Api.GoldTemp = GameModel.Api.Me.GetGoldEnoughBuyItem(GameModel.Api.GetPriceItem(ItemType.House, level));
             GameController.Api.ShowMessageBox(MessageBoxType.CashGold);
             return;
         }
-        GameService.Api.RequestBuildIsland(1, OnFixComplete);
+        GameService.Api.RequestBuildIsland((int)ItemType.House, OnFixComplete);
     }
     public void OnFixPetClick()
     {
@@ -89,14 +89,14 @@ public class MyIslandUiView : MonoBehaviour
         {
             return;
         }
-        int p = GameModel.Api.Me.BaseData.LevelPet - 1; 
-        if (!GameModel.Api.Me.IsEnoughGold(GameModel.Api.GetPriceItem(ItemType.Pet, p)))
+        int level = GameModel.Api.Me.BaseData.LevelPet - 1; 
+        if (!GameModel.Api.Me.IsEnoughGold(GameModel.Api.GetPriceItem(ItemType.Pet, level)))
         {
-            GameModel.Api.GoldTemp = GameModel.Api.Me.GetGoldEnoughBuyItem(GameModel.Api.GetPriceItem(ItemType.Pet, p));
+            GameModel.Api.GoldTemp = GameModel.Api.Me.GetGoldEnoughBuyItem(GameModel.Api.GetPriceItem(ItemType.Pet, level));
             GameController.Api.ShowMessageBox(MessageBoxType.CashGold);
             return;
         }
-        GameService.Api.RequestBuildIsland(4, OnFixComplete);
+        GameService.Api.RequestBuildIsland((int)ItemType.Pet, OnFixComplete);
     }
     public void OnFixShipClick()
     {
@@ -104,14 +104,14 @@ public class MyIslandUiView : MonoBehaviour
         {
             return;
         }
-        int p = GameModel.Api.Me.BaseData.LevelShip - 1; 
-        if (!GameModel.Api.Me.IsEnoughGold(GameModel.Api.GetPriceItem(ItemType.Ship, p)))
+        int level = GameModel.Api.Me.BaseData.LevelShip - 1; 
+        if (!GameModel.Api.Me.IsEnoughGold(GameModel.Api.GetPriceItem(ItemType.Ship, level)))
         {
-            GameModel.Api.GoldTemp = GameModel.Api.Me.GetGoldEnoughBuyItem(GameModel.Api.GetPriceItem(ItemType.Ship, p));
+            GameModel.Api.GoldTemp = GameModel.Api.Me.GetGoldEnoughBuyItem(GameModel.Api.GetPriceItem(ItemType.Ship, level));
             GameController.Api.ShowMessageBox(MessageBoxType.CashGold);
             return;
         }
-        GameService.Api.RequestBuildIsland(2, OnFixComplete);
+        GameService.Api.RequestBuildIsland((int)ItemType.Ship, OnFixComplete);
     }
     public void OnFixIconClick()
     {
@@ -119,14 +119,14 @@ public class MyIslandUiView : MonoBehaviour
         {
             return;
         }
-        int p = GameModel.Api.Me.BaseData.LevelIcon - 1; 
-        if (!GameModel.Api.Me.IsEnoughGold(GameModel.Api.GetPriceItem(ItemType.Icon, p)))
+        int level = GameModel.Api.Me.BaseData.LevelIcon - 1; 
+        if (!GameModel.Api.Me.IsEnoughGold(GameModel.Api.GetPriceItem(ItemType.Icon, level)))
         {
-            GameModel.Api.GoldTemp = GameModel.Api.Me.GetGoldEnoughBuyItem(GameModel.Api.GetPriceItem(ItemType.Icon, p));
+            GameModel.Api.GoldTemp = GameModel.Api.Me.GetGoldEnoughBuyItem(GameModel.Api.GetPriceItem(ItemType.Icon, level));
             GameController.Api.ShowMessageBox(MessageBoxType.CashGold);
             return;
         }
-        GameService.Api.RequestBuildIsland(5, OnFixComplete);
+        GameService.Api.RequestBuildIsland((int)ItemType.Icon, OnFixComplete);
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ public class ShieldControler : MonoBehaviour
 
 	private SanBossController _sanBossController;
 	private float _distance;
-    private GameObject _objPrefabDailyRewardItem;
+    private GameObject _objPrefabBrokenShield;
 
 	private void Update() {
         if (this._distance > 0)
@@ -39,7 +39,7 @@ public class ShieldControler : MonoBehaviour
 		LeanTween.moveLocalX (TransformsShield [1].gameObject, -1.64f, 1f).setEase(LeanTweenType.easeInOutBack).setOnComplete(this.ShieldExitComplete);
 
 		BundleData bundleData = new BundleData();
-        this._objPrefabDailyRewardItem = bundleData.GetPrefabEffectBrokenShield();
+        this._objPrefabBrokenShield = bundleData.GetPrefabEffectBrokenShield();
 	}
 
 	public void ShieldExitComplete()
@@ -60,9 +60,9 @@ public class ShieldControler : MonoBehaviour
         // Taps count only while the shield is up, no popup is open and the game is ready.
         if (!this._isFinishShield && !this._sanBossController.IsPopupOpen && GameController.Api.IsReady) {
 
-            GameObject gbRewardSelf = Instantiate(this._objPrefabDailyRewardItem);
-            gbRewardSelf.transform.SetParent(this.transform, false);
-            ShieldBrokenView broken = gbRewardSelf.GetComponent<ShieldBrokenView>();
+            GameObject brokenShieldObj = Instantiate(this._objPrefabBrokenShield);
+            brokenShieldObj.transform.SetParent(this.transform, false);
+            ShieldBrokenView broken = brokenShieldObj.GetComponent<ShieldBrokenView>();
             broken.Play();
             // Each tap pushes the halves 0.15 further apart.
             this._distance += 0.15f;
