@@ -98,11 +98,11 @@ public class AttackIslandUiView : MonoBehaviour
 	/// Removes the previous pet first, so chained attacks never leave more than one pet under
 	/// HolderGun.
 	/// </summary>
-	void OnLoadPetComplete(GameObject prefTree)
+	void OnLoadPetComplete(GameObject petPrefab)
 	{
 		RemovePetDetail();
 		
-		_goPetDetail = (GameObject)Instantiate (prefTree);
+		_goPetDetail = Instantiate (petPrefab);
 		_goPetDetail.name = "PetOnAttackIslandUiView";
 
 		// The pet prefab must have a child named "bone_bullet" plus AttackAnim and Animator
@@ -112,8 +112,8 @@ public class AttackIslandUiView : MonoBehaviour
 		
 		Transform trans = _goPetDetail.GetComponent<Transform> ();
 
-		AttackAnim wAttackAnim = _goPetDetail.GetComponent<AttackAnim> ();
-		wAttackAnim.AttackUi = this;
+		AttackAnim attackAnim = _goPetDetail.GetComponent<AttackAnim> ();
+		attackAnim.AttackUi = this;
 
 		// Parent first, then reset the local transform, so the pet sits exactly at HolderGun
 		// whatever offset the prefab stores.
@@ -281,7 +281,7 @@ public class AttackIslandUiView : MonoBehaviour
 		
 		string[] assetNames = bundle.GetAllAssetNames ();
 				
-		Material mat = bundle.LoadAsset<Material>(assetNames[0]) as Material;
+		Material mat = bundle.LoadAsset<Material>(assetNames[0]);
 		
 		RenderSettings.skybox = mat;
 	}
@@ -742,7 +742,7 @@ public class AttackIslandUiView : MonoBehaviour
 		case AttackStatus.Shield:
 
 			
-			GameObject shieldEffect = (GameObject)Instantiate(Resources.Load<GameObject>("Effect/Defend"));
+			GameObject shieldEffect = Instantiate(Resources.Load<GameObject>("Effect/Defend"));
 			
 			shieldEffect.transform.position = AttackIsland.transform.position;
 			
@@ -752,7 +752,7 @@ public class AttackIslandUiView : MonoBehaviour
 		case AttackStatus.Flect:
 			
 			
-			GameObject flectEffect = (GameObject)Instantiate(Resources.Load<GameObject>("Effect/Flect"));
+			GameObject flectEffect = Instantiate(Resources.Load<GameObject>("Effect/Flect"));
 			
 			flectEffect.transform.position = AttackIsland.transform.position;
 

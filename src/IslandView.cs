@@ -73,7 +73,7 @@ public class IslandView : MonoBehaviour
 	/// this one. The pet model flag is cleared here too, so completion always waits for LoadPet at
 	/// the end.
 	/// </summary>
-	public void Init(BasePlayerData data, IslandType islanType)
+	public void Init(BasePlayerData data, IslandType islandType)
     {
         _isHouseLoadingComplete = false;
         _isTreeLoadingComplete = false;
@@ -123,9 +123,9 @@ public class IslandView : MonoBehaviour
 
         // fix land
         Material materialUp = null, materialDown = null;
-        // If islanType matches no case, both materials stay null. The land flags are then never
+        // If islandType matches no case, both materials stay null. The land flags are then never
         // set, and LoadingIslandComplete does not fire for this Init.
-        switch (islanType)
+        switch (islandType)
         {
             case IslandType.Me:
                 materialUp = Resources.Load<Material>("Material/land_up_myisland");
@@ -329,14 +329,14 @@ public class IslandView : MonoBehaviour
             CheckLoadIslandComplete();
             return;
         }
-        GameObject _tree = Instantiate(objPrefab);
-        if (_tree != null)
+        GameObject tree = Instantiate(objPrefab);
+        if (tree != null)
         {
-            _treeObj = _tree;
-            _tree.transform.SetParent(HolderItem);
-            _tree.transform.localScale = Vector3.one;
-            _tree.transform.localPosition = Vector3.zero;
-            _tree.transform.localEulerAngles = Vector3.zero;
+            _treeObj = tree;
+            tree.transform.SetParent(HolderItem);
+            tree.transform.localScale = Vector3.one;
+            tree.transform.localPosition = Vector3.zero;
+            tree.transform.localEulerAngles = Vector3.zero;
             if (_isTreeBroken)
             {
                 InitSmoke(_treeObj.transform.Find(ChildName));
@@ -379,14 +379,14 @@ public class IslandView : MonoBehaviour
             CheckLoadIslandComplete();
             return;
         }
-        GameObject _icon = Instantiate(objPrefab);
-        if (_icon != null)
+        GameObject icon = Instantiate(objPrefab);
+        if (icon != null)
         {
-            _iconObj = _icon;
-            _icon.transform.SetParent(HolderItem);
-            _icon.transform.localScale = Vector3.one;
-            _icon.transform.localPosition = Vector3.zero;
-            _icon.transform.localEulerAngles = Vector3.zero;
+            _iconObj = icon;
+            icon.transform.SetParent(HolderItem);
+            icon.transform.localScale = Vector3.one;
+            icon.transform.localPosition = Vector3.zero;
+            icon.transform.localEulerAngles = Vector3.zero;
             if (_isIconBroken)
             {
                 InitSmoke(_iconObj.transform.Find(ChildName));
@@ -468,7 +468,7 @@ public class IslandView : MonoBehaviour
         AssetBundleLoader.Api.StartLoadModelMinion(pi.petAsset, OnLoadPetComplete);
     }
 
-	private void OnLoadPetComplete(GameObject prefTree)
+	private void OnLoadPetComplete(GameObject petPrefab)
 	{
 		if (!IsCreateIsland || goLandMinion == null)
 		{
@@ -478,9 +478,9 @@ public class IslandView : MonoBehaviour
 		}
 
 		// A null prefab still reports the pet model as loaded, so the island's load finishes.
-		if (prefTree == null)
+		if (petPrefab == null)
 		{
-			Debug.LogError("prefTree = null => prefabName: " + CurrentPetInfo.petAsset);
+			Debug.LogError("petPrefab = null => prefabName: " + CurrentPetInfo.petAsset);
 			_isPetModelLoadingComplete = true;
 			CheckLoadIslandComplete();
 		}
@@ -489,7 +489,7 @@ public class IslandView : MonoBehaviour
             // Destroy takes effect at the end of the frame, so the old and new models coexist for
             // that frame.
             RemovePetDetail();
-            _goPetDetail = Instantiate(prefTree) as GameObject;
+            _goPetDetail = Instantiate(petPrefab);
             _goPetDetail.name = "Minion_" + CurrentPetInfo.petAsset;
             Transform objTrans = _goPetDetail.GetComponent<Transform>();
             objTrans.SetParent(goLandMinion.transform);
@@ -674,8 +674,7 @@ public class IslandView : MonoBehaviour
     public Vector2 GetPosUi(ItemType type)
     {
         Vector3 worldPosition = GetPosTarget(type);
-        Vector2 uiPostion = Camera.main.WorldToScreenPoint(worldPosition);
-        return uiPostion;
+        return Camera.main.WorldToScreenPoint(worldPosition);
     }
 
     void InitStar()
