@@ -37,7 +37,7 @@ public class GachaControler : MonoBehaviour
     public Image ImageBgSpeed;
     int _tweenId;
     int _returnValue;
-    int _lastestDegree;
+    int _lastSegment;
     bool _isWaiting;
     bool _isGachaVip;
     bool _isGachaSpin;
@@ -322,7 +322,7 @@ public class GachaControler : MonoBehaviour
         GameObject prefabItemsHistotyReward = bundleData.GetPrefabItemHistoryGacha();
         // Looked up by name, so the board created in OpenHistoryReward must already be in the
         // scene.
-        Transform r = GameObject.Find("ContentHistoryRewardGacha").transform;
+        Transform historyContent = GameObject.Find("ContentHistoryRewardGacha").transform;
         for (int i = 0; i < hisoryRewards.Count; i++)
         {
             Dictionary<string, object> oHistoryReward = hisoryRewards[i] as Dictionary<string, object>;
@@ -331,7 +331,7 @@ public class GachaControler : MonoBehaviour
             string desc = Utils.Get<string>(oHistoryReward, "desc", true);
             GameObject gameObjectItem = Instantiate(prefabItemsHistotyReward);
             RectTransform itemHistory = gameObjectItem.GetComponent<RectTransform>();
-            itemHistory.SetParent(r, false);
+            itemHistory.SetParent(historyContent, false);
             // Entries are numbered from 1 in server order.
             gameObjectItem.GetComponent<HistoryRewardItemGachaView>().SetData(i + 1, name, desc, assetNamePrefix);
         }
@@ -416,9 +416,9 @@ public class GachaControler : MonoBehaviour
         // 1. The tick sound plays only when the segment changes.
         int index = (int)(val + 18f) / 36;
 
-        if (_lastestDegree != index)
+        if (_lastSegment != index)
         {
-            _lastestDegree = index;
+            _lastSegment = index;
 
             SoundFxController.Api.PlayCircleRotate();
         }

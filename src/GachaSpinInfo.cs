@@ -19,10 +19,10 @@ public class GachaSpinInfo : MonoBehaviour
     public void CloseGachaSpinInfo()
     {
         // Slides three screen heights up, then destroys itself.
-        LeanTween.moveLocalY(gameObject, Screen.height * 3, 0.2f).setOnComplete(CloseHistoryRewardComplete);
+        LeanTween.moveLocalY(gameObject, Screen.height * 3, 0.2f).setOnComplete(CloseGachaSpinInfoComplete);
     }
 
-    void CloseHistoryRewardComplete()
+    void CloseGachaSpinInfoComplete()
     {
         Destroy(gameObject);
     }

@@ -193,10 +193,10 @@ public class SpinUiView : MonoBehaviour
             ShowHint();
             return;
         }
-        SpecialItemInfo XItem = GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Shield);
-        if (XItem.RemainUse < 1)
+        SpecialItemInfo ShieldItem = GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Shield);
+        if (ShieldItem.RemainUse < 1)
         {
-            GameController.Api.ShowMessageBox(XItem.MessageError);
+            GameController.Api.ShowMessageBox(ShieldItem.MessageError);
             return;
         }
         Reset();
@@ -226,10 +226,10 @@ public class SpinUiView : MonoBehaviour
             ShowHint();
             return;
         }
-        SpecialItemInfo XItem = GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Attack);
-        if (XItem.RemainUse < 1)
+        SpecialItemInfo GunItem = GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Attack);
+        if (GunItem.RemainUse < 1)
         {
-            GameController.Api.ShowMessageBox(XItem.MessageError);
+            GameController.Api.ShowMessageBox(GunItem.MessageError);
             return;
         }
         Reset();
@@ -257,10 +257,10 @@ public class SpinUiView : MonoBehaviour
             ShowHint();
             return;
         }
-        SpecialItemInfo XItem = GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Steal);
-        if (XItem.RemainUse < 1)
+        SpecialItemInfo StealItem = GameModel.Api.Me.GetSpecialItemByType(SpecialItemType.Steal);
+        if (StealItem.RemainUse < 1)
         {
-            GameController.Api.ShowMessageBox(XItem.MessageError);
+            GameController.Api.ShowMessageBox(StealItem.MessageError);
             return;
         }
         Reset();

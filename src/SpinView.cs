@@ -40,7 +40,7 @@ public class SpinView : MonoBehaviour
     /// <summary>
     /// Index of the last 36-degree slot passed; the tick sound plays once per change.
     /// </summary>
-    private int lastestDegree;
+    private int lastSlot;
     /// <summary>
     /// Seconds added to the stopping tween for each slot index of the result.
     /// </summary>
@@ -305,10 +305,10 @@ public class SpinView : MonoBehaviour
     {
         // The cast binds before the division, so this is integer slot rounding. For example, 50
         // gives 68/36 = 1 and 54 gives 72/36 = 2, so a tick sounds at 18, 54, 90 and so on.
-        int degree = (int)(val + 18) / 36;
-        if (lastestDegree != degree)
+        int slot = (int)(val + 18) / 36;
+        if (lastSlot != slot)
         {
-            lastestDegree = degree;
+            lastSlot = slot;
             SoundFxController.Api.PlayCircleRotate();
         }
         ImageBg.transform.localEulerAngles = new Vector3(0, 0, val);
@@ -325,8 +325,8 @@ public class SpinView : MonoBehaviour
         LeanTween.cancel(gameObject, _tweenId);
         // Result 3 gives 3*36 + 360 = 468 degrees, one extra turn ending on slot 3. With the
         // defaults this takes 0.2*3 + 1 = 1.6 seconds.
-        float rotateTime = (_returnValue*36) + (360*extendSpinRotate);
-        LeanTween.value(gameObject, UpdateRotateValue, 0, rotateTime, (stopTime*_returnValue) + extendSpinRotate).setEase(LeanTweenType.easeOutExpo).setOnComplete(RotateFinish);
+        float rotateAngle = (_returnValue*36) + (360*extendSpinRotate);
+        LeanTween.value(gameObject, UpdateRotateValue, 0, rotateAngle, (stopTime*_returnValue) + extendSpinRotate).setEase(LeanTweenType.easeOutExpo).setOnComplete(RotateFinish);
     }
 
     void RotateFinish()
@@ -338,7 +338,7 @@ public class SpinView : MonoBehaviour
             // otherwise.
             case SpinValue.Money100K:
                 GameObject go1 = Resources.Load<GameObject>("Effect/Money100K");
-                GameObject effectNeo1 = (GameObject)GameObject.Instantiate(go1);
+                GameObject effectNeo1 = GameObject.Instantiate(go1);
                 Transform effectTransform1 = effectNeo1.transform;
                 SoundFxController.Api.PlayRewardCoinFromSpinLvl5();
                 effectTransform1.SetParent(transform);
@@ -349,7 +349,7 @@ public class SpinView : MonoBehaviour
                 break;
             case SpinValue.Money1K:
                 GameObject go2 = Resources.Load<GameObject>("Effect/Money1K");
-                GameObject effectNeo2 = (GameObject)GameObject.Instantiate(go2);
+                GameObject effectNeo2 = GameObject.Instantiate(go2);
                 Transform effectTransform2 = effectNeo2.transform;
                 SoundFxController.Api.PlayRewardCoinFromSpinLvl1();
                 effectTransform2.SetParent(transform);
@@ -360,7 +360,7 @@ public class SpinView : MonoBehaviour
                 break;
             case SpinValue.Money25K:
                 GameObject go3 = Resources.Load<GameObject>("Effect/Money25K");
-                GameObject effectNeo3 = (GameObject)GameObject.Instantiate(go3);
+                GameObject effectNeo3 = GameObject.Instantiate(go3);
                 Transform effectTransform3 = effectNeo3.transform;
                 SoundFxController.Api.PlayRewardCoinFromSpinLvl4();
                 effectTransform3.SetParent(transform);
@@ -371,7 +371,7 @@ public class SpinView : MonoBehaviour
                 break;
             case SpinValue.Money5K:
                 GameObject go4 = Resources.Load<GameObject>("Effect/Money5K");
-                GameObject effectNeo4 = (GameObject)GameObject.Instantiate(go4);
+                GameObject effectNeo4 = GameObject.Instantiate(go4);
                 Transform effectTransform4 = effectNeo4.transform;
                 SoundFxController.Api.PlayRewardCoinFromSpinLvl2();
                 effectTransform4.SetParent(transform);
@@ -386,7 +386,7 @@ public class SpinView : MonoBehaviour
                 if (!GameConfig.IsHaveTicket || !ObjSpinHaveTicket.activeSelf)
                 {
                     GameObject go5 = Resources.Load<GameObject>("Effect/Money50K");
-                    GameObject effectNeo5 = (GameObject)GameObject.Instantiate(go5);
+                    GameObject effectNeo5 = GameObject.Instantiate(go5);
                     Transform effectTransform5 = effectNeo5.transform;
                     SoundFxController.Api.PlayRewardCoinFromSpinLvl5();
                     effectTransform5.SetParent(transform);
@@ -408,7 +408,7 @@ public class SpinView : MonoBehaviour
                 break;
             case SpinValue.Money10K:
                 GameObject go6 = Resources.Load<GameObject>("Effect/Money10K");
-                GameObject effectNeo6 = (GameObject)GameObject.Instantiate(go6);
+                GameObject effectNeo6 = GameObject.Instantiate(go6);
                 Transform effectTransform6 = effectNeo6.transform;
                 SoundFxController.Api.PlayRewardCoinFromSpinLvl3();
                 effectTransform6.SetParent(transform);
