@@ -48,8 +48,7 @@ public class HistoryRewardItemGachaView : MonoBehaviour
 
 
         ImageIcon.enabled = true;
-        Sprite assetBundle = bundle.LoadAsset<Sprite>(_rewardBundleName);
-        ImageIcon.sprite = assetBundle;
+        ImageIcon.sprite = bundle.LoadAsset<Sprite>(_rewardBundleName);
 
     }
 }

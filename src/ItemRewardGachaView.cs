@@ -39,10 +39,10 @@ public class ItemRewardGachaView : MonoBehaviour
     /// <summary>
     /// One colour drives both the icon and the label so they fade together.
     /// </summary>
-    public void OnUpdateAlpha(Color a)
+    public void OnUpdateAlpha(Color color)
     {
-        Icon.color = a;
-        LabelQuantity.color = a;
+        Icon.color = color;
+        LabelQuantity.color = color;
     }
 
     private void OnLoadFarmRewardComplete(AssetBundle bundle)
@@ -56,8 +56,7 @@ public class ItemRewardGachaView : MonoBehaviour
 
         Icon.enabled = true;
         LabelQuantity.enabled = true;
-        Sprite assetBundle = bundle.LoadAsset<Sprite>(_rewardBundleName);
-        Icon.sprite = assetBundle;
+        Icon.sprite = bundle.LoadAsset<Sprite>(_rewardBundleName);
 
     }
 }

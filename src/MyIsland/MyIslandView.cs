@@ -91,9 +91,9 @@ namespace MyIsland
                 return;
             }
 
-            var f = currentGold*goldInBottleHeight/GameModel.Api.Islands.maximumGoldCanProduce;
+            var goldY = currentGold*goldInBottleHeight/GameModel.Api.Islands.maximumGoldCanProduce;
 
-            rtGoldInBottle.localPosition = new Vector3(rtGoldInBottle.localPosition.x, f,
+            rtGoldInBottle.localPosition = new Vector3(rtGoldInBottle.localPosition.x, goldY,
                 rtGoldInBottle.localPosition.z);
         }
 
@@ -269,10 +269,10 @@ namespace MyIsland
                 {
                     continue;
                 }
-                var keyPair = lstAreaView[i].islandData.Id;
-                lstAreaView[i].UpdateIslandData(GameModel.Api.Islands.Data[keyPair]);
+                var islandId = lstAreaView[i].islandData.Id;
+                lstAreaView[i].UpdateIslandData(GameModel.Api.Islands.Data[islandId]);
                 //neu isReload thi van giu trang thai cu, neu isReload = false thi tu chuyen den island dang upgrade hoac to chuc new
-                if (!isReload && !GameModel.Api.Islands.Data[keyPair].isFullBuilding && GameModel.Api.Islands.Data[keyPair].isUnlocked)
+                if (!isReload && !GameModel.Api.Islands.Data[islandId].isFullBuilding && GameModel.Api.Islands.Data[islandId].isUnlocked)
                 {
                     // When several islands match, the last one in the list wins.
                     _scrollToArea = lstAreaView[i];
@@ -416,7 +416,7 @@ namespace MyIsland
         /// </summary>
         void CreateFlyingGold()
         {
-            GameObject go = Instantiate(goFlyingGold) as GameObject;
+            GameObject go = Instantiate(goFlyingGold);
             go.transform.SetParent(transform);
             go.transform.position = currentGoldProduceBar.transform.position;
             go.transform.localScale = new Vector3(1f, 1f, 1f);

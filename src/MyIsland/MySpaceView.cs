@@ -163,21 +163,21 @@ namespace MyIsland
         void ShowUpgradeContainer(bool isShow)
         {
             Color color; 
-            float delay;
+            float duration;
             if (isShow == true)
             {                
                 color = new Color(1,1,1,1);
-                delay = 0.5f;
+                duration = 0.5f;
             }
             else
             {
                 color = new Color(1, 1, 1, 0);
-                delay = 0.5f;
+                duration = 0.5f;
             }
 
             for (int i = 0; i < lstUpgradeContainerItem.Count; i++)
             {
-                LeanTween.color(lstUpgradeContainerItem[i], color, delay);
+                LeanTween.color(lstUpgradeContainerItem[i], color, duration);
                 
             }
         }
@@ -186,22 +186,22 @@ namespace MyIsland
         {
             yield return new WaitForSeconds(0.5f);
             Color color;
-            float delay;
+            float duration;
 
             if (isShow == true)
             {                
                 color = new Color(1, 1, 1, 1);
-                delay = 0.5f;
+                duration = 0.5f;
             }
             else
             {
                 color = new Color(1, 1, 1, 0);
-                delay = 0.5f;
+                duration = 0.5f;
             }
 
             for (int i = 0; i < lstUpgradeContainerItem.Count; i++)
             {
-                LeanTween.color(lstUpgradeContainerItem[i], color, delay);
+                LeanTween.color(lstUpgradeContainerItem[i], color, duration);
                 
             }
         }

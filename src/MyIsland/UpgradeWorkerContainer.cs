@@ -16,15 +16,15 @@ namespace MyIsland
         {
             _islandId = islandId;
             List<WorkerInfo> list = GameModel.Api.Islands.Data[islandId].workerList;
-            bool check = false;
+            bool hasBuyListener = false;
             for (int i = 0; i < list.Count; i++)
             {
                 WorkerLevel wl = workers[i];
                 wl.SetData(list[i]);
 
-                if (!list[i].isUpgraded && !check)
+                if (!list[i].isUpgraded && !hasBuyListener)
                 {
-                    check = true;
+                    hasBuyListener = true;
                     wl.btnWorker.onClick.RemoveAllListeners();
                     wl.btnWorker.onClick.AddListener(() => BuyWorker(wl));
                 }
