@@ -36,7 +36,7 @@ public class GachaControler : MonoBehaviour
     public Image ImageBgGacha;
     public Image ImageBgSpeed;
     int _tweenId;
-    int _returnValue;
+    int _resultSegment;
     int _lastSegment;
     bool _isWaiting;
     bool _isGachaVip;
@@ -191,7 +191,7 @@ public class GachaControler : MonoBehaviour
         ImageBgGacha.sprite = sprite;
     }
 
-    void OnLoadBundelGachaPumbComplete(GameObject bundle)
+    void OnLoadBundelGachaPumbComplete(GameObject prefab)
     {
         // Each model is created once and cached, then reused. Only one of the two stays active,
         // and _animatorGacha is rebound to it so the later "pumbkin_boom" trigger reaches the
@@ -200,7 +200,7 @@ public class GachaControler : MonoBehaviour
         {
             if (_objGachaPumb == null)
             {
-                _objGachaPumb = Instantiate(bundle);
+                _objGachaPumb = Instantiate(prefab);
                 _objGachaPumb.name = "Pumb";
                 _objGachaPumb.transform.SetParent(ContentGacha);
                 _objGachaPumb.transform.localPosition = new Vector3(0, 260f, 0);
@@ -222,7 +222,7 @@ public class GachaControler : MonoBehaviour
         {
             if (_objGachaPumbVip == null)
             {
-                _objGachaPumbVip = Instantiate(bundle);
+                _objGachaPumbVip = Instantiate(prefab);
                 _objGachaPumbVip.name = "PumbVip";
                 _objGachaPumbVip.transform.SetParent(ContentGacha);
                 _objGachaPumbVip.transform.localPosition = new Vector3(0, 260f, 0);
@@ -373,7 +373,7 @@ public class GachaControler : MonoBehaviour
         _tweenId = LeanTween.value(gameObject, UpdateRotateValue, 0, 360, RotateSpeed).setOnComplete(RotateBeginFinish).setLoopClamp().id;
         Dictionary<string, object> data = (Dictionary<string, object>)responseData[0];
 
-        _returnValue = Utils.Get<int>(data, "id", true);
+        _resultSegment = Utils.Get<int>(data, "id", true);
 
         _rewardId = string.Empty;
         _quantity = "1";
@@ -436,10 +436,10 @@ public class GachaControler : MonoBehaviour
         LeanTween.cancel(gameObject, _tweenId);
 
 
-        // Lands on segment _returnValue after one extra turn. For 3 that is 3*36 + 360 = 468°
+        // Lands on segment _resultSegment after one extra turn. For 3 that is 3*36 + 360 = 468°
         // (108° shown) over 0.2*3 + 1 = 1.6 s.
-        float toVal = _returnValue * 36 + 360f * randAmountRound;
-        LeanTween.value(gameObject, UpdateRotateValue, 0, toVal, StopTime * _returnValue + randAmountRound).setEase(LeanTweenType.easeOutExpo).setOnComplete(RotateFinish);
+        float toVal = _resultSegment * 36 + 360f * randAmountRound;
+        LeanTween.value(gameObject, UpdateRotateValue, 0, toVal, StopTime * _resultSegment + randAmountRound).setEase(LeanTweenType.easeOutExpo).setOnComplete(RotateFinish);
     }
 
     void RotateFinish()

@@ -237,8 +237,8 @@ public class IslandView : MonoBehaviour
         if (_data.GetLevel(ItemType.Icon) != 0 && data.GetStatus(ItemType.Icon) != ItemStatus.Destroy)
         {
             _isIconBroken = data.StatusIcon == ItemStatus.Broken;
-            string IconName = GetItemPrefab(NameIsland, ItemType.Icon, data.GetLevel(ItemType.Icon), data.GetStatus(ItemType.Icon));
-            AssetBundleLoader.Api.LoadObjectIsland(NameIsland, IconName, CreateIcon);
+            string iconName = GetItemPrefab(NameIsland, ItemType.Icon, data.GetLevel(ItemType.Icon), data.GetStatus(ItemType.Icon));
+            AssetBundleLoader.Api.LoadObjectIsland(NameIsland, iconName, CreateIcon);
         }
         else 
         {

@@ -49,7 +49,7 @@ public class SpinView : MonoBehaviour
     /// Seconds per full turn while waiting for the server.
     /// </summary>
     public float rotateSpeed = 0.15f;
-    private int _returnValue;
+    private int _resultSlot;
     private GameObject goSpinAnimation;
     private Animator spinAnimator;
 
@@ -275,7 +275,7 @@ public class SpinView : MonoBehaviour
     {
         // The slot index drives both the stopping angle (36 degrees per slot) and the SpinValue
         // switch.
-        _returnValue = (int)val[0];
+        _resultSlot = (int)val[0];
         _isWaiting = false;
         GameController.Api.IsReady = false;
         // Any exception from an OnSpinCompleted subscriber is swallowed, so the wheel still stops
@@ -325,14 +325,14 @@ public class SpinView : MonoBehaviour
         LeanTween.cancel(gameObject, _tweenId);
         // Result 3 gives 3*36 + 360 = 468 degrees, one extra turn ending on slot 3. With the
         // defaults this takes 0.2*3 + 1 = 1.6 seconds.
-        float rotateAngle = (_returnValue*36) + (360*extendSpinRotate);
-        LeanTween.value(gameObject, UpdateRotateValue, 0, rotateAngle, (stopTime*_returnValue) + extendSpinRotate).setEase(LeanTweenType.easeOutExpo).setOnComplete(RotateFinish);
+        float rotateAngle = (_resultSlot*36) + (360*extendSpinRotate);
+        LeanTween.value(gameObject, UpdateRotateValue, 0, rotateAngle, (stopTime*_resultSlot) + extendSpinRotate).setEase(LeanTweenType.easeOutExpo).setOnComplete(RotateFinish);
     }
 
     void RotateFinish()
     {
         goSpinAnimation.SetActive(false);
-        switch ((SpinValue)_returnValue)
+        switch ((SpinValue)_resultSlot)
         {
             // Coin rewards set IsReady before LoopSpining, because OnMouseDown rejects the press
             // otherwise.
@@ -461,7 +461,7 @@ public class SpinView : MonoBehaviour
     public void OnEffectConplete()
     {
         _isSpining = false;
-        switch ((SpinValue)_returnValue)
+        switch ((SpinValue)_resultSlot)
         {
             case SpinValue.Money50K:
                 EffectTicket.SetActive(false);
