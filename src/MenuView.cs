@@ -631,10 +631,10 @@ public class MenuView : MonoBehaviour
     {
         var bundleData = new BundleData();
         var popup = bundleData.GetPrefabInviteFriend();
-        var temp = (GameObject)Instantiate(popup);
-        temp.transform.SetParent(MCanvas);
-        temp.transform.localScale = new Vector3(1f, 1f, 1f);
-        RectTransform rectTransform = temp.GetComponent<RectTransform>();
+        var inviteFriend = Instantiate(popup);
+        inviteFriend.transform.SetParent(MCanvas);
+        inviteFriend.transform.localScale = new Vector3(1f, 1f, 1f);
+        RectTransform rectTransform = inviteFriend.GetComponent<RectTransform>();
         // Zero offsets are set first. The sizeDelta below then resizes the popup to 960 by 1600
         // relative to its anchors.
         rectTransform.offsetMax = new Vector2(0, 0);

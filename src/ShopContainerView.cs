@@ -190,7 +190,7 @@ public class ShopContainerView : MonoBehaviour {
         }
         else
         {
-            TogglesButton[2].isOn = true;
+            TogglesButton[(int)KindItemType.Gem].isOn = true;
             GameController.Api.ShowMessageBox(msg);
         }
     }
@@ -412,7 +412,7 @@ public class ShopContainerView : MonoBehaviour {
     {
         TogglesButton[1].gameObject.SetActive(GameModel.Api.Config.IsOpenBuyGold);
 
-        TogglesButton[2].gameObject.SetActive(!GameModel.Api.Config.IsCloseShop);
+        TogglesButton[(int)KindItemType.Gem].gameObject.SetActive(!GameModel.Api.Config.IsCloseShop);
     }
 
     public void OpenGemShop(ShopItemDataType shopItemDataType)
@@ -421,7 +421,7 @@ public class ShopContainerView : MonoBehaviour {
         {
             gemContainerView.gameObject.SetActive(true);
             txtTitle.SetLocalize("ID_MUA_GEM");
-            TogglesButton[2].isOn = true;
+            TogglesButton[(int)KindItemType.Gem].isOn = true;
             LoadOtherResource(rtGemContainerContent, shopItemDataType);
         }
         else

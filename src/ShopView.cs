@@ -156,19 +156,19 @@ public class ShopView : MonoBehaviour
             // previous row's position.
             var calculatePos = pos + ((i != 0 ? _itemPos[Mathf.Max(0, i - 1)] : 20) + 5);// shop items differ in height
 
-            var itemHome = ((GameObject)GameObject.Instantiate(prefabItem)).GetComponent<ItemShopView>();
+            var itemHome = GameObject.Instantiate(prefabItem).GetComponent<ItemShopView>();
             itemHome.Init(ItemType.House, i, GroupHouse, calculatePos, ItemOnclick);
 
-            var itemTree = ((GameObject)GameObject.Instantiate(prefabItem)).GetComponent<ItemShopView>();
+            var itemTree = GameObject.Instantiate(prefabItem).GetComponent<ItemShopView>();
             itemTree.Init(ItemType.Tree, i, GroupTree, calculatePos, ItemOnclick);
 
-            var itemPet = ((GameObject)GameObject.Instantiate(prefabItem)).GetComponent<ItemShopView>();
+            var itemPet = GameObject.Instantiate(prefabItem).GetComponent<ItemShopView>();
             itemPet.Init(ItemType.Pet, i, GroupPet, calculatePos, ItemOnclick);
 
-            var itemShip = ((GameObject)GameObject.Instantiate(prefabItem)).GetComponent<ItemShopView>();
+            var itemShip = GameObject.Instantiate(prefabItem).GetComponent<ItemShopView>();
             itemShip.Init(ItemType.Ship, i, GroupShip, calculatePos, ItemOnclick);
 
-            var itemIcon = ((GameObject)GameObject.Instantiate(prefabItem)).GetComponent<ItemShopView>();
+            var itemIcon = GameObject.Instantiate(prefabItem).GetComponent<ItemShopView>();
             itemIcon.Init(ItemType.Icon, i, GroupIcon, calculatePos, ItemOnclick);
 
             pos = calculatePos;
@@ -218,7 +218,7 @@ public class ShopView : MonoBehaviour
         // when the show tween completes.
         if (_isOpenShop) return;
         ContainGroup.SetActive(true);
-        LeanTween.value(gameObject, OnUpdatePos, MySelfTransform.anchoredPosition.y, 1400, TimeTween)
+        LeanTween.value(gameObject, OnUpdatePos, MySelfTransform.anchoredPosition.y, ShowPos, TimeTween)
             .setEase(LeanTweenType.easeOutBack)
             .setOnComplete(ShowComplete);
     }

@@ -38,7 +38,7 @@ public class SystemMessageBoxManager : MonoBehaviour {
             prefPetDailyRewardItem = bd.GetPrefabSystemMessageBoxItem();
         }
 
-        GameObject go = GameObject.Instantiate(prefPetDailyRewardItem) as GameObject;
+        GameObject go = GameObject.Instantiate(prefPetDailyRewardItem);
         var item = go.GetComponent<SystemMessageBoxItem>();
 
         return item;
