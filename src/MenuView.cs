@@ -240,12 +240,12 @@ public class MenuView : MonoBehaviour
                 break;
             case UiActionName.ShowVipInfo:
 
-                var glass = GameObject.FindGameObjectWithTag("2dui").transform;
-                var round = Instantiate(Resources.Load<Transform>("General/VipInfo"));
-                round.SetParent(glass);
-                round.localScale = Vector3.one;
+                var vipInfoParent = GameObject.FindGameObjectWithTag("2dui").transform;
+                var vipInfo = Instantiate(Resources.Load<Transform>("General/VipInfo"));
+                vipInfo.SetParent(vipInfoParent);
+                vipInfo.localScale = Vector3.one;
 
-                RectTransform rectTransform = round.GetComponent<RectTransform>();
+                RectTransform rectTransform = vipInfo.GetComponent<RectTransform>();
                 // With stretch anchors, a zero sizeDelta and position make the popup fill its
                 // parent.
                 rectTransform.sizeDelta = Vector2.zero;
@@ -254,15 +254,15 @@ public class MenuView : MonoBehaviour
                 break;
             case UiActionName.ShowFirstGift:
 
-                var glass1 = GameObject.FindGameObjectWithTag("2dui").transform;
-                var round1 = Instantiate(Resources.Load<Transform>("General/FirstGift"));
+                var firstGiftParent = GameObject.FindGameObjectWithTag("2dui").transform;
+                var firstGift = Instantiate(Resources.Load<Transform>("General/FirstGift"));
                 // Init runs on the popup before it is parented under the UI root.
-                round1.GetComponent<FirstGiftView>().Init();
+                firstGift.GetComponent<FirstGiftView>().Init();
 
-                round1.SetParent(glass1);
-                round1.localScale = Vector3.one;
+                firstGift.SetParent(firstGiftParent);
+                firstGift.localScale = Vector3.one;
 
-                RectTransform rectTransform2 = round1.GetComponent<RectTransform>();
+                RectTransform rectTransform2 = firstGift.GetComponent<RectTransform>();
                 rectTransform2.sizeDelta = Vector2.zero;
                 rectTransform2.anchoredPosition = Vector2.zero;
                 _menu.SetStatus(ViewStatus.Close);
@@ -391,7 +391,7 @@ public class MenuView : MonoBehaviour
             ObjRightMenu.SetActive(true);
             LeanTween.value(
                 gameObject, UpdateValue, RectMenu.anchoredPosition.x, 0, TimeTween).setEase(LeanTweenType.easeOutCirc).
-                setOnComplete(OShowComplete);
+                setOnComplete(OnShowComplete);
             _isCanMoveMenu = false;
         }
     }
@@ -410,7 +410,7 @@ public class MenuView : MonoBehaviour
         SettingObj.SetActive(false);
     }
 
-    private void OShowComplete()
+    private void OnShowComplete()
     {
         _isCanMoveMenu = true;
     }
@@ -494,10 +494,10 @@ public class MenuView : MonoBehaviour
         var listSkyBoxData = new List<SkyBoxData>();
         for (var i = 0; i < list.Count; i++)
         {
-            var d = list[i] as Dictionary<string, object>;
-            var isActive = Utils.Get<bool>(d, "isactive", true);
-            var id = Utils.Get<int>(d, "id", true);
-            var asset = Utils.Get<string>(d, "asset", true);
+            var skyBox = list[i] as Dictionary<string, object>;
+            var isActive = Utils.Get<bool>(skyBox, "isactive", true);
+            var id = Utils.Get<int>(skyBox, "id", true);
+            var asset = Utils.Get<string>(skyBox, "asset", true);
             listSkyBoxData.Add(new SkyBoxData {isActive = isActive, id = id, nameSkybox = asset});
         }
         ChooseSkyBoxBackground.CreateIconBackground(listSkyBoxData);
