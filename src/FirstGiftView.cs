@@ -30,22 +30,22 @@ public class FirstGiftView : MonoBehaviour
 	public void OnGetInfoomplete(object[] data)
 	{
 		var dict = data[0] as Dictionary<string, object>;
-		var vi = Utils.Get<Dictionary<string, object>>(dict, "vipid");
-		var sp = Utils.Get<Dictionary<string, object>>(dict, "spin");
-		var sh = Utils.Get<Dictionary<string, object>>(dict, "shield");
-		var go = Utils.Get<Dictionary<string, object>>(dict, "gold");
+		var vip = Utils.Get<Dictionary<string, object>>(dict, "vipid");
+		var spin = Utils.Get<Dictionary<string, object>>(dict, "spin");
+		var shield = Utils.Get<Dictionary<string, object>>(dict, "shield");
+		var gold = Utils.Get<Dictionary<string, object>>(dict, "gold");
 		// Only an isactive of 1 counts as claimable; any other value is treated as not yet earned.
 		_isActive = Utils.Get<int>(dict, "isactive") == 1;
 
-		VipTitle.text = Utils.Get<string>(vi, "name");
-		SpinTitle.text = Utils.Get<string>(sp, "name");
-		ShieldTitle.text = Utils.Get<string>(sh, "name");
-		GoldTitle.text = Utils.Get<string>(go, "name");
+		VipTitle.text = Utils.Get<string>(vip, "name");
+		SpinTitle.text = Utils.Get<string>(spin, "name");
+		ShieldTitle.text = Utils.Get<string>(shield, "name");
+		GoldTitle.text = Utils.Get<string>(gold, "name");
 
-		VipDes.text = Utils.Get<string>(vi, "desc");
-		SpinDes.text = Utils.Get<string>(sp, "desc");
-		ShieldDes.text = Utils.Get<string>(sh, "desc");
-		GoldDes.text = Utils.Get<string>(go, "desc");
+		VipDes.text = Utils.Get<string>(vip, "desc");
+		SpinDes.text = Utils.Get<string>(spin, "desc");
+		ShieldDes.text = Utils.Get<string>(shield, "desc");
+		GoldDes.text = Utils.Get<string>(gold, "desc");
 
 		// The close button shows only when the gift is not claimable.
 		CloseObj.SetActive(!_isActive);

@@ -60,13 +60,13 @@ public class MessageNotifyView : MonoBehaviour
     {
         TextNotify.text = sentence;
 
-        var wRString = LayoutUtility.GetPreferredWidth(TextNotify.rectTransform);
+        var textWidth = LayoutUtility.GetPreferredWidth(TextNotify.rectTransform);
 
-        _rectTranformTextNotify.sizeDelta = new Vector2(wRString, 100);
+        _rectTranformTextNotify.sizeDelta = new Vector2(textWidth, 100);
 
         // Starts at x = Screen.width and ends past -(Screen.width + text width). On a 1080 wide
         // screen with 600 wide text that is 2760 units, about 13.8 s.
-        var desX = Screen.width + wRString;
+        var desX = Screen.width + textWidth;
         TranformTextNotify.localPosition = new Vector3(Screen.width, TranformTextNotify.localPosition.y, 0);
         _isActiveNotify = true;
         desPos = -desX;

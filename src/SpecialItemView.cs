@@ -121,10 +121,10 @@ public class SpecialItemView : MonoBehaviour
     void InitTextDes()
     {
         var item = GameModel.Api.Me.GetSpecialItemByType(_data.Type);
-        var x1 = _data.Description;
-        var x2 = com.torlabex.LanguageManager.api.GetKey("ID_SO_LUONG_CO") + (item == null ? 0 : item.Quantity);
+        var description = _data.Description;
+        var ownedText = com.torlabex.LanguageManager.api.GetKey("ID_SO_LUONG_CO") + (item == null ? 0 : item.Quantity);
         // Combo items show no owned count. An item the player lacks counts as 0.
-        DesText.text = x1 + "\n" + (_data.Type != SpecialItemType.Combo ? x2 : string.Empty);
+        DesText.text = description + "\n" + (_data.Type != SpecialItemType.Combo ? ownedText : string.Empty);
     }
 
     void OnTimeStop()
