@@ -95,29 +95,29 @@ public class ItemShopView : MonoBehaviour
     public IEnumerator LoadIconThump()
     {
         string path = "i_";
-        string nameThump = GameModel.Api.Me.BaseData.CurrentIsland.BundleName;
-        int l = _level + 1;
+        string bundleName = GameModel.Api.Me.BaseData.CurrentIsland.BundleName;
+        int thumbLevel = _level + 1;
 
         switch (_type)
         {
             case ItemType.House:
-                path += "build_" + l;
+                path += "build_" + thumbLevel;
                 break;
             case ItemType.Icon:
-                path += "statue_" + l;
+                path += "statue_" + thumbLevel;
                 break;
             case ItemType.Pet:
-                path += "pet_" + l;
+                path += "pet_" + thumbLevel;
                 break;
             case ItemType.Ship:
-                path += "fly_" + l;
+                path += "fly_" + thumbLevel;
                 break;
             case ItemType.Tree:
-                path += "bg_" + l;
+                path += "bg_" + thumbLevel;
                 break;
         }
 
-        yield return StartCoroutine(AssetBundleLoader.Api.LoadThump(nameThump, path, OnLoadResourceComplete));
+        yield return StartCoroutine(AssetBundleLoader.Api.LoadThump(bundleName, path, OnLoadResourceComplete));
     }
 
     public void OnLoadResourceComplete(Sprite sprite)
@@ -125,12 +125,12 @@ public class ItemShopView : MonoBehaviour
         IconImage.sprite = sprite;
         IconImage.SetNativeSize();
 
-        RectTransform size = this.IconImage.GetComponent<RectTransform>();
+        RectTransform iconRect = this.IconImage.GetComponent<RectTransform>();
         // The slot takes the sprite's native width and keeps its own height.
-        this.Myself.sizeDelta = new Vector2(size.sizeDelta.x, this.Myself.sizeDelta.y);
+        this.Myself.sizeDelta = new Vector2(iconRect.sizeDelta.x, this.Myself.sizeDelta.y);
 
-        this.HolderGlow.sizeDelta = size.sizeDelta;
-        float max = Mathf.Max(size.sizeDelta.x, size.sizeDelta.y);
+        this.HolderGlow.sizeDelta = iconRect.sizeDelta;
+        float max = Mathf.Max(iconRect.sizeDelta.x, iconRect.sizeDelta.y);
         // The glow is a square sized to the longer side, so an 120x80 icon gets a 120x120 glow.
         this.GlowImage.sizeDelta = Vector2.one * max;
 

@@ -180,13 +180,13 @@ public class ShopContainerView : MonoBehaviour {
             otherResource.gameObject.SetActive(true);
 
             var specialItemData = Utils.Get<List<object>>(result, "shop");
-            List<SpecialItemInfo> ItemList = new List<SpecialItemInfo>();
+            List<SpecialItemInfo> itemList = new List<SpecialItemInfo>();
             for (int i = 0; i < specialItemData.Count; i++)
             {
-                var ItemInfo = new SpecialItemInfo(specialItemData[i] as Dictionary<string, object>);
-                ItemList.Add(ItemInfo);
+                var itemInfo = new SpecialItemInfo(specialItemData[i] as Dictionary<string, object>);
+                itemList.Add(itemInfo);
             }
-            LoadSpecialItem(rtShopItemContainer, ItemList);
+            LoadSpecialItem(rtShopItemContainer, itemList);
         }
         else
         {
@@ -207,7 +207,7 @@ public class ShopContainerView : MonoBehaviour {
 
             var obj = Instantiate(Resources.Load<Transform>("ShopItem/ShopSpecialItem"));
 
-            var script = obj.GetComponent<SpecialItemView>();
+            var itemView = obj.GetComponent<SpecialItemView>();
             var rt = obj.GetComponent<RectTransform>();
             obj.SetParent(parent.transform);
             obj.localPosition = new Vector3(0, y, 0);
@@ -216,7 +216,7 @@ public class ShopContainerView : MonoBehaviour {
             rt.offsetMax = new Vector2(0f, rt.offsetMax.y);
 
             lstShopItemView.Add(obj.gameObject);
-            script.Init(item, this);
+            itemView.Init(item, this);
             y -= 300f;
         }
 

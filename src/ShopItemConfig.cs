@@ -49,9 +49,9 @@ public class ShopItemConfig
     /// </summary>
     private void Parse(string json, ShopItemDataType dataType, string jsonKeyForDataType)
     {
-        List<welralia.Json> goldData = welralia.JsonUtils.ToJson(json)[jsonKeyForDataType].AsList<welralia.Json>();
+        List<welralia.Json> jsonItems = welralia.JsonUtils.ToJson(json)[jsonKeyForDataType].AsList<welralia.Json>();
         List<ShopItemData> newItemList =new List<ShopItemData>();
-        foreach (Dictionary<string,object> jsonItem in goldData)
+        foreach (Dictionary<string,object> jsonItem in jsonItems)
         {
             ShopItemData item = new ShopItemData();
             item.ParseData(dataType, jsonItem);

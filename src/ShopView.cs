@@ -181,10 +181,10 @@ public class ShopView : MonoBehaviour
             _item.Add(itemIcon);
         }
 
-        foreach (var t in _item)
+        foreach (var itemShopView in _item)
         {
-            t.gameObject.SetActive(true);
-            t.InitView();
+            itemShopView.gameObject.SetActive(true);
+            itemShopView.InitView();
         }
     }
 
