@@ -152,9 +152,9 @@ public class DailyBonusView : MonoBehaviour
         List<int> temp = new List<int> { 1, 2, 3, 4, 5 };
         for (int i = 0; i < Cards.Length; i++)
         {
-            int rand = temp[0];
-            Cards[i].sprite = GetSprite(rand);
-            temp.Remove(rand);
+            int slot = temp[0];
+            Cards[i].sprite = GetSprite(slot);
+            temp.Remove(slot);
         }
     }
 
@@ -341,9 +341,9 @@ public class DailyBonusView : MonoBehaviour
         {
             if (Cards[i].transform.parent.name != _currentCard.name)
             {
-                int r = temp[0];
-                Cards[i].sprite = GetSprite(r);
-                temp.Remove(r);
+                int otherSlot = temp[0];
+                Cards[i].sprite = GetSprite(otherSlot);
+                temp.Remove(otherSlot);
             }
         }
 

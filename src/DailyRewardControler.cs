@@ -202,8 +202,8 @@ public class DailyRewardControler : MonoBehaviour
 		_listObjectItem.Clear();
 
 		// add new child
-		BundleData aData = new BundleData();
-		GameObject prefabObj = aData.GetPrefabDailyRewardItem();
+		BundleData bundleData = new BundleData();
+		GameObject prefabObj = bundleData.GetPrefabDailyRewardItem();
 
 		foreach (var item in listItem)
 		{

@@ -30,14 +30,14 @@ public class MailChildView : MonoBehaviour
         foreach (var item in items)
         {
             var element = item as Dictionary<string, object>;
-            var nameSpin = Utils.Get<string>(element, "assetNamePrefix", true);
+            var spriteName = Utils.Get<string>(element, "assetNamePrefix", true);
             var newItem = Instantiate(PrefabItem);
             newItem.SetActive(true);
             newItem.transform.SetParent(ContentRewardItem, false);
             // "item_spin" is shown with the sprite "spin_1". Other prefixes are used directly as
             // sprite names.
-            nameSpin = nameSpin == "item_spin" ? "spin_1" : nameSpin;
-            newItem.GetComponent<ImageUIHelper>().SetSprite(nameSpin);
+            spriteName = spriteName == "item_spin" ? "spin_1" : spriteName;
+            newItem.GetComponent<ImageUIHelper>().SetSprite(spriteName);
         }
 
         _idMail = Utils.Get<int>(info, "id", true);

@@ -34,8 +34,8 @@ public class MailView : MonoBehaviour
             var newItem = Instantiate(PrefabItem);
             newItem.SetActive(true);
             newItem.transform.SetParent(ContentRewardItem, false);
-            var compoment = newItem.GetComponent<MailChildView>();
-            compoment.InitData(element);
+            var mailChildView = newItem.GetComponent<MailChildView>();
+            mailChildView.InitData(element);
         }
 
         // Starts three screen heights below, so ShowRewardBoard slides it up to 0 over 0.2 s.

@@ -16,7 +16,7 @@ public class SystemMessageBoxManager : MonoBehaviour {
     float blockHeight = 200.0f;
     List<PetRewardInfo> lstPetBonusInfo;
 
-    BundleData bd;
+    BundleData bundleData;
     GameObject prefPetDailyRewardItem;
 
     void Awake()
@@ -28,14 +28,14 @@ public class SystemMessageBoxManager : MonoBehaviour {
 
     SystemMessageBoxItem CreatePetBonusItem()
     {
-        if (bd == null)
+        if (bundleData == null)
         {
-            bd = new BundleData();
+            bundleData = new BundleData();
         }
 
         if (prefPetDailyRewardItem == null)
         {
-            prefPetDailyRewardItem = bd.GetPrefabSystemMessageBoxItem();
+            prefPetDailyRewardItem = bundleData.GetPrefabSystemMessageBoxItem();
         }
 
         GameObject go = GameObject.Instantiate(prefPetDailyRewardItem);
