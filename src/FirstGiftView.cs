@@ -24,10 +24,10 @@ public class FirstGiftView : MonoBehaviour
 	public void Init()
 	{
 		gameObject.SetActive(false);
-		GameService.Api.RequestGetFirstGiftInfo(OnGetInfoomplete);
+		GameService.Api.RequestGetFirstGiftInfo(OnGetInfoComplete);
 	}
 
-	public void OnGetInfoomplete(object[] data)
+	public void OnGetInfoComplete(object[] data)
 	{
 		var dict = data[0] as Dictionary<string, object>;
 		var vip = Utils.Get<Dictionary<string, object>>(dict, "vipid");

@@ -115,7 +115,7 @@ public class TutorialBoxView : MonoBehaviour, IDragHandler
         goBackgorund.gameObject.SetActive(true);
         StartCoroutine(LoadingScene());
     }
-    private void OnRequestFinishTutorialConplete(object[] responseData)
+    private void OnRequestFinishTutorialComplete(object[] responseData)
     {
     }
     private IEnumerator LoadingScene()
