@@ -52,9 +52,9 @@ public class ShopContainerView : MonoBehaviour {
         var cashShopObj = rtParent.transform.Find("CashShop");
         if (cashShopObj != null)
         {
-            var component = cashShopObj.GetComponent<ShopContainerView>();
-            component.LoadShopItemData(shopItemDataType);
-            return component;
+            var cashShop = cashShopObj.GetComponent<ShopContainerView>();
+            cashShop.LoadShopItemData(shopItemDataType);
+            return cashShop;
         }
 
         var obj = Instantiate(_shopContainerViewPrefab);
