@@ -52,9 +52,9 @@ public class ShopContainerView : MonoBehaviour {
         var cashShopObj = rtParent.transform.Find("CashShop");
         if (cashShopObj != null)
         {
-            var component = cashShopObj.GetComponent<ShopContainerView>();
-            component.LoadShopItemData(shopItemDataType);
-            return component;
+            var cashShop = cashShopObj.GetComponent<ShopContainerView>();
+            cashShop.LoadShopItemData(shopItemDataType);
+            return cashShop;
         }
 
         var obj = Instantiate(_shopContainerViewPrefab);
@@ -180,17 +180,17 @@ public class ShopContainerView : MonoBehaviour {
             otherResource.gameObject.SetActive(true);
 
             var specialItemData = Utils.Get<List<object>>(result, "shop");
-            List<SpecialItemInfo> ItemList = new List<SpecialItemInfo>();
+            List<SpecialItemInfo> itemList = new List<SpecialItemInfo>();
             for (int i = 0; i < specialItemData.Count; i++)
             {
-                var ItemInfo = new SpecialItemInfo(specialItemData[i] as Dictionary<string, object>);
-                ItemList.Add(ItemInfo);
+                var itemInfo = new SpecialItemInfo(specialItemData[i] as Dictionary<string, object>);
+                itemList.Add(itemInfo);
             }
-            LoadSpecialItem(rtShopItemContainer, ItemList);
+            LoadSpecialItem(rtShopItemContainer, itemList);
         }
         else
         {
-            TogglesButton[2].isOn = true;
+            TogglesButton[(int)KindItemType.Gem].isOn = true;
             GameController.Api.ShowMessageBox(msg);
         }
     }
@@ -207,7 +207,7 @@ public class ShopContainerView : MonoBehaviour {
 
             var obj = Instantiate(Resources.Load<Transform>("ShopItem/ShopSpecialItem"));
 
-            var script = obj.GetComponent<SpecialItemView>();
+            var itemView = obj.GetComponent<SpecialItemView>();
             var rt = obj.GetComponent<RectTransform>();
             obj.SetParent(parent.transform);
             obj.localPosition = new Vector3(0, y, 0);
@@ -216,7 +216,7 @@ public class ShopContainerView : MonoBehaviour {
             rt.offsetMax = new Vector2(0f, rt.offsetMax.y);
 
             lstShopItemView.Add(obj.gameObject);
-            script.Init(item, this);
+            itemView.Init(item, this);
             y -= 300f;
         }
 
@@ -412,7 +412,7 @@ public class ShopContainerView : MonoBehaviour {
     {
         TogglesButton[1].gameObject.SetActive(GameModel.Api.Config.IsOpenBuyGold);
 
-        TogglesButton[2].gameObject.SetActive(!GameModel.Api.Config.IsCloseShop);
+        TogglesButton[(int)KindItemType.Gem].gameObject.SetActive(!GameModel.Api.Config.IsCloseShop);
     }
 
     public void OpenGemShop(ShopItemDataType shopItemDataType)
@@ -421,7 +421,7 @@ public class ShopContainerView : MonoBehaviour {
         {
             gemContainerView.gameObject.SetActive(true);
             txtTitle.SetLocalize("ID_MUA_GEM");
-            TogglesButton[2].isOn = true;
+            TogglesButton[(int)KindItemType.Gem].isOn = true;
             LoadOtherResource(rtGemContainerContent, shopItemDataType);
         }
         else
